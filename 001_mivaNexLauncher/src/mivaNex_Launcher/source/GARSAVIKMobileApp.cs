@@ -1,0 +1,25 @@
+using System;
+
+namespace lorvoRa.welritra.Noah
+{
+    public class MobileAppData
+    {
+        public string Name;
+        public string Type;
+        public int ModuleId;
+        public string Version;
+        public string AcceptStatus;
+        public int[] Permission;
+    }
+    public class AppPermissionSet
+    {
+        public int Id;
+        public string Name;
+        public string Type;
+        public bool Required;
+        public bool Default;
+        public bool ReadOnly;
+        public int MinLength;
+        public int MaxLength;
+    }
+}

@@ -1,0 +1,7 @@
+using System;
+
+class SepaExportException : Exception
+{ 
+   public SepaExportException() {}
+   public SepaExportException(string message) : base(message) {} 
+}

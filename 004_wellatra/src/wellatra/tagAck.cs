@@ -1,0 +1,11 @@
+using System;
+
+namespace wellatra
+{
+    [Serializable]
+    public class tagAck
+    {
+        public string RefNo;
+        public string Brand;
+    }
+}

@@ -1,0 +1,6 @@
+internal class PrintService
+{
+    public PrintService()
+    {
+    }
+}

@@ -1,0 +1,9 @@
+namespace lorvoRa.bradelor
+{
+    public class Password
+    {
+        public Password()
+        {
+        }
+    }
+}

@@ -1,0 +1,6 @@
+namespace lorvoRa.bradelor
+{
+    public class Mailslot
+    {
+    }
+}

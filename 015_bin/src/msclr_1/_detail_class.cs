@@ -1,0 +1,13 @@
+namespace msclr
+{
+    struct _detail_class
+    {
+        public static string _safe_true = dummy_struct.dummy_string;
+        public static string _safe_false;
+
+        public struct dummy_struct
+        {
+            public static readonly string dummy_string = "";
+        }
+    }
+}

@@ -1,0 +1,10 @@
+namespace msclr
+{
+    namespace interop
+    {
+        internal class context_node_base
+        {
+            public static bool _Needs_Context = true;
+        }
+    }
+}
