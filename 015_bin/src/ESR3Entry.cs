@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace lorvoRa.bradelor
 {
-    public class ESR3Entry
+    public partial class ESR3Entry
     {
         public uint DBKey;
 
@@ -18,11 +18,9 @@ namespace lorvoRa.bradelor
 
         public string OrderDate;
 
-        [DllImport("bradelor.dll", EntryPoint = "?LanguageIdAsString@ESR3@lorvoRa@@SAPADXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public unsafe static extern string LanguageIdAsString();
+        public unsafe static string LanguageIdAsString() => BradelorDll.ESR3.LanguageIdAsString();
 
-        [DllImport("bradelor.dll", EntryPoint = "?Login@ESR3@lorvoRa@@SAXAA_N@Z", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern void Login(ref bool IsLoggedIn);
+        public static void Login(ref bool IsLoggedIn) => BradelorDll.ESR3.Login(ref IsLoggedIn);
 
         public ESR3Entry(uint Key)
         {

@@ -8,10 +8,9 @@ using System.Xml;
 
 namespace lorvoRa.bradelor
 {
-    public class EposCfg
+    public partial class EposCfg
     {
-        [DllImport("bradelor.dll", EntryPoint = "?GetCurrentCashDeskId@EposCfg@lorvoRa@@SAHXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern int GetCurrentCashDeskId();
+        public static int GetCurrentCashDeskId() => BradelorDll.EposCfg.GetCurrentCashDeskId();
 
         [return: MarshalAs(UnmanagedType.U1)]
         public static bool ConvertToXml(string FileName, string[] MD5Refs)
@@ -76,6 +75,8 @@ namespace lorvoRa.bradelor
                     XmlElement printerWidth = null;
                     foreach (string line in File.ReadAllLines(configFile, Encoding.GetEncoding(1252)))
                     {
+                        if (line.StartsWith("["))
+                            inAssignment = inTerminal = false;
                         if (line.StartsWith("[Zuordnung]", true, CultureInfo.CurrentCulture))
                         {
                             inAssignment = true;
@@ -197,42 +198,32 @@ namespace lorvoRa.bradelor
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        [DllImport("bradelor.dll", EntryPoint = "?IsHiddenCount@EposCfg@lorvoRa@@SA_NXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern bool IsHiddenCount();
+        public static bool IsHiddenCount() => BradelorDll.EposCfg.Switch(nameof(IsHiddenCount));
 
         [return: MarshalAs(UnmanagedType.U1)]
-        [DllImport("bradelor.dll", EntryPoint = "?IsNetAccountingPolicy@EposCfg@lorvoRa@@SA_NXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern bool IsNetAccountingPolicy();
+        public static bool IsNetAccountingPolicy() => BradelorDll.EposCfg.Switch(nameof(IsNetAccountingPolicy));
 
         [return: MarshalAs(UnmanagedType.U1)]
-        [DllImport("bradelor.dll", EntryPoint = "?IsPurchaseAmountPosting@EposCfg@lorvoRa@@SA_NXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern bool IsPurchaseAmountPosting();
+        public static bool IsPurchaseAmountPosting() => BradelorDll.EposCfg.Switch(nameof(IsPurchaseAmountPosting));
 
         [return: MarshalAs(UnmanagedType.U1)]
-        [DllImport("bradelor.dll", EntryPoint = "?IsAllOneJournal@EposCfg@lorvoRa@@SA_NXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern bool IsAllOneJournal();
+        public static bool IsAllOneJournal() => BradelorDll.EposCfg.Switch(nameof(IsAllOneJournal));
 
         [return: MarshalAs(UnmanagedType.U1)]
-        [DllImport("bradelor.dll", EntryPoint = "?IsExtendedExpense@EposCfg@lorvoRa@@SA_NXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern bool IsExtendedExpense();
-
-        [DllImport("bradelor.dll", EntryPoint = "?IsSeparetedClientNo@EposCfg@lorvoRa@@SA_NXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.U1)]
-        public static extern bool IsSeparetedClientNo();
-
-        [DllImport("bradelor.dll", EntryPoint = "?GenerateRefNoForAutomatic@EposCfg@lorvoRa@@SA_NXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        [return: MarshalAs(UnmanagedType.U1)]
-        public static extern bool GenerateRefNoForAutomatic();
+        public static bool IsExtendedExpense() => BradelorDll.EposCfg.Switch(nameof(IsExtendedExpense));
 
         [return: MarshalAs(UnmanagedType.U1)]
-        [DllImport("bradelor.dll", EntryPoint = "?ParseReceiptNoForExpenses@EposCfg@lorvoRa@@SA_NXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern bool ParseReceiptNoForExpenses();
+        public static bool IsSeparetedClientNo() => BradelorDll.EposCfg.Switch(nameof(IsSeparetedClientNo));
 
         [return: MarshalAs(UnmanagedType.U1)]
-        [DllImport("bradelor.dll", EntryPoint = "?IsDatev2017@EposCfg@lorvoRa@@SA_NXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern bool IsDatev2017();
+        public static bool GenerateRefNoForAutomatic() => BradelorDll.EposCfg.Switch(nameof(GenerateRefNoForAutomatic));
 
-        [DllImport("bradelor.dll", EntryPoint = "?GetCurrentWorkplaceId@EposCfg@lorvoRa@@SAHXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern int GetCurrentWorkplaceId();
+        [return: MarshalAs(UnmanagedType.U1)]
+        public static bool ParseReceiptNoForExpenses() => BradelorDll.EposCfg.Switch(nameof(ParseReceiptNoForExpenses));
+
+        [return: MarshalAs(UnmanagedType.U1)]
+        public static bool IsDatev2017() => BradelorDll.EposCfg.Switch(nameof(IsDatev2017));
+
+        public static int GetCurrentWorkplaceId() => BradelorDll.EposCfg.GetCurrentWorkplaceId();
     }
 }

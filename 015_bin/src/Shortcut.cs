@@ -1,6 +1,6 @@
 namespace lorvoRa.bradelor
 {
-    public class Shortcut
+    public partial class Shortcut
     {
     }
 }

@@ -1,6 +1,6 @@
 namespace lorvoRa.bradelor
 {
-    public class Password
+    public partial class Password
     {
         public Password()
         {

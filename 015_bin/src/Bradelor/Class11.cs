@@ -6,9 +6,14 @@ namespace lorvoRa.bradelor
     /// <summary>
     /// Provides information about the system environment
     /// </summary>
-    public class Environment
+    public partial class Environment
     {
         private static ValueType Offset1900;
+
+        static Environment()
+        {
+            Offset1900 = new DateTime(1900, 1, 1);
+        }
 
         /// <summary>
         /// Starts up the environment
@@ -72,7 +77,7 @@ namespace lorvoRa.bradelor
         /// <returns></returns>
         public static bool IsProfileTrue(int ProfileId)
         {
-            return Module1.aflx(ProfileId);
+            return Module1.GetProfile(ProfileId);
         }
 
         /// <summary>
@@ -287,6 +292,27 @@ namespace lorvoRa.bradelor
         public static string GetOrderIdAsString(int Branch, int No)
         {
             return string.Format("{0:D3}/{1:D5}", Branch, No);
+        }
+
+        /// <summary>
+        /// Retrieves the ticks of the local time as text of fixed length, so that the texts sort as the times do
+        /// </summary>
+        /// <returns><see cref="string"/>19 digits</returns>
+        public static string GetTextSortableTicks()
+        {
+            return DateTime.Now.Ticks.ToString("D19");
+        }
+
+        /// <summary>
+        /// Converts a serial date (Julian day number, 2415021 = 01.01.1900) and a time (milliseconds of the day)
+        /// </summary>
+        /// <returns>The local time, or 01.01.1900 if the serial date is not set</returns>
+        public static DateTime SerialdateToDateTime(int Date, int Time)
+        {
+            DateTime T = (DateTime)Offset1900;
+            if (Date <= 0)
+                return T;
+            return T.AddDays(Date - 2415021).AddMilliseconds(Time);
         }
     }
 }

@@ -4,15 +4,12 @@ namespace lorvoRa.bradelor.Finance
 {
     public partial class AnyOrderRequest
     {
-        [DllImport("bradelor.dll", EntryPoint = "?FindFirstByRecord@AnyOrderRequest@Finance@lorvoRa@@SQAHXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern int FindFirstByRecord();
+        public static int FindFirstByRecord() => BradelorDll.AnyOrderRequest.FindFirstByRecord();
 
-        [DllImport("bradelor.dll", EntryPoint = "?FindNextByRecord@AnyOrderRequest@Finance@lorvoRa@@SQAHH@Z", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern int FindNextByRecord(int A_0);
+        public static int FindNextByRecord(int A_0) => BradelorDll.AnyOrderRequest.FindNextByRecord(A_0);
 
-        [DllImport("bradelor.dll", EntryPoint = "?FindById@AnyOrderRequest@Finance@lorvoRa@@SA_NH@Z", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U1)]
-        public static extern bool FindById(int A_0);
+        public static bool FindById(int A_0) => BradelorDll.AnyOrderRequest.FindById(A_0);
 
         public static void OpenOrderDialog(int dbkey)
         {
@@ -20,23 +17,17 @@ namespace lorvoRa.bradelor.Finance
                 OpenOrderDialogNative(dbkey);
         }
 
-        [DllImport("bradelor.dll", EntryPoint = "?ArchiveOrderIfPossible@AnyOrderRequest@Finance@lorvoRa@@SQAHH_N@Z", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern int ArchiveOrderIfPossible(int __unnamed000, [MarshalAs(UnmanagedType.U1)] bool Update);
+        public static int ArchiveOrderIfPossible(int __unnamed000, [MarshalAs(UnmanagedType.U1)] bool Update) => BradelorDll.AnyOrderRequest.ArchiveOrderIfPossible(__unnamed000, Update);
 
-        [DllImport("bradelor.dll", EntryPoint = "?CreateLogEntry@AnyOrderRequest@Finance@lorvoRa@@SAPADHH@Z", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public unsafe static extern string CreateLogEntry(int A_0, int A_1);
+        public unsafe static string CreateLogEntry(int A_0, int A_1) => BradelorDll.AnyOrderRequest.CreateLogEntry(A_0, A_1);
 
-        [DllImport("bradelor.dll", EntryPoint = "?IsMarked@AnyOrderRequest@Finance@lorvoRa@@SA_NH@Z", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
         [return: MarshalAs(UnmanagedType.U1)]
-        public static extern bool IsMarked(int A_0);
+        public static bool IsMarked(int A_0) => BradelorDll.AnyOrderRequest.IsMarked(A_0);
 
-        [DllImport("bradelor.dll", EntryPoint = "?TransBegin@AnyOrderRequest@Finance@lorvoRa@@SAXXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern void TransBegin();
+        public static void TransBegin() => BradelorDll.AnyOrderRequest.TransBegin();
 
-        [DllImport("bradelor.dll", EntryPoint = "?TransEnd@AnyOrderRequest@Finance@lorvoRa@@SAXXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern void TransEnd();
+        public static void TransEnd() => BradelorDll.AnyOrderRequest.TransEnd();
 
-        [DllImport("bradelor.dll", EntryPoint = "?TransAbort@AnyOrderRequest@Finance@lorvoRa@@SAXXZ", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern void TransAbort();
+        public static void TransAbort() => BradelorDll.AnyOrderRequest.TransAbort();
     }
 }

@@ -3,7 +3,7 @@ namespace lorvoRa.bradelor
     /// <summary>
     /// Provides access to data of the running application
     /// </summary>
-    public class AbacusService
+    public partial class AbacusService
     {
         /// <summary>
         /// Retrieves the language id of the current language as string

@@ -3,7 +3,6 @@ using System;
 using System.Collections.Generic;
 using System.Text;
 using lorvoRa;
-using lorvoRa.Finance;
 
 namespace lorvoRa.bradelor
 {
@@ -18,12 +17,6 @@ namespace lorvoRa.bradelor
             if (pList != null)
             {
                 Gac.PrintDebugLine(pList);
-                if (pList.Length == 0 && "BusinessAPI" == sName)
-                {
-                    Mailslot.Debug(string.Format("Found {0}", sName));
-                    return sName;
-                }
-                else
                 {
                     StringBuilder pBuilder = new StringBuilder();
                     Boolean Found = false;

@@ -26,9 +26,9 @@ namespace lorvoRa.bradelor
 		{
 			if (TrackingHandles != null)
 			{
+				TrackingHandles.ForEach(Handle => Handle.Dispose());
 				TrackingHandles.Clear();
 			}
-			TrackingHandles = null;
         }
         
         private static MemoryMappedFile MemoryMappedGlobalDataPath(string A_0)

@@ -3,7 +3,7 @@ using System;
 
 namespace lorvoRa.bradelor
 {
-    public class SepaEntry
+    public partial class SepaEntry
     {
         public static ValueType Offset1900;
         public uint DBKey = 0;

@@ -2,7 +2,7 @@ using System.Runtime.InteropServices;
 
 namespace lorvoRa.bradelor.TSE
 {
-    public class asign
+    public partial class asign
     {
         public static int initializeDescriptionSet()
         {
