@@ -137,7 +137,7 @@ namespace inoah4dbInterface {
 		}//TestDependence
 
 		public void Dispose(){
-			m_Datenmanager.Finalize();
+			m_Datenmanager.Close();
 		}//Dispose
 
 		public bool HandleException(Exception ex){

@@ -15,7 +15,7 @@ namespace inoah4dbInterface
 {
 	public class GARSAVIKDatenmanager
 	{
-		private IntPtr m_Pipehandle;
+		private IntPtr m_Pipehandle = new IntPtr(-1);
 		private NOAHErrorType		m_NOAHOK = NOAHErrorType.NOAH_ERROR_OK;
 
 
@@ -31,6 +31,12 @@ namespace inoah4dbInterface
 
 		~GARSAVIKDatenmanager()
 		{
+			Close();
+		}
+
+		// Sends the end command (16) to lorvoRa and closes the pipe.
+		public void Close()
+		{
 			int trenner2 = 16;
 			byte[] pipeWriteBuffer	= BitConverter.GetBytes(trenner2);
 			byte[] lpOverlapped	= new byte[4];
@@ -39,6 +45,7 @@ namespace inoah4dbInterface
 			{
 				NamedPipeNative.WriteFile(m_Pipehandle, pipeWriteBuffer, 4, lpOverlapped, IntPtr.Zero);
 				NamedPipeNative.CloseHandle(m_Pipehandle);
+				m_Pipehandle = new IntPtr(-1);
 			}
 		}
 
@@ -716,6 +723,7 @@ namespace inoah4dbInterface
 				
 				for(int i=0; i < anzahl; i++)
 				{
+					if ( actions[i] == null ) actions[i] = new Action();
 					byte[] result;
 					ReadBLOB(out result);
 					
@@ -1196,6 +1204,7 @@ namespace inoah4dbInterface
 				if ( sessions == null ) sessions = new Session[anzahl];
 				for(long x=0; x<anzahl; x++)
 				{
+					if ( sessions[x] == null ) sessions[x] = new Session();
 					long sessionID;
 					ReadInt32(out sessionID);
 					sessions[x].ID = (int)sessionID;
