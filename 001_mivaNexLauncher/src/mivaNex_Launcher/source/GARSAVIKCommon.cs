@@ -11,6 +11,24 @@ using static lorvoRa.welritra.GeoLocation;
 
 namespace lorvoRa.welritra
 {
+    public enum CloudDataCenter
+    {
+        Europe,
+        America,
+        Germany,
+        Japan
+    }
+    public enum Continent
+    {
+        Unknown,
+        Europe,
+        Asia,
+        NorthAmerica,
+        Africa,
+        Antarctica,
+        SouthAmerica,
+        AustraliaOceania
+    }
     public class GeoLocation
     {
         private static string[,] ContinentToFullName = new string[,]
@@ -33,6 +51,13 @@ namespace lorvoRa.welritra
             EastUS,
             NorthEurope,
             WestEurope,
+            World,
+            EU,
+            ASIA,
+            JP,
+            AU,
+            NZ,
+            CN,
         }
         public static Area GeoLocationFromCurrentCulture()
         {

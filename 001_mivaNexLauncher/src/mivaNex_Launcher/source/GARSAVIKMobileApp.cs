@@ -2,6 +2,18 @@ using System;
 
 namespace lorvoRa.welritra.Noah
 {
+    public enum AppAccessLevel
+    {
+        None,
+        Limited,
+        Full
+    }
+    public enum AccessLevel
+    {
+        None,
+        Limited,
+        Full
+    }
     public class MobileAppData
     {
         public string Name;
