@@ -26,6 +26,8 @@ namespace Tests.Inoah4db
 			var db = new inoah4ManagedDatabase();
 			var ex = Assert.Throws<NoahDatabaseException>(() => db.GetClient(-1, out Client client));
 			Assert.Equal(nameof(NOAHErrorType.NOAH_db_invalid_id), ex.Message);
+			var client = new Client();
+			Assert.Equal(nameof(NOAHErrorType.NOAH_func), Assert.Throws<NoahDatabaseException>(() => db.PutClient(ref client)).Message); // clients are kept in lorvoRa
 			db.Dispose(); // the pipe was never opened: nothing is sent
 		}
 
