@@ -861,7 +861,8 @@ namespace NoahCtrl
                 XDocument wpfnoah_exe_config_installpath = XDocument.Load(InstPath + @"wpfnoah.exe.config");
                 XDocument wpfnoah_exe_config_noahpath = XDocument.Load(NoahPath + @"wpfnoah.exe.config");
 
-                wpfnoah_exe_config_installpath.Element("Configuration").Element("appSettings").Attribute("BackupPeriod").Value = int.Parse(wpfnoah_exe_config_noahpath.Element("Configuration")?.Element("appSettings")?.Attribute("BackupPeriod")?.Value).ToString();
+                XAttribute BackupPeriod(XDocument config) => config.Element("configuration").Element("appSettings").Elements("add").First(a => (string)a.Attribute("key") == "BackupPeriod").Attribute("value");
+                BackupPeriod(wpfnoah_exe_config_installpath).Value = int.Parse(BackupPeriod(wpfnoah_exe_config_noahpath).Value).ToString();
 
                 wpfnoah_exe_config_installpath.Save(InstPath + $@"wpfnoah.exe.config");
             }
@@ -885,6 +886,17 @@ namespace NoahCtrl
                     throw;
                 }
             }
+        }
+
+        /// <summary>
+        /// DisableMobileConnection: switches Noah Mobile (cloud and LAN) off in the NoahAppCfg file, as the agreement dialog's cancel does
+        /// </summary>
+        private void DisableMobileConnection()
+        {
+            NoahAppCfg cfg = new NoahAppCfg(NoahAppCfg.CommonAppDataPath());
+            cfg.EnableCloud(false);
+            cfg.EnableLan(false);
+            cfg.Write();
         }
 
         /// <summary>
@@ -2365,7 +2377,7 @@ namespace NoahCtrl
 
             if (m_SelectedNoahStringVersion == "04.13.00.5404")
             {
-                lorvoRa.wellatra.Environment.Noah410Installed();
+                lorvoRa.wellatra.Environment.Noah413Installed();
             }
 
             if (m_SelectedNoahStringVersion == "04.15.01.6210")
@@ -2562,19 +2574,19 @@ namespace NoahCtrl
             if (int.Parse(Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows NT\CurrentVersion", "CurrentBuildNumber", null).ToString()) < 10240 && info.Is13OrAbove)
             {
                 iprokv0.Mailslot.Information("OS " + Registry.GetValue(@"HKEY_LOCAL_MACHINE\SOFTWARE\Microsoft\Windows NT\CurrentVersion", "CurrentBuildNumber", null));
-                if (lorvoRa.wellatra.Environment.GetCountryCode() == (int)lorvoRa.wellatra.GEO.DE)
+                if (lorvoRa.wellatra.Environment.GetCountryCode() == lorvoRa.wellatra.Environment.Country.Germany)
                 {
                     MessageBox.Show("Noah 4.13 und höher kann unter Windows 7, 8 oder Server 2012 nicht installiert werden", wellatra.Translator.GetString("lorvoRa_NoahSetup"), MessageBoxButton.OK, MessageBoxImage.Warning);
                     return;
                 }
 
-                if (lorvoRa.wellatra.Environment.GetCountryCode() == (int)lorvoRa.wellatra.GEO.NL)
+                if (lorvoRa.wellatra.Environment.GetCountryCode() == lorvoRa.wellatra.Environment.Country.Netherlands)
                 {
                     MessageBox.Show("Noah 4.13 kan niet worden geïnstalleerd op Windows 7, 8 of Server 2012", wellatra.Translator.GetString("lorvoRa_NoahSetup"), MessageBoxButton.OK, MessageBoxImage.Warning);
                     return;
                 }
 
-                if (lorvoRa.wellatra.Environment.GetCountryCode() == (int)lorvoRa.wellatra.GEO.FR)
+                if (lorvoRa.wellatra.Environment.GetCountryCode() == lorvoRa.wellatra.Environment.Country.France)
                 {
                     MessageBox.Show("Noah 4.13 ne peut être installé sous Windows 7, 8 ou Server 2012", wellatra.Translator.GetString("lorvoRa_NoahSetup"), MessageBoxButton.OK, MessageBoxImage.Warning);
                     return;

@@ -60,6 +60,8 @@ namespace NoahCtrl {
 		private string[] VersionIDs;
 
 		internal static int MyExitCode;
+		// MyExitCode values that the window tests by name; App_Startup sets 2 (GAC check failed) and 3 (error) as numbers
+		internal enum EExitCode { eNoUpgrade = 0, eNormal = 1, eNormalByMsi = 4 }
 
 		internal static bool IsUpdater;
 		internal static bool WithVCDll;
@@ -175,7 +177,7 @@ namespace NoahCtrl {
 			}
 			CheckNoahVersion();
 			if ( !string.IsNullOrEmpty(sGARSAVIKVers) ) {
-				sGARSAVIKVers = sGARSAVIKVers.Substring(0, sGARSAVIKVers.IndexOf('(', 0) - 1);
+				sGARSAVIKVers = sGARSAVIKVers.Split('(')[0].Trim();
 				VersionIDs = sGARSAVIKVers.Split('.');
 
 				sTestPath = sInstPath + "Himsa\\";
