@@ -63,7 +63,7 @@ namespace WpfNoah
                 // .NET Version
                 
                 int Default = 0;
-                int NetVersion = (int)Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\Microsoft\NET Framework Setup\NDP\v4\Full", "Release", Default);
+                int NetVersion = (int)(Registry.GetValue(@"HKEY_LOCAL_MACHINE\Software\Microsoft\NET Framework Setup\NDP\v4\Full", "Release", Default) ?? Default);
 
                 if (NetVersion < 393295)
                 {

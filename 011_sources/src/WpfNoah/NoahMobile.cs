@@ -9,9 +9,7 @@ using System.Windows.Controls;
 using System.Xml.Serialization;
 using System.Diagnostics;
 using System.Threading;
-using melretix.Basics;
 using lorvoRa;
-using lorvoRa.welritra.Export.Style.Clinic;
 using lorvoRa.welritra.Noah;
 using System.Threading.Tasks;
 using Himsa.Noah.BusinessAPI;
@@ -686,7 +684,8 @@ namespace WpfNoah
                 else if (PossibleAlias != null)
                 {
                     AliasLister Dlg2 = new AliasLister(this, PossibleAlias);
-                    Dlg2.ShowDialog();
+                    if (Dlg2.ShowDialog() != true)
+                        return;
                     SelectedAlias = Dlg2.SelectedAlias();
                 }
                 else

@@ -70,7 +70,7 @@ namespace WpfNoah
 
     public NoahWindow()
     {
-      NoahAppCfgData = new NoahAppCfg((string)Microsoft.Win32.Registry.GetValue(@"HKEY_CURRENT_USER\Software\GARSAVIK\Config\", "GlobDataPath", null));
+      NoahAppCfgData = new NoahAppCfg(NoahAppCfg.CommonAppDataPath());
 
       InitializeComponent();
       Title = Translator.GetString("lorvoRaNoah4");
@@ -288,7 +288,7 @@ namespace WpfNoah
                 bool found = false;
                 for (var i = 0; i < MyModuleList.Count; ++i)
                 {
-                  if (string.Format("{0:D12}", MyModuleList[i].ModuleID) + module.Name == mName)
+                  if (string.Format("{0:D12}", MyModuleList[i].ModuleID) + MyModuleList[i].Name == mName)
                     found = true;
                 }
 
@@ -307,7 +307,7 @@ namespace WpfNoah
               bool found = false;
               for (var i = 0; i < MyModuleList.Count; ++i)
               {
-                if (string.Format("{0:D12}", MyModuleList[i].ModuleID) + module.Name == mName)
+                if (string.Format("{0:D12}", MyModuleList[i].ModuleID) + MyModuleList[i].Name == mName)
                   found = true;
               }
 
@@ -1026,11 +1026,11 @@ namespace WpfNoah
             foreach (Action a in s.Actions)
             {
               if ((int)TabFilter.Audiogram == TabIndex)
-                Found = FilterAudiograms(a.DataType.Code);
+                Found |= FilterAudiograms(a.DataType.Code);
               if ((int)TabFilter.MyFitting == TabIndex)
-                Found = FilterMyFittings(a.DataType.Code);
+                Found |= FilterMyFittings(a.DataType.Code);
               if ((int)TabFilter.OtherItem == TabIndex)
-                Found = FilterOtherItems(a.DataType.Code);
+                Found |= FilterOtherItems(a.DataType.Code);
             }
 
             if (false == Found)
@@ -1598,6 +1598,8 @@ namespace WpfNoah
 
     private void ContextMenuItem_Delete_Click(object Sender, System.Windows.RoutedEventArgs e)
     {
+      if (null == Action4Selected)
+        return;
       if (System.Windows.MessageBoxResult.Yes != System.Windows.MessageBox.Show(this, Translator.GetString("DeleteQuestion"), Translator.GetString("lorvoRaNoah4"),
                                             System.Windows.MessageBoxButton.YesNo, System.Windows.MessageBoxImage.Question))
         return;

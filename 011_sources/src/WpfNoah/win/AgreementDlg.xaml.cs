@@ -9,7 +9,7 @@ using System.Windows;
 using System.Windows.Navigation;
 using Himsa.Noah.BusinessAPI;
 using Microsoft.Win32;
-using NoahMobile;
+using static WpfNoah.NoahMobile;
 
 namespace WpfNoah
 {

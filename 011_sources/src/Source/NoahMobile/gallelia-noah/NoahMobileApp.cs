@@ -44,14 +44,14 @@ namespace WpfNoah
         {
             if (FullAccessLevelEnabled)
             {
-                return AppAccessLevel.Application_Full_Access;
+                return AppAccessLevel.Full;
             }
             else if (LimitedAccessLevelEnabled)
             {
-                return AppAccessLevel.Application_Limited_Access;
+                return AppAccessLevel.Limited;
             }
 
-            return AppAccessLevel.Application_Access_None;
+            return AppAccessLevel.None;
         }
 
         public bool FullAccessLevelEnabled
@@ -69,7 +69,7 @@ namespace WpfNoah
                     // fire the event
                     if (PropertyChanged != null)
                     {
-                        NotifyPropertyChanged("FullAccessEnabled");
+                        NotifyPropertyChanged("FullAccessLevelEnabled");
                     }
                 }
             }
@@ -90,7 +90,7 @@ namespace WpfNoah
                     // fire the event
                     if (PropertyChanged != null)
                     {
-                        NotifyPropertyChanged("LimitedAccessEnabled");
+                        NotifyPropertyChanged("LimitedAccessLevelEnabled");
                     }
                 }
             }
@@ -111,7 +111,7 @@ namespace WpfNoah
                     // fire the event
                     if (PropertyChanged != null)
                     {
-                        NotifyPropertyChanged("NoneAccessEnabled");
+                        NotifyPropertyChanged("NoneAccessLevelEnabled");
                     }
                 }
             }
