@@ -60,7 +60,7 @@ namespace lorvoRa
                                     decimal d2 = Convert.ToDecimal(list[1]);
                                     m_pData.Add(list[0].ToUpper(), new tagItem(d2));
                                 }
-                                if (isLiteral(list[0]))
+                                else if (isLiteral(list[0]))
                                 {
                                     m_pData.Add(list[0].ToUpper(), new tagItem(list[1]));
                                 }
@@ -388,7 +388,7 @@ namespace lorvoRa
         public ScanServer()
         {
             m_Ref++;
-            File.Open(m_sLock, FileMode.OpenOrCreate);
+            File.Open(m_sLock, FileMode.OpenOrCreate).Dispose();
         }
 
         private void Release()
@@ -422,9 +422,9 @@ namespace lorvoRa
             {
                 disposable4.Dispose();
             }
-            m_pHull = null;
-            m_pMode = null;
-            m_pData = null;
+            m_pHull = new ConcurrentDictionary<int, tagRange>();
+            m_pMode = new ConcurrentBag<string>();
+            m_pData = new ConcurrentDictionary<string, DataBy>();
             File.Delete(m_sLock);
         }
 
@@ -493,7 +493,7 @@ namespace lorvoRa
         public bool IsReleaseMode(string strLib)
         {
             string text = m_sPath + strLib;
-            if (m_pMode.TryPeek(out strLib))
+            if (global::System.Linq.Enumerable.Contains(m_pMode, text))
             {
                 return true;
             }
@@ -572,7 +572,7 @@ namespace lorvoRa
                 {
                     m_sPath += "GarsaVikStat\\";
                 }
-                m_sLock = m_sPath;
+                m_sLock = m_sPath + "iprostat.lck";
                 m_Trace = m_sPath;
                 m_sLogf = m_sPath;
                 m_sLogf += "iprostat.log";
@@ -635,7 +635,7 @@ namespace lorvoRa
             if (1 <= Case && -1 != CheckIdx(sVal, 'I'))
             {
                 int num4 = Case;
-                sVal = sVal.Replace("I", num4.ToString());
+                sVal = sVal.Remove(CheckIdx(sVal, 'I'), 1).Insert(CheckIdx(sVal, 'I'), num4.ToString());
             }
             if (1 <= V1 && -1 != CheckIdx(sVal, 'J'))
             {

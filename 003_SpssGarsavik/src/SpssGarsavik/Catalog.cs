@@ -1,0 +1,8 @@
+namespace lorvoRa
+{
+    // The statistics catalog that ScanServer keeps a bag of; its full form (src/Catalog.cs) is STL/CLR residue
+    // and stays out of the build. Nothing fills the bag, so the type has no members here.
+    public sealed class Catalog
+    {
+    }
+}
