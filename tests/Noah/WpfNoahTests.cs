@@ -1,0 +1,100 @@
+using System;
+using System.Collections.Generic;
+using System.ComponentModel;
+using System.IO;
+using System.Text;
+using lorvoRa.welritra.Noah;
+using NhaxViewer;
+using WpfNoah;
+using Xunit;
+
+namespace Tests.Noah
+{
+    public class NhaxContainerTests : IDisposable
+    {
+        private readonly string file = Path.Combine(Path.GetTempPath(), "nhax-" + Guid.NewGuid() + ".nhax");
+
+        public void Dispose() { File.Delete(file); }
+
+        // The container as ExportNhax writes it: root (uncompressed, kind 513), then the patient record at 40,
+        // the user section and the patient directory (compressed, optionally with a password); Click_Import reads it back.
+        [Theory]
+        [InlineData("")]
+        [InlineData("Secret-1")]
+        public void ExportedContainerReadsBack(string password)
+        {
+            byte[] patient = Encoding.UTF8.GetBytes("<Patient PatientNo=\"652\"><Sessions/></Patient>");
+            byte[] user = Encoding.UTF8.GetBytes("<Users><User><Initials>GAR</Initials></User></Users>");
+            byte[] dir = Encoding.UTF8.GetBytes("<Patients><Patient PatientRecordOffset=\"40\"/></Patients>");
+            var root = new RootxSection { MagicNumber = 48057234596338056L };
+            long patientOffset, userOffset, dirOffset;
+            using (var writer = new BlobWriter(file))
+            {
+                patientOffset = writer.WriteBlob(Nha_utils.RawSerialize(root), 513, false, password);
+                root.UserOffset = writer.WriteBlob(patient, 0, true, password);
+                root.PatientDirectoryOffset = writer.WriteBlob(user, 0, true, password);
+                writer.WriteBlob(dir, 0, true, password);
+            }
+            Assert.Equal(40, patientOffset);
+
+            var reader = new BlobReader(file);
+            try
+            {
+                var readRoot = (RootxSection)Nha_utils.RawDeserialize(reader.ReadBlob(0, password), typeof(RootxSection));
+                Assert.Equal(48057234596338056L, readRoot.MagicNumber);
+                Assert.Equal(patient, reader.ReadBlob(patientOffset, password));
+                Assert.Equal(user, reader.ReadBlob(root.UserOffset, password));
+                Assert.Equal(dir, reader.ReadBlob(root.PatientDirectoryOffset, password));
+            }
+            finally { reader.Dispose(); }
+        }
+
+        // An .enhax opened with the wrong password fails (Click_Import then reports InvalidPassword).
+        [Fact]
+        public void WrongPasswordFails()
+        {
+            using (var writer = new BlobWriter(file))
+                writer.WriteBlob(Encoding.UTF8.GetBytes("<Patients/>"), 0, true, "Secret-1");
+            var reader = new BlobReader(file);
+            try { Assert.NotNull(Record.Exception(() => reader.ReadBlob(0, "Other-2"))); }
+            finally { reader.Dispose(); }
+        }
+    }
+
+    public class NoahMobileAppTests
+    {
+        // The level of each app row is what PutMobileAppPermissions gets its permissions from (NoahMobile.GetAppPermissions).
+        [Fact]
+        public void AccessLevelFollowsTheCheckedColumnAndIsReported()
+        {
+            var app = new NoahMobileApp();
+            var changed = new List<string>();
+            app.PropertyChanged += (s, e) => changed.Add(e.PropertyName);
+            Assert.Equal(AppAccessLevel.None, app.MapAppAccessLevel());
+
+            app.LimitedAccessLevelEnabled = true;
+            Assert.Equal(AppAccessLevel.Limited, app.MapAppAccessLevel());
+            app.FullAccessLevelEnabled = true;
+            Assert.Equal(AppAccessLevel.Full, app.MapAppAccessLevel());
+            app.NoneAccessLevelEnabled = false;
+
+            foreach (var name in changed)
+                Assert.NotNull(typeof(NoahMobileApp).GetProperty(name));
+            Assert.Equal(3, changed.Count);
+        }
+    }
+
+    public class TranslatorTests
+    {
+        // Texts come as IDS_<key>_<language>, then English, then the key itself.
+        [Fact]
+        public void TextsFallBackToEnglishThenToTheKey()
+        {
+            Translator.sUILanguage = "fr";
+            Assert.Equal("Session 01/02/2020", string.Format(System.Globalization.CultureInfo.InvariantCulture, Translator.GetString("Session"), new DateTime(2020, 1, 2)));
+            Assert.Equal("NhaxExported", Translator.GetString("NhaxExported"));
+            Translator.sUILanguage = "de";
+            Assert.StartsWith("Sitzung", Translator.GetString("Session"));
+        }
+    }
+}
