@@ -153,7 +153,7 @@ namespace SignoAPI
                 if (mStPadLib.SignatureConfirm() < 100)
                     throw new SignatureTooShortException("Die Unterschrift war zu kurz, bitte Unterschreiben Sie erneut");
 
-                long state = mStPadLib.SignatureState;
+                bool state = mStPadLib.SignatureState;
 
                 DialogResult = DialogResult.OK;
 
@@ -204,7 +204,7 @@ namespace SignoAPI
 
             int no = mStPadLib.DeviceGetCount();
 
-            DeviceCapabilities devCaps = mStPadLib.DeviceGetCapabilities(devIndex);
+            PadCapabilities devCaps = mStPadLib.DeviceGetCapabilities(devIndex);
             //no HID for standard resolution devices/backlight is always maximum
             if (devCaps.HasBacklight)
             {
