@@ -73,18 +73,18 @@ namespace Himsa.Noah.BusinessAPI
         public int LanguageID { get; set; }
         private bool ModulesMaySetPatient = true;
 
-        /// <summary>Connects the business system: the host learns from its callback the user and the patient it works with.</summary>
+        /// <summary>Connects the app: the host logs in the user its callback names and learns the patient it works with.</summary>
         public void Initialize(string host, int? defaultBackupPeriod, IBSCallBack callBack, NoahAppType appType)
         {
             int userId = 0, patientId = 0;
+            bool loggedIn = callBack != null && callBack.Login(out userId);
             if (callBack != null)
-            {
-                callBack.Login(out userId);
                 callBack.SetPatientIDByInfo(new int[0], out patientId);
-            }
             lock (Host.Lock)
             {
                 Host.UserId = userId;
+                if (loggedIn)
+                    Host.CurrentUser = new User { UserID = userId };
                 if (Host.PatientRecord == null || Host.PatientRecord.Id != patientId)
                     Host.PatientRecord = new Patient { Id = patientId, Number = patientId };
             }
