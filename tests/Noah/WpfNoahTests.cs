@@ -3,6 +3,9 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.IO;
 using System.Text;
+using System.Xml;
+using System.Xml.Schema;
+using lorvoRa.welritra;
 using lorvoRa.welritra.Noah;
 using NhaxViewer;
 using WpfNoah;
@@ -61,6 +64,34 @@ namespace Tests.Noah
         }
     }
 
+    public class NhaxSchemaTests
+    {
+        // ExportNhax and Click_Import validate each patient record against the embedded WpfNoah.Nhax.NhaxFormat.xsd.
+        [Fact]
+        public void EmbeddedSchemaAcceptsARecordAsExportedAndRejectsABrokenOne()
+        {
+            var schemas = new XmlSchemaSet();
+            using (var xsd = typeof(Translator).Assembly.GetManifestResourceStream("WpfNoah.Nhax.NhaxFormat.xsd"))
+                schemas.Add(null, XmlReader.Create(xsd));
+            var errors = new List<string>();
+            Action<string> validate = xml =>
+            {
+                var doc = new XmlDocument();
+                doc.LoadXml(xml);
+                doc.Schemas.Add(schemas);
+                doc.Validate((s, e) => errors.Add(e.Message));
+            };
+            validate("<Patient ActivePatient=\"1\" PatientNo=\"652\" CreateDate=\"2024-03-01T00:00:00\" FirstName=\"\" Gender=\"0\" PatientRecordOffset=\"0\">" +
+                     "<Sessions><Session CreateDate=\"2024-03-01\"><Action UniqueId=\"7\" UserInitials=\"\" ModuleId=\"0\" CreateDate=\"2024-03-01T09:00:00Z\" " +
+                     "LastModifiedDate=\"2024-03-01T09:00:00Z\" DevTypeCode=\"0\" Description=\"Audiogram\" DataTypeCode=\"1\" DataFmtCodeStd=\"500\" DataFmtCodePriv=\"0\" " +
+                     "Hidden=\"false\" Removed=\"false\" ActionGroup=\"2024-03-01T09:00:00Z\" IsArchived=\"false\" ActionGUID=\"" + Guid.NewGuid() + "\">" +
+                     "<PublicData>AQID</PublicData><PrivateData /></Action></Session></Sessions></Patient>");
+            Assert.Empty(errors);
+            validate("<Patient><Sessions><Session CreateDate=\"2024-03-01\"><Action UniqueId=\"x\"><PublicData/><PrivateData/></Action></Session></Sessions></Patient>");
+            Assert.NotEmpty(errors);
+        }
+    }
+
     public class NoahMobileAppTests
     {
         // The level of each app row is what PutMobileAppPermissions gets its permissions from (NoahMobile.GetAppPermissions).
@@ -81,6 +112,25 @@ namespace Tests.Noah
             foreach (var name in changed)
                 Assert.NotNull(typeof(NoahMobileApp).GetProperty(name));
             Assert.Equal(3, changed.Count);
+        }
+    }
+
+    public class ValidationRuleTests
+    {
+        // What the dialogs' validation rules decide with (the rule classes themselves are WPF types):
+        // NHAX password (NhaxPasswordValidateRule), ownership key (OwnerShipKeyValidateRule), alias (AliasValidateRule).
+        [Fact]
+        public void PasswordOwnershipKeyAndAliasRules()
+        {
+            Assert.True(Helper.ValidateWeakPassword("Nhax1"));
+            Assert.False(Helper.ValidateWeakPassword("nhax1"));
+            Assert.False(Helper.ValidateWeakPassword("Nhaxx"));
+            Assert.False(Helper.ValidateWeakPassword("Nh1"));
+            Assert.True(Helper.IsGuid(Guid.NewGuid().ToString()));
+            Assert.False(Helper.IsGuid("1234-5678"));
+            Assert.False(Helper.TextContainsSpecialCharacter("Shop-Berlin1", 4, 15));
+            Assert.True(Helper.TextContainsSpecialCharacter("Shop Berlin", 4, 15));
+            Assert.True(Helper.TextContainsSpecialCharacter("abc", 4, 15));
         }
     }
 
