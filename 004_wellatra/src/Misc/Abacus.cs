@@ -264,7 +264,7 @@ namespace lorvoRa.wellatra
       if (!File.Exists(DiaPath))
       {
         string sArchivPath = Registry.GetValue(@"HKEY_CURRENT_USER\Software\GARSAVIK\Config\", "GlobDataPath", null) as string;
-        sArchivPath = @"Archiv\Abacus\";
+        sArchivPath += @"Archiv\Abacus\";
         try
         {
           Directory.CreateDirectory(sArchivPath);
@@ -646,7 +646,7 @@ namespace lorvoRa.wellatra
       if (!File.Exists(DiaPath))
       {
         string sArchivPath = Registry.GetValue(@"HKEY_CURRENT_USER\Software\GARSAVIK\Config\", "GlobDataPath", null) as string;
-        sArchivPath = @"Archiv\Abacus\";
+        sArchivPath += @"Archiv\Abacus\";
         try
         {
           Directory.CreateDirectory(sArchivPath);

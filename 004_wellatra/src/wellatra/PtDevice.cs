@@ -386,14 +386,14 @@ namespace wellatra
                 return 0;                // This is empty
             if (5 >= ByteArray.Length)
                 return 0;                // smaller than the minimum ZVT size, exit with error
-            if (WithSTX == true && (ByteArray[0] != (byte)ISO.DLE && ByteArray[1] != (byte)ISO.STX))
+            if (WithSTX == true && (ByteArray[0] != (byte)ISO.DLE || ByteArray[1] != (byte)ISO.STX))
                 return 0;
 
             int Offset = 0;
             if (WithSTX)
                 Offset = 2;
 
-            if (ByteArray[Offset] != 0x04 && ByteArray[(int)1 + Offset] != 0x0F)
+            if (ByteArray[Offset] != 0x04 || ByteArray[(int)1 + Offset] != 0x0F)
                 return 0;
 
             // end of packet:
@@ -404,10 +404,10 @@ namespace wellatra
 
             if (Length <= (int)2) // Without DLE
                 return 0;
-            if (ByteArray[Data] != 0x27 && ByteArray[Data + 1] != 0x00)
+            if (ByteArray[Data] != 0x27 || ByteArray[Data + 1] != 0x00)
                 return 0;
             int i = Data + 2;
-            while (i < Length)
+            while (i < Data + Length)
             {
                 switch (ByteArray[i])
                 {

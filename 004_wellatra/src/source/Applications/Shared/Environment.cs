@@ -6,6 +6,7 @@ namespace lorvoRa.wellatra
     using System.Linq;
     using System.Text;
     using Translator = global::wellatra.Translator;
+    using Store = lorvoRa.bradelor.Store;
 
   public class Environment
   {
@@ -232,7 +233,7 @@ namespace lorvoRa.wellatra
       // 461814 Version 4.7.2
 
       int defaultval = new int();
-      int release = (int)Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\Software\\Microsoft\\NET Framework Setup\\NDP\\v4\\Full", "Release", defaultval);
+      int release = (int)(Microsoft.Win32.Registry.GetValue("HKEY_LOCAL_MACHINE\\Software\\Microsoft\\NET Framework Setup\\NDP\\v4\\Full", "Release", defaultval) ?? defaultval);
       if (release < 393295) return Translator.GetString("Framework") + " " + Translator.GetString("SmallerThan") + " 4.6";
       if (release == 393295) return Translator.GetString("Framework") + " 4.6";
       if (release == 393297) return Translator.GetString("Framework") + " 4.6";
