@@ -351,14 +351,15 @@ namespace lorvoRa.wellatra.Finance
                 EposCfg.CheckArchive(Environment.GetGlobalDataDirectory() + "eposdtrl.xml");
             }
 
-            return WriteLengthToIni(Length, create: true);
+            return WriteLengthToIni(Length, true);
         }
 
         private static void WriteIniAndConvertToXml(string[] Accounts)
         {
             File.Delete(Environment.GetGlobalDataDirectory() + "eposqtrl.xml");
-            File.Copy(Environment.GetGlobalDataDirectory() + @"wkKonten.ini", Environment.GetGlobalDataDirectory() + "wkKonten.old", true);
-            File.WriteAllLines(Environment.GetGlobalDataDirectory() + @"wkKonten.ini", Accounts, Encoding.GetEncoding(1252));
+            if (File.Exists(Environment.GetGlobalDataDirectory() + @"wkkonten.ini"))
+                File.Copy(Environment.GetGlobalDataDirectory() + @"wkkonten.ini", Environment.GetGlobalDataDirectory() + "wkKonten.old", true);
+            File.WriteAllLines(Environment.GetGlobalDataDirectory() + @"wkkonten.ini", Accounts, Encoding.GetEncoding(1252));
 
             ConvertToXml();
         }

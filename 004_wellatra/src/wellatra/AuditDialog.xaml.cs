@@ -459,14 +459,14 @@ namespace lorvoRa.wellatra
 			Environment.Mailslot.Debug("Entering AuditDialog 8");
 			if (Environment.Country.Germany == Environment.GetCountryCode())
 			{
-				MyAccounts = new ChartOfAccounts(null);
+				MyAccounts = new ChartOfAccounts((Saft.LoadAuditAccounts)null);
 			}
 			if (Environment.Country.Germany != Environment.GetCountryCode())
 			{
 				MyAccounts = new ChartOfAccounts(Saft.ReadAuditAccounts);
 			}
 			Environment.Mailslot.Debug("Entering AuditDialog 9");
-			CbCashDesks.ItemsSource = EPoSConfig.GetCashDesks(ReactOnUnselect: false);
+			CbCashDesks.ItemsSource = EPoSConfig.GetCashDesks(false);
 			CbCashDesks.SelectedItem = EPoSConfig.GetCurrentStoreName();
 			CbSelectedStoreIndex = CbCashDesks.SelectedIndex;
 			if (!EPoSConfig.CashDeskExists())
@@ -602,7 +602,7 @@ namespace lorvoRa.wellatra
 			};
 			Dispatcher.BeginInvoke(d);
 			EPoSConfig = EposCfg.ConvertAndLoadFromXml();
-			CbCashDesks.ItemsSource = EPoSConfig.GetCashDesks(ReactOnUnselect: false);
+			CbCashDesks.ItemsSource = EPoSConfig.GetCashDesks(false);
 			CbCashDesks.SelectedIndex = -1;
 		}
 

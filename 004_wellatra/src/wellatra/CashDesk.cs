@@ -1,16 +1,12 @@
 using System.Text;
 using wellatra.Properties;
-using iprokv0;
-using static wellatra.Log;
 using welritra;
 using System.Data;
 using System.Data.SqlClient;
 using lorvoRa.wellatra.Finance;
 using System.Windows.Controls;
-using TECIT.TBarCode;
 using System.Windows;
 using System.Printing;
-using iprokv0.Commons;
 
 namespace lorvoRa.wellatra.Finance
 {

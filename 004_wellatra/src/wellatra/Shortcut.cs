@@ -2022,6 +2022,16 @@ namespace lorvoRa.wellatra.Finance
             Map = 5,
         }
 
+        public enum ETaxOption : int
+        {
+            Purchase = 1,
+            PurchaseMitSt = 2,
+            PurchaseOhneSt = 3,
+            PurchaseUSt = 4,
+            PurchaseMitStUSt = 5,
+            PurchaseOhneStUSt = 6,
+        }
+
         public enum Interface : int
         {
             Undefined = 0,

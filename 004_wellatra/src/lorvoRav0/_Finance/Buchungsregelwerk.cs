@@ -1,6 +1,6 @@
 using System;
 using c = lorvoRa.bradelor.Finance;
-using lorvoRa.wellatra.Settings;
+using iprokv0 = lorvoRa.bradelor;
 
 namespace lorvoRa.wellatra.Finance
 {

@@ -4,7 +4,6 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using System.Xml.Linq;
 using System.Windows;
-using iprokv0;
 using System.Windows.Interop;
 using System.Windows.Media;
 using lorvoRa.wellatra.Finance;

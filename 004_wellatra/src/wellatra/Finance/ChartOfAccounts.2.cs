@@ -3,7 +3,6 @@ using System.Xml.XPath;
 using System.Xml.Linq;
 using System.Collections.Generic;
 using System.Linq;
-using static lorvoRa.welritra.Func.Terms;
 
 namespace lorvoRa.wellatra.Finance
 {

@@ -1,9 +1,7 @@
 using System;
 using System.Xml;
-using iprokv0;
 using System.IO;
 using System.Xml.Serialization;
-using lorvoRa.wellatra.Administration;
 using System.Xml.XPath;
 
 namespace lorvoRa.wellatra.Finance

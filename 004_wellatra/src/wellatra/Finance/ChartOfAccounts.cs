@@ -7,8 +7,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.IO;
 using System.Windows;
-using iprokv0;
-using lorvoRa.Properties;
 
 namespace lorvoRa.wellatra.Finance
 {
@@ -118,7 +116,7 @@ namespace lorvoRa.wellatra.Finance
 
             if (!File.Exists(LocalDtrl))
             {
-                this.ConvertToXml();
+                ConvertToXml();
                 this.Read();
                 return;
             }
@@ -129,7 +127,7 @@ namespace lorvoRa.wellatra.Finance
                     File.Copy(LocalDtrl, BackupEposQtrl, true);
                 }
 
-                this.ConvertToXml();
+                ConvertToXml();
                 this.Read();
 
                 if (File.Exists(BackupEposQtrl))
@@ -153,7 +151,7 @@ namespace lorvoRa.wellatra.Finance
                     File.Copy(LocalDtrl, BackupEposQtrl, true);
                 }
 
-                this.ConvertToXml();
+                ConvertToXml();
                 this.Read();
 
                 if (!File.Exists(BackupEposQtrl))
@@ -671,7 +669,7 @@ namespace lorvoRa.wellatra.Finance
                     }
                     else
                     {
-                        lorvoRa.wellatra.Transaction Transaction = new lorvoRa.wellatra.Transaction();
+                        lorvoRa.wellatra.Finance.Transaction Transaction = new lorvoRa.wellatra.Finance.Transaction();
                         Transaction.StructuralLoadByTransactionNo(StartId, StoreId);
                         xWriter.WriteElementString("Certificate", Transaction.GetSerialNumber());
 

@@ -209,7 +209,7 @@ namespace lorvoRa.wellatra.Finance
             this.PostingId = (UInt64)this._Transaction.GetId();
             this.CashDeskId = this._Transaction.GetCashDeskId();
             this.StoreId = this._Transaction.GetStoreId();
-            if (0 <= AccountingPeriod)
+            if (0 < AccountingPeriod)
             {
                 return this.LoadDoubleEntries(AccountingPeriod);
             }
@@ -225,7 +225,7 @@ namespace lorvoRa.wellatra.Finance
             this.PostingId = (UInt64)this._Transaction.GetId();
             this.CashDeskId = this._Transaction.GetCashDeskId();
             this.StoreId = this._Transaction.GetStoreId();
-            if (0 <= AccountingPeriod)
+            if (0 < AccountingPeriod)
             {
                 return this.LoadDoubleEntries(AccountingPeriod);
             }

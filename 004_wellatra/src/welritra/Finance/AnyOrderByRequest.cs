@@ -1,4 +1,3 @@
-using wellatra.Finance;
 using System;
 using System.IO;
 using wellatra;

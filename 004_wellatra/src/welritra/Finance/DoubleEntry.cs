@@ -1,4 +1,3 @@
-using iprokv0.Finance;
 using System;
 using System.Text;
 

@@ -4,6 +4,7 @@ using System.IO;
 using System.Xml;
 using System.Xml.XPath;
 using System.Linq;
+using iprokv0 = lorvoRa.bradelor;
 
 namespace lorvoRa.wellatra.Finance
 {

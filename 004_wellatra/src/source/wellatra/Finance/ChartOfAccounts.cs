@@ -9,6 +9,7 @@ using System.Security.AccessControl;
 using System.Security.Principal;
 using System.Globalization;
 using lorvoRa.bradelor.Finance;
+using Store = lorvoRa.bradelor.Store;
 
 
 namespace lorvoRa.wellatra.Finance{
@@ -415,13 +416,13 @@ namespace lorvoRa.wellatra.Finance{
 				if(Environment.Country.Austria == Environment.GetCountryCode())
 				{
 					// Create chart of Account file
-					CreateStandardAccounts(ChartOfAccounts.Standard.SKR07, StandardsUmsatzsteuer.Compose);
+					CreateStandardAccounts(ChartOfAccounts.Standard.SKR07);
 				}
 
 				if(Environment.Country.Austria != Environment.GetCountryCode())
 				{
 					// Create chart of Account file
-					CreateStandardAccounts(ChartOfAccounts.Standard.SKR03, StandardsUmsatzsteuer.Compose);
+					CreateStandardAccounts(ChartOfAccounts.Standard.SKR03);
 				}
 
 				EposdtrlIniFile = File.ReadAllLines(Env.GetGlobalDataDirectory() + "wkkonten.ini", Encoding.GetEncoding(1252));

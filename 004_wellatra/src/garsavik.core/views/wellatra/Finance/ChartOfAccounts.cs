@@ -1,16 +1,7 @@
 using System;
 using System.IO;
-using TECIT.TBarCode;
 using System.Windows;
 using System.Windows.Controls;
-using lorvoRa.bradelor.Base;
-using lorvoRa.bradelor.File;
-using static lorvoRa.bradelor.Base.Common;
-using static lorvoRa.bradelor.ErrorHandling;
-using static lorvoRa.bradelor.File.TableFile;
-using static lorvoRa.bradelor.MethodBoxATP.Export;
-using static lorvoRa.bradelor.System.Designate;
-using static lorvoRa.wellatra.Master.Patient;
 using lorvoRa.wellatra.Finance;
 
 namespace lorvoRa.wellatra.Finance

@@ -1,6 +1,4 @@
 using System;
-using winLib.Finance;
-using lorvoRa.wellatra.XCell;
 
 namespace lorvoRa.wellatra.Finance
 {

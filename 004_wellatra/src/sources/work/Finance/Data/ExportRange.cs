@@ -1,5 +1,4 @@
 using System;
-using winLib.Finance;
 
 namespace lorvoRa.wellatra.Finance
 {
@@ -78,7 +77,7 @@ namespace lorvoRa.wellatra.Finance
             if (InQuestionStart < StatusMax && InQuestionStart > StatusMin && InQuestionEnd > StatusMax) { return PeriodRelation.StartInside; }
             if (InQuestionStart == StatusMin && InQuestionEnd < StatusMax) { return PeriodRelation.InsideStartTouching; }
             if (InQuestionStart == StatusMin && InQuestionEnd > StatusMax) { return PeriodRelation.EnclosingStartTouching; }
-            if (InQuestionStart > StatusMin && InQuestionEnd < StatusMax) { return PeriodRelation.Enclosing; }
+            if (InQuestionStart < StatusMin && InQuestionEnd > StatusMax) { return PeriodRelation.Enclosing; }
             if (InQuestionStart < StatusMin && InQuestionEnd == StatusMax) { return PeriodRelation.EnclosingEndTouching; }
             if (InQuestionStart == StatusMin && InQuestionEnd == StatusMax) { return PeriodRelation.ExactMatch; }
             if (InQuestionStart > StatusMin && InQuestionEnd < StatusMax) { return PeriodRelation.Inside; }
