@@ -1,18 +1,24 @@
-// Stand-in for ASignP11, the A-Trust PKCS#11 signature-card access (smart card reader and card driver) that the
-// RKSV signing uses. No card reader can be had here: it always answers "no driver / no card".
+// Stand-in for ASignP11, the A-Trust signature card for the Austrian RKSV (smart card behind the PKCS#11 driver
+// asignp11.dll). No card reader or card is here: the driver check fails, no certificate is found and nothing is signed.
 public static class ASignP11
 {
-    public static bool CheckMiniDriverVersion() { return false; }
+    /// <summary>Result of Sign when there is no card</summary>
+    public const int NoCard = -1;
 
-    public static bool CheckCertificate(out string CertificateId)
+    /// <summary>Whether the card's mini driver is installed in a usable version</summary>
+    public static bool CheckMiniDriverVersion() => false;
+
+    /// <summary>Whether a signature certificate is on the card, and its serial number</summary>
+    public static bool CheckCertificate(out string SerialNo)
     {
-        CertificateId = string.Empty;
+        SerialNo = string.Empty;
         return false;
     }
 
-    public static bool Sign(byte[] Data, out byte[] Signature)
+    /// <summary>Signs the data with the card's key; 0 on success</summary>
+    public static int Sign(byte[] Data, out byte[] Signature)
     {
         Signature = null;
-        return false;
+        return NoCard;
     }
 }
