@@ -129,7 +129,7 @@ namespace lorvoRa.bradelor
                         {
                             XmlElement printer = document.CreateElement("Printer");
                             XmlElement printerName = document.CreateElement("Name");
-                            printerWidth = document.CreateElement("Width");
+                            printerWidth = printerWidth ?? document.CreateElement("Width");
                             printerName.AppendChild(document.CreateTextNode(line.Substring(10)));
                             XmlElement fontFamily = document.CreateElement("FontFamily");
                             fontFamily.AppendChild(document.CreateTextNode("Courier New"));
@@ -176,8 +176,9 @@ namespace lorvoRa.bradelor
                             ipPort.AppendChild(document.CreateTextNode(string.IsNullOrEmpty(value) ? "0000" : value));
                             paymentTerminal.AppendChild(ipPort);
                         }
-                        if (line.StartsWith("ecPrinterWidth=", true, CultureInfo.CurrentCulture) && printerWidth != null)
+                        if (line.StartsWith("ecPrinterWidth=", true, CultureInfo.CurrentCulture))
                         {
+                            printerWidth = printerWidth ?? document.CreateElement("Width");
                             string value = line.Substring(15);
                             printerWidth.AppendChild(document.CreateTextNode(string.IsNullOrEmpty(value) ? "40" : value));
                         }

@@ -13,7 +13,7 @@ namespace Tests.Bradelor
 	{
 		const string FrontDesk = "[Zuordnung]\r\nFiliale=1\r\nArbeitsplatz=2\r\nName=Kasse vorne\r\n[Bondrucker]\r\nName=TM-T88\r\n";
 		const string BackDesk = "[Zuordnung]\r\nFiliale=1\r\nArbeitsplatz=3\r\nName=Kasse hinten\r\n[EC-Terminal]\r\nType=EFT\r\nComPort=3\r\necIP=\r\necPort=\r\n" +
-			"ecPrinter=EC-Drucker\r\necPrinterWidth=32\r\necID=\r\n[Sonstiges]\r\nType=ATM\r\nName=Lager\r\n";
+			"ecPrinterWidth=32\r\necPrinter=EC-Drucker\r\necID=\r\n[Sonstiges]\r\nType=ATM\r\nName=Lager\r\n";
 
 		static string Md5(string file) => Convert.ToBase64String(MD5.Create().ComputeHash(File.ReadAllBytes(file)));
 
@@ -48,7 +48,7 @@ namespace Tests.Bradelor
 				Assert.Equal("0.0.0.0", terminal.Element("IPConnectionString").Value);
 				Assert.Equal("0000", terminal.Element("IPConnectionPort").Value);
 				Assert.Equal("EC-Drucker", terminal.Element("Printer").Element("Name").Value);
-				Assert.Equal("32", terminal.Element("Printer").Element("Width").Value);
+				Assert.Equal("32", terminal.Element("Printer").Element("Width").Value); // given before the printer
 				Assert.Equal("0", terminal.Element("Id").Value);
 			}
 		}
