@@ -4,6 +4,7 @@ using System.Runtime.Serialization.Formatters.Binary;
 using System.Security.Cryptography;
 using System.Text;
 using System.Windows.Controls;
+using iprokv0 = lorvoRa.bradelor;
 
 
 namespace lorvoRa.wellatra
@@ -336,13 +337,13 @@ namespace lorvoRa.wellatra
 		public void WriteXML_OnlineASignTSE(string adminPin, string startdate, string enddate, string serialnumber, string id_BSI, string pubkey, string certifikat, string algorithm, string tseID, string connParam, string proxy, string username, string api_key, string vtss)
 		{
 			bool aktiv = true;
-			tse_api.WriteXML_OnlineASignTSE(adminPin, startdate, enddate, serialnumber, certificationID, pubkey, certifikat, algorithm, aktiv, tseID, connParam, proxy, username, api_key, vtss, "TSE-Cloud");
+			tse_api.WriteXML_OnlineASignTSE(adminPin, startdate, enddate, serialnumber, id_BSI, pubkey, certifikat, algorithm, aktiv, tseID, connParam, proxy, username, api_key, vtss, "TSE-Cloud");
 		}
 
 		public void WriteXML_OnlineCryptovisionTSE(string adminPin, string startdate, string enddate, string serialnumber, string id_BSI, string pubkey, string certifikat, string algorithm, string tseID, string connParam, string proxy, string username, string api_key, string vtss)
 		{
 			bool aktiv = true;
-			tse_api.WriteXML_OnlineASignTSE(adminPin, startdate, enddate, serialnumber, certificationID, pubkey, certifikat, algorithm, aktiv, tseID, connParam, proxy, username, api_key, vtss, "Cryptovision");
+			tse_api.WriteXML_OnlineASignTSE(adminPin, startdate, enddate, serialnumber, id_BSI, pubkey, certifikat, algorithm, aktiv, tseID, connParam, proxy, username, api_key, vtss, "Cryptovision");
 		}
 
 		public void WriteXML_Aktiv(string serial, bool aktiv)

@@ -7,6 +7,7 @@ using System.ComponentModel;
 using System.Threading;                                    // SynchronizationContext
 
 using lorvoRa.welritra;                                     // TSE/iprokv0
+using iprokv0 = lorvoRa.bradelor;
 using System.Linq;
 using System.Collections.Generic;
 #pragma warning disable 168                               // variable declared but not used
@@ -44,7 +45,7 @@ namespace lorvoRa.wellatra
       {
          this.Language = System.Windows.Markup.XmlLanguage.GetLanguage(global::wellatra.Translator.rUICulture);
 
-         StoreId = welritra.Environment.GetDefaultStore();
+         StoreId = Environment.GetDefaultStore();
 
 
          InitializeComponent();
@@ -97,7 +98,7 @@ namespace lorvoRa.wellatra
             Kasse.IsChecked = true;
          }
 
-         if (welritra.Environment.IsSqlInstalled() == false)
+         if (Environment.IsSqlInstalled() == false)
          {
             Server.IsEnabled = false;
          }
@@ -106,7 +107,7 @@ namespace lorvoRa.wellatra
             Server.IsEnabled = true;
          }
 
-         if (welritra.Environment.IsModuleTrue(welritra.Environment.Module.RandD) == true)
+         if (Environment.IsModuleTrue(Environment.Module.RandD) == true)
          {
             Server.IsEnabled = true;
          }
@@ -121,13 +122,13 @@ namespace lorvoRa.wellatra
          tPin.Visibility = Visibility.Hidden;
          LablePin.Visibility = Visibility.Hidden;
 
-         if (lorvoRa.welritra.Environment.IsModuleTrue(lorvoRa.welritra.Environment.Module.RandD) == true)
+         if (Environment.IsModuleTrue(Environment.Module.RandD) == true)
          {
             EntwicklButton.Visibility = Visibility.Visible;
 
             LablePin.Visibility = Visibility.Visible;
             tPin.Visibility = Visibility.Visible;
-            tPin.Text = "00" + lorvoRa.welritra.Environment.GetSoftwareId();
+            tPin.Text = "00" + Environment.GetSoftwareId();
             EntwicklButton.IsEnabled = true;
             StickLifeCyleButton.Visibility = Visibility.Visible;
             StickLifeCyleButton.IsEnabled = true;
@@ -147,7 +148,7 @@ namespace lorvoRa.wellatra
 
          Items.Add("TSE Stick CV");
 
-         if (welritra.Environment.IsModuleTrue(welritra.Environment.Module.TseCloud) == true)
+         if (Environment.IsModuleTrue(Environment.Module.TseCloud) == true)
          {
             Items.Add("TSE Cloud");
          }
@@ -213,7 +214,7 @@ namespace lorvoRa.wellatra
 
       private int TSST_TSECloud(int type)
       {
-         welritra.Environment.Mailslot.Information("TSST_TSECloud");
+         Environment.Mailslot.Information("TSST_TSECloud");
          int ret = -1;
 
          ret = 0;
@@ -274,7 +275,7 @@ namespace lorvoRa.wellatra
 
       private void Click_OK(object Sender, RoutedEventArgs e)
       {
-         welritra.Environment.Mailslot.Information("Click_OK");
+         Environment.Mailslot.Information("Click_OK");
          bool koaValue = false;
 
          ExitButton.IsEnabled = true;
@@ -318,10 +319,10 @@ namespace lorvoRa.wellatra
 
       private void Click_Help(object Sender, RoutedEventArgs e)
       {
-         welritra.Environment.Mailslot.Information("Click_Help");
+         Environment.Mailslot.Information("Click_Help");
 
-         string path = welritra.Environment.GetGlobalDataDirectory() + "HDB\\\\" + "iprohelp.chm";
-         welritra.Environment.Mailslot.Information("Click_Help Path: " + path);
+         string path = Environment.GetGlobalDataDirectory() + "HDB\\\\" + "iprohelp.chm";
+         Environment.Mailslot.Information("Click_Help Path: " + path);
          System.Windows.Forms.Help.ShowHelp(null, path, "Coka_Sicherheitseinrichtung.html");
 
 
@@ -361,7 +362,7 @@ namespace lorvoRa.wellatra
          string state = null;
 
 
-         LockDlg LockDlg = new LockDlg(this, welritra.Password.GetExportLock(), 1);
+         LockDlg LockDlg = new LockDlg(this, iprokv0.Password.GetExportLock(), 1);
 
          if (LockDlg.ShowDialog() == true)
          {
@@ -376,7 +377,7 @@ namespace lorvoRa.wellatra
             {
                iprokv0.EventLog.Information("Kunde will TSE deaktiviert, Finale Dasi anlegen Abfrage");
 
-               if (tse_con.GetLifeCycleState(out state) != 0 && state.Equals("Active"))
+               if (tse_con.GetLifeCycleState(out state) != 0 || !state.Equals("Active"))
                {
                   ret = (int)System.Windows.MessageBox.Show("Die TSE ist nicht erreichbar, dadurch kann keine finale Datensicherung der TSE durchgeführt werden.\nWollen Sie trotzdem fotfahen?",
                  "TSE Status", MessageBoxButton.YesNo);
@@ -419,7 +420,7 @@ namespace lorvoRa.wellatra
 
       private void Check_DoWork(object Sender, DoWorkEventArgs e)
       {
-         welritra.Environment.Mailslot.Information("Check_DoWork");
+         Environment.Mailslot.Information("Check_DoWork");
          InfoBox.Text = "Stick";
       }
 
@@ -488,8 +489,8 @@ namespace lorvoRa.wellatra
             }
             else
             {
-               string adminPin = lorvoRa.welritra.Environment.GetSoftwareId();
-               string adminPuk = lorvoRa.welritra.Environment.GetSoftwareId() + "PUK!";
+               string adminPin = Environment.GetSoftwareId();
+               string adminPuk = Environment.GetSoftwareId() + "PUK!";
                string adminPinLeft;
                string adminPukLeft;
                string i_serial = "";
@@ -499,7 +500,7 @@ namespace lorvoRa.wellatra
 
                ret = tse_con.TSEInit();
 
-               welritra.Environment.Mailslot.Information("TSEInit " + ret);
+               Environment.Mailslot.Information("TSEInit " + ret);
 
                if (CbSigType.SelectedIndex >= 1)
                {
@@ -517,7 +518,7 @@ namespace lorvoRa.wellatra
                                        out i_serial,
                                        out retVal,
                                        type);
-                  welritra.Environment.Mailslot.Information("TSECardInit " + ret);
+                  Environment.Mailslot.Information("TSECardInit " + ret);
                   if (ret >= 0)
                   {
                      if (i_serial != null)
@@ -532,13 +533,13 @@ namespace lorvoRa.wellatra
 
                   if (ret == 0)
                   {
-                     welritra.Environment.Mailslot.Information("SetupData: " + "i_serial " + i_serial + " | " + (CbCertificate.SelectedItem as string)
+                     Environment.Mailslot.Information("SetupData: " + "i_serial " + i_serial + " | " + (CbCertificate.SelectedItem as string)
                           + " | " + "ret: " + ret);
                      if (retVal == true)
                      {
-                        welritra.Environment.Mailslot.Information("if ret | ReadXML_CheckSierial");
+                        Environment.Mailslot.Information("if ret | ReadXML_CheckSierial");
                         tb_publickey.Text = tse_con.GetPublicKey();
-                        tb_extdate.Text = String.Format("dd.MM.yyyy", "");
+                        tb_extdate.Text = adminPukLeft;
                         tb_serial.Text = i_serial;
                         Update = true;
                         Certificates = UpdateList(i_serial);
@@ -573,7 +574,7 @@ namespace lorvoRa.wellatra
                   {
                      retVal = false;
                      Update = true;
-                     welritra.Environment.Mailslot.Information("ReadXML_CheckSierial false");
+                     Environment.Mailslot.Information("ReadXML_CheckSierial false");
                      CbCertificate.SelectedItem = Certificates.Where(i => i == i_serial).Single();
                      System.Windows.MessageBox.Show("Zertifikat aktualisiert",
                      "TSE Info", MessageBoxButton.OK);
@@ -660,11 +661,11 @@ namespace lorvoRa.wellatra
 
       private void Sigtype_SelectionChanged(object sender, SelectionChangedEventArgs e)
       {
-         welritra.Environment.Mailslot.Information("Sigtype_SelectionChanged");
+         Environment.Mailslot.Information("Sigtype_SelectionChanged");
 
          if (CbSigType.SelectedIndex == 0)
          {
-            welritra.Environment.Mailslot.Information("Sigtype_SelectionChanged 0");
+            Environment.Mailslot.Information("Sigtype_SelectionChanged 0");
             tUserName1.Visibility = Visibility.Hidden;
             tUserPw1.Visibility = Visibility.Hidden;
             LablePW.Visibility = Visibility.Hidden;
@@ -675,7 +676,7 @@ namespace lorvoRa.wellatra
             Server.Visibility = Visibility.Visible;
             CB_Lizenz.Visibility = Visibility.Hidden;
 
-            if (lorvoRa.welritra.Environment.IsModuleTrue(lorvoRa.welritra.Environment.Module.RandD) == true)
+            if (Environment.IsModuleTrue(Environment.Module.RandD) == true)
             {
 
                EntwicklButton.Visibility = Visibility.Visible;
@@ -683,7 +684,7 @@ namespace lorvoRa.wellatra
 
                LablePin.Visibility = Visibility.Visible;
                tPin.Visibility = Visibility.Visible;
-               tPin.Text = "00" + lorvoRa.welritra.Environment.GetSoftwareId(); ;
+               tPin.Text = "00" + Environment.GetSoftwareId(); ;
                EntwicklButton.IsEnabled = true;
 
             }
@@ -695,7 +696,7 @@ namespace lorvoRa.wellatra
          }
          else if (CbSigType.SelectedIndex == 1)
          {
-            welritra.Environment.Mailslot.Information("Sigtype_SelectionChanged 1");
+            Environment.Mailslot.Information("Sigtype_SelectionChanged 1");
             LableUser.Content = "VTSSID";
             tUserName1.Text = "";
             tUserName1.Visibility = Visibility.Visible;
@@ -799,13 +800,13 @@ namespace lorvoRa.wellatra
 
             tse_con.NewUserPin("Admin", newPuk, newPin, out ret, out unblockResult);
 
-            welritra.Environment.Mailslot.Debug("EntwicklButton_Click | Ret: " + ret + " | unblockResult: " + unblockResult + " | newPin " + newPin);
+            Environment.Mailslot.Debug("EntwicklButton_Click | Ret: " + ret + " | unblockResult: " + unblockResult + " | newPin " + newPin);
 
             if (ret != 0 || unblockResult != 0)
             {
                System.Windows.MessageBox.Show("Admin PIN konnte nicht geändert werden.\n" + (TSEAsignDLL.UnblockResult)unblockResult,
                                                 "TSE Fehler", MessageBoxButton.OK);
-               welritra.Environment.Mailslot.Debug("Admin PIN konnte nicht geändert werden. Returncode: " + ret);
+               Environment.Mailslot.Debug("Admin PIN konnte nicht geändert werden. Returncode: " + ret);
             }
             else
             {
@@ -826,13 +827,13 @@ namespace lorvoRa.wellatra
          {
             System.Windows.MessageBox.Show("Stick Lifecycle State  0=unknown, 1=not initialized, 2=active, 3=deactivated, 4=disabled.\n State momentan:" + state,
                                              "TSE Info", MessageBoxButton.OK);
-            welritra.Environment.Mailslot.Debug("Stick Lifecycle State. Returncode: " + ret + " State: " + state);
+            Environment.Mailslot.Debug("Stick Lifecycle State. Returncode: " + ret + " State: " + state);
          }
          else
          {
             System.Windows.MessageBox.Show("Stick Lifecycle State Error: " + ret + "\nState: " + state,
                                              "TSE Error", MessageBoxButton.OK);
-            welritra.Environment.Mailslot.Debug("Stick Lifecycle State Error. Returncode: " + ret + " State: " + state);
+            Environment.Mailslot.Debug("Stick Lifecycle State Error. Returncode: " + ret + " State: " + state);
          }
 
 

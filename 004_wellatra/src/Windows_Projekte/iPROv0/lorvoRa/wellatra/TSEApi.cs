@@ -8,6 +8,7 @@ using System.Xml;
 using System.Xml.XPath;
 using System.Runtime.InteropServices;
 using System.Windows;
+using iprokv0 = lorvoRa.bradelor;
 
 
 namespace lorvoRa.wellatra
@@ -30,7 +31,7 @@ namespace lorvoRa.wellatra
 
         public Int32 ASignLoad()
         {
-            lorvoRa.Environment.Mailslot.Information("ASignLoad");
+            Environment.Mailslot.Information("ASignLoad");
             Int32 res = -1;
             string configName = "";
             string admin = "Admin";
@@ -44,24 +45,24 @@ namespace lorvoRa.wellatra
                 if (res != 0)
                 {
                     iprokv0.EventLog.Error("Fehler ASignLoad Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                    lorvoRa.Environment.Mailslot.Error("Fehler ASignLoad Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                    Environment.Mailslot.Error("Fehler ASignLoad Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                     return res;
                 }
 
                 iprokv0.EventLog.Information("ASignLoad OK: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
 
                 configName = lorvoRa.bradelor.Environment.GetGlobalDataDirectory() + @"asigntseonline.conf";
-                lorvoRa.bradelor.Environment.Mailslot.Information("ASignLoad set Config File " + configName);
+                Environment.Mailslot.Information("ASignLoad set Config File " + configName);
                 ConvertToBytes(configName); 
                 res = 0;
                 if (res != 0)
                 {
                     iprokv0.EventLog.Error("Fehler set Config File Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res + " | " + configName);
-                    lorvoRa.Environment.Mailslot.Error("Fehler set Config File  Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res + " | " + configName);
+                    Environment.Mailslot.Error("Fehler set Config File  Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res + " | " + configName);
                     return res;
                 }
                 iprokv0.EventLog.Information("ASignLoad set Config File OK | Pfad: " + configName); 
-                lorvoRa.bradelor.Environment.Mailslot.Information("ASignLoad set Config File OK | Pfad: " + configName);
+                Environment.Mailslot.Information("ASignLoad set Config File OK | Pfad: " + configName);
 
                 Int32 rc = iprokv0.TSE.asign.authenticateUser(admin, adminPin, ref authRes, ref nRetries); 
                 iprokv0.EventLog.Information("InitCard Benutzer Anmeldung [Admin]: " + rc.ToString() );
@@ -70,14 +71,14 @@ namespace lorvoRa.wellatra
                 if (rc != 0)
                 {
                     iprokv0.EventLog.Error("Fehler ASignLoad Initialisiere DescriptionSet Fehlercode: " + rc + " | " + (TSEAsignDLL.ErrorCodes)rc);
-                    lorvoRa.Environment.Mailslot.Error("Fehler ASignLoad initialize DescriptionSet Fehlercode: " + rc + " | " + (TSEAsignDLL.ErrorCodes)rc);
+                    Environment.Mailslot.Error("Fehler ASignLoad initialize DescriptionSet Fehlercode: " + rc + " | " + (TSEAsignDLL.ErrorCodes)rc);
                 }
                 else
                 {
                     iprokv0.EventLog.Information("ASignLoad Initialisiere DescriptionSet OK: " + rc);
                     rc = iprokv0.TSE.asign.logOut(admin);
                     iprokv0.EventLog.Information("ASignLoad Initialisiere Logout Admin: " + rc);
-                    lorvoRa.bradelor.Environment.Mailslot.Information("ASignLoad Initialisiere DescriptionSet OK: " + rc);
+                    Environment.Mailslot.Information("ASignLoad Initialisiere DescriptionSet OK: " + rc);
                 }
 
                 return res;
@@ -85,20 +86,20 @@ namespace lorvoRa.wellatra
             catch
             {
                 iprokv0.EventLog.Error("Fehler ASignLoad Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                lorvoRa.Environment.Mailslot.Error("Fehler ASignLoad Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                Environment.Mailslot.Error("Fehler ASignLoad Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                 return res; 
             }
         }
 
         public Int32 ASignUnload()
         {
-            lorvoRa.Environment.Mailslot.Information("ASignUnload");
+            Environment.Mailslot.Information("ASignUnload");
             return -1; 
         }
 
         public Int32 LOGInit()
         {
-            lorvoRa.Environment.Mailslot.Information("LOGInit");
+            Environment.Mailslot.Information("LOGInit");
             return 0; 
         }
 
@@ -106,7 +107,7 @@ namespace lorvoRa.wellatra
         {
 
 
-            lorvoRa.Environment.Mailslot.Information("InitCard");
+            Environment.Mailslot.Information("InitCard");
             init = false;
             Int32 res = -1;
             string publicKey = "";
@@ -133,10 +134,10 @@ namespace lorvoRa.wellatra
 
             try
             {
-                if (lorvoRa.bradelor.Environment.IsModuleTrue(lorvoRa.bradelor.Environment.Module.RandD))
+                if (Environment.IsModuleTrue(Environment.Module.RandD))
                 {
                     lorvoRa.bradelor.EventLog.Information("InitCard admin: " + admin + " adminPin: " + adminPin + " adminPuk: " + adminPuk + " timeadmin: " + timeadmin + " timeAdminPin: " + timeAdminPin + " timeAdminPuk: " + timeAdminPuk + " offline = 0 | cloud = 1: " + offline);
-                    lorvoRa.bradelor.Environment.Mailslot.Information("InitCard admin: " + admin + " adminPin: " + adminPin + " adminPuk: " + adminPuk + " timeadmin: " + timeadmin + " timeAdminPin: " + timeAdminPin + " timeAdminPuk: " + timeAdminPuk + " offline = 0 | cloud = 1: " + offline);
+                    Environment.Mailslot.Information("InitCard admin: " + admin + " adminPin: " + adminPin + " adminPuk: " + adminPuk + " timeadmin: " + timeadmin + " timeAdminPin: " + timeAdminPin + " timeAdminPuk: " + timeAdminPuk + " offline = 0 | cloud = 1: " + offline);
                 }
 
                 // PIN and PUK initialization
@@ -147,13 +148,13 @@ namespace lorvoRa.wellatra
                     if (res != 0)
                     {
                         iprokv0.EventLog.Error("Fehler PIN Status Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                        lorvoRa.Environment.Mailslot.Error("Fehler PIN Status Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                        Environment.Mailslot.Error("Fehler PIN Status Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                         return res;
                     }
                     if (pinState == 0)
                     {
                         iprokv0.EventLog.Information("PIN/PUK wurde schon initialisiert: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                        lorvoRa.Environment.Mailslot.Debug("PIN/PUK wurde schon initialisiert: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                        Environment.Mailslot.Debug("PIN/PUK wurde schon initialisiert: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                     }
                     else
                     {
@@ -169,7 +170,7 @@ namespace lorvoRa.wellatra
                     }
                 }
 
-                lorvoRa.bradelor.Environment.Mailslot.Information("at_getLifecycleState");
+                Environment.Mailslot.Information("at_getLifecycleState");
                 // lifecycle
                 if (offline == 0)
                 {
@@ -178,14 +179,14 @@ namespace lorvoRa.wellatra
                     if (res != 0)
                     {
                         iprokv0.EventLog.Error("Fehler getting lifecycle Status Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                        lorvoRa.Environment.Mailslot.Error("Fehler getting lifecycle Status Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                        Environment.Mailslot.Error("Fehler getting lifecycle Status Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                         return res;
                     }
                     iprokv0.EventLog.Information("InitCard lifecycle state OK: " + lcState);
                     if (lcState == TSEAsignDLL.LifecycleState.NOT_INITIALIZED)
                     {
                         iprokv0.EventLog.Information("Initialisiere Karte");
-                        lorvoRa.Environment.Mailslot.Information("InitCard Initialisiere Karte");
+                        Environment.Mailslot.Information("InitCard Initialisiere Karte");
                     }
                     else
                     {
@@ -194,18 +195,18 @@ namespace lorvoRa.wellatra
                 }
                 else
                 {
-                    lorvoRa.bradelor.Environment.Mailslot.Information("cfgSetHttpProxy: " + save_proxy);
+                    Environment.Mailslot.Information("cfgSetHttpProxy: " + save_proxy);
                     exURL = save_proxy;
                 }
 
                 // service login
                 if (offline == 0)
                 {
-                    if (lorvoRa.bradelor.Environment.IsModuleTrue(lorvoRa.bradelor.Environment.Module.RandD))
+                    if (Environment.IsModuleTrue(Environment.Module.RandD))
                     {
-                        lorvoRa.bradelor.Environment.Mailslot.Information("Benutzer Anmeldung 1: " + admin + " | " + adminPin);
+                        Environment.Mailslot.Information("Benutzer Anmeldung 1: " + admin + " | " + adminPin);
                     }
-                    lorvoRa.bradelor.Environment.Mailslot.Information("Benutzer Anmeldung 1: " + admin + " | " + adminPin.Length);
+                    Environment.Mailslot.Information("Benutzer Anmeldung 1: " + admin + " | " + adminPin.Length);
                     res = iprokv0.TSE.asign.authenticateUser(admin, adminPin, ref authRes, ref nRetries);
 
                     if (res != 0 || authRes != 0)
@@ -213,16 +214,16 @@ namespace lorvoRa.wellatra
                         if (authRes != 0)
                         {
                             iprokv0.EventLog.Error("Fehler Benutzer Anmeldung [Admin] authresult:" + (Int32)authRes + " | " + (TSEAsignDLL.AuthenticationResult)authRes);
-                            lorvoRa.Environment.Mailslot.Error("Fehler Benutzer Anmeldung [Admin] authresult: " + (Int32)authRes + " | " + (TSEAsignDLL.AuthenticationResult)authRes);
+                            Environment.Mailslot.Error("Fehler Benutzer Anmeldung [Admin] authresult: " + (Int32)authRes + " | " + (TSEAsignDLL.AuthenticationResult)authRes);
                         }
                         else
                         {
                             iprokv0.EventLog.Error("Fehler Benutzer Anmeldung [Admin] Fehlercode:" + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                            lorvoRa.Environment.Mailslot.Error("Fehler Benutzer Anmeldung [Admin] Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                            Environment.Mailslot.Error("Fehler Benutzer Anmeldung [Admin] Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                         }
                         return -1;
                     }
-                    lorvoRa.bradelor.Environment.Mailslot.Information("InitCard Benutzer Anmeldung [Admin] authresult: " + (TSEAsignDLL.AuthenticationResult)authRes + " | remaining: " + nRetries);
+                    Environment.Mailslot.Information("InitCard Benutzer Anmeldung [Admin] authresult: " + (TSEAsignDLL.AuthenticationResult)authRes + " | remaining: " + nRetries);
                     iprokv0.EventLog.Information("InitCard Benutzer Anmeldung [Admin] authresult: " + (TSEAsignDLL.AuthenticationResult)authRes + " | remaining: " + nRetries);
 
                     // offlinetse init desrition
@@ -230,7 +231,7 @@ namespace lorvoRa.wellatra
                     if (res != 0)
                     {
                         iprokv0.EventLog.Error("Fehler Initialisiere DescriptionSet Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                        lorvoRa.Environment.Mailslot.Error("Fehler initialize DescriptionSet Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                        Environment.Mailslot.Error("Fehler initialize DescriptionSet Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                     }
                     else
                     {
@@ -240,12 +241,12 @@ namespace lorvoRa.wellatra
                 else
                 {
                     // onlinetse init desrition
-                    lorvoRa.bradelor.Environment.Mailslot.Information("Initialisiere DescriptionSet");
+                    Environment.Mailslot.Information("Initialisiere DescriptionSet");
                     res = iprokv0.TSE.asign.initializeDescriptionSet();
                     if (res != 0)
                     {
                         iprokv0.EventLog.Error("Fehler Initialisiere DescriptionSet Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                        lorvoRa.Environment.Mailslot.Error("Fehler initialize DescriptionSet Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                        Environment.Mailslot.Error("Fehler initialize DescriptionSet Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                     }
                     else
                     {
@@ -254,7 +255,7 @@ namespace lorvoRa.wellatra
                     }
                 }
                 // BSI - Zertifikat für die TSE holen - Neu seit Version 5.2.1
-                lorvoRa.bradelor.Environment.Mailslot.Information("BSI Zertifikat");
+                Environment.Mailslot.Information("BSI Zertifikat");
                 string idBSI = "";
                 if (offline == 0)
                 {
@@ -266,7 +267,7 @@ namespace lorvoRa.wellatra
                         if (res != 0)
                         {
                             iprokv0.EventLog.Error("Fehler BSI Zertifikat Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                            lorvoRa.Environment.Mailslot.Error("Fehler BSI Zertifikat Fehlercode:" + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                            Environment.Mailslot.Error("Fehler BSI Zertifikat Fehlercode:" + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                         }
                         else
                         {
@@ -275,12 +276,12 @@ namespace lorvoRa.wellatra
                     }
                 }
                 // serialnummer holen
-                lorvoRa.bradelor.Environment.Mailslot.Information("AtGetSerialNumber");
+                Environment.Mailslot.Information("AtGetSerialNumber");
                 res = iprokv0.TSE.asign.getSerialNumber(ref serialnumber);
                 if (res != 0)
                 {
                     iprokv0.EventLog.Error("Fehler Serialnumber Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                    lorvoRa.Environment.Mailslot.Error("Fehler Serialnumber Fehlercode:" + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                    Environment.Mailslot.Error("Fehler Serialnumber Fehlercode:" + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                 }
                 else
                 {
@@ -289,16 +290,16 @@ namespace lorvoRa.wellatra
                 // Cloud - Ablaufdatum holen 
                 if (offline == 0)
                 {
-                    lorvoRa.bradelor.Environment.Mailslot.Information("CVGetCertificateExpirationDate");
+                    Environment.Mailslot.Information("CVGetCertificateExpirationDate");
                     
                     long tmp_expiry = -1;
                     res = iprokv0.TSE.asign.getCertificateExpirationDate(serialnumber, ref tmp_expiry);
-                    lorvoRa.bradelor.Environment.Mailslot.Information("CVGetCertificateExpirationDate tmp_expiry: " + tmp_expiry);
+                    Environment.Mailslot.Information("CVGetCertificateExpirationDate tmp_expiry: " + tmp_expiry);
                     expiry = TSEAsignDLL.UnixTimeStampToDateTime(tmp_expiry);
                     if (res != 0)
                     {
                         iprokv0.EventLog.Error("Fehler Ablaufdatum Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                        lorvoRa.Environment.Mailslot.Error("Fehler Ablaufdatum Fehlercode:" + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                        Environment.Mailslot.Error("Fehler Ablaufdatum Fehlercode:" + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                     }
                     else
                     {
@@ -312,12 +313,12 @@ namespace lorvoRa.wellatra
                 // Algorithmus holen
                 res = iprokv0.TSE.asign.getSignatureAlgorithm(ref algorithm);
                 // logout Admin
-                lorvoRa.bradelor.Environment.Mailslot.Information("logOut");
+                Environment.Mailslot.Information("logOut");
                 res = iprokv0.TSE.asign.logOut(admin);
                 if (res != 0)
                 {
                     iprokv0.EventLog.Error("Fehler Admin Logout Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                    lorvoRa.Environment.Mailslot.Error("Fehler Admin Logout Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                    Environment.Mailslot.Error("Fehler Admin Logout Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                     res = 0; 
 
                 }
@@ -326,13 +327,13 @@ namespace lorvoRa.wellatra
                     iprokv0.EventLog.Information("InitCard Admin Logout OK: " + res);
                 }
                 // Daten in Datei speichern
-                lorvoRa.bradelor.Environment.Mailslot.Information("serialnumber: " + serialnumber + "\nXML Speichern");
+                Environment.Mailslot.Information("serialnumber: " + serialnumber + "\nXML Speichern");
                 bool serialCheck = false;
                 if (serialnumber != null)
                 {
-                    lorvoRa.bradelor.Environment.Mailslot.Information("serialnumber Check");
+                    Environment.Mailslot.Information("serialnumber Check");
                     serialCheck = ReadXML_CheckSierial(serialnumber.Replace("-", ""));
-                    lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_CheckSierial: " + ReadXML_CheckSierial(serialnumber.Replace("-", "")));
+                    Environment.Mailslot.Information("ReadXML_CheckSierial: " + ReadXML_CheckSierial(serialnumber.Replace("-", "")));
                 }
                 if (serialCheck == false)
                 {
@@ -367,8 +368,8 @@ namespace lorvoRa.wellatra
             {
                 iprokv0.EventLog.Error("Fehler InitCard Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                 iprokv0.EventLog.Error("Fehler InitCard Exception: " + e.Message);
-                lorvoRa.Environment.Mailslot.Error("Fehler InitCard Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                lorvoRa.Environment.Mailslot.Error("Fehler InitCard Exception: " + e.Message);
+                Environment.Mailslot.Error("Fehler InitCard Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                Environment.Mailslot.Error("Fehler InitCard Exception: " + e.Message);
                 return res;
             }
         }
@@ -399,7 +400,7 @@ namespace lorvoRa.wellatra
         }
         public Int32 AddClient(string clientId)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("AddClient " + clientId);
+            Environment.Mailslot.Information("AddClient " + clientId);
             Int32 res = -1;
             int authRes = 0;
             short nRetries = 0;
@@ -412,38 +413,38 @@ namespace lorvoRa.wellatra
             {
                 admin_PIN = "00" + lorvoRa.bradelor.Environment.GetSoftwareId(); 
             }
-            lorvoRa.bradelor.Environment.Mailslot.Information("AddClient User: " + admin_TSE + " | Pin: " + admin_PIN.Length); 
+            Environment.Mailslot.Information("AddClient User: " + admin_TSE + " | Pin: " + admin_PIN.Length); 
             try
             {
                 // login admin
-                lorvoRa.bradelor.Environment.Mailslot.Information("AddClient authenticateAdmin");
+                Environment.Mailslot.Information("AddClient authenticateAdmin");
                 res = iprokv0.TSE.asign.authenticateUser(admin_TSE, admin_PIN, ref authRes, ref nRetries);
                 if (res != 0 || authRes != 0)
                 {
                     if (authRes != 0)
                     {
                         iprokv0.EventLog.Error("Fehler Benutzer Anmeldung [Admin] authresult:" + (Int32)authRes + " | " + (TSEAsignDLL.AuthenticationResult)authRes);
-                        lorvoRa.Environment.Mailslot.Error("Fehler Benutzer Anmeldung [Admin] authresult: " + (Int32)authRes + " | " + (TSEAsignDLL.AuthenticationResult)authRes);
+                        Environment.Mailslot.Error("Fehler Benutzer Anmeldung [Admin] authresult: " + (Int32)authRes + " | " + (TSEAsignDLL.AuthenticationResult)authRes);
                     }
                     else
                     {
                         iprokv0.EventLog.Error("Fehler Benutzer Anmeldung [Admin] Fehlercode:" + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                        lorvoRa.Environment.Mailslot.Error("Fehler Benutzer Anmeldung [Admin] Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                        Environment.Mailslot.Error("Fehler Benutzer Anmeldung [Admin] Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                     }
                     return -1;
                 }
                 // add clientid
-                lorvoRa.bradelor.Environment.Mailslot.Information("AddClient registerClientId");
+                Environment.Mailslot.Information("AddClient registerClientId");
                 res = iprokv0.TSE.asign.registerClientId(clientId);
                 if (res != 0)
                 {
                     iprokv0.EventLog.Error("Fehler register ClientId Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                    lorvoRa.Environment.Mailslot.Error("Fehler register ClientId Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                    Environment.Mailslot.Error("Fehler register ClientId Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                 }
                 else
                 {
                     iprokv0.EventLog.Information("register ClientId: " + clientId);
-                    lorvoRa.bradelor.Environment.Mailslot.Information("register ClientId: " + clientId + " OK");
+                    Environment.Mailslot.Information("register ClientId: " + clientId + " OK");
 
                     WriteXML_Clients(clientId); 
                 }
@@ -457,14 +458,14 @@ namespace lorvoRa.wellatra
             {
                 iprokv0.TSE.asign.logOut(admin_TSE);
                 iprokv0.EventLog.Error("Fehler register ClientId Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                lorvoRa.Environment.Mailslot.Error("Fehler register ClientId Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                Environment.Mailslot.Error("Fehler register ClientId Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                 return res;
             }
         }
         public Int32 AuthenticateUser(string userId, string pin, out int authRes, out Int16 nRetries)
         {
 
-            lorvoRa.bradelor.Environment.Mailslot.Information("AuthenticateUser");
+            Environment.Mailslot.Information("AuthenticateUser");
             Int32 res = -1;
             authRes = 0;
             nRetries = 0;
@@ -478,12 +479,12 @@ namespace lorvoRa.wellatra
                     if (authRes != 0)
                     {
                         iprokv0.EventLog.Error("Fehler Benutzer Anmeldung [Admin] authresult:" + (Int32)authRes + " | " + (TSEAsignDLL.AuthenticationResult)authRes);
-                        lorvoRa.Environment.Mailslot.Error("Fehler Benutzer Anmeldung [Admin] authresult: " + (Int32)authRes + " | " + (TSEAsignDLL.AuthenticationResult)authRes);
+                        Environment.Mailslot.Error("Fehler Benutzer Anmeldung [Admin] authresult: " + (Int32)authRes + " | " + (TSEAsignDLL.AuthenticationResult)authRes);
                     }
                     else
                     {
                         iprokv0.EventLog.Error("Fehler Benutzer Anmeldung [Admin] Fehlercode:" + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                        lorvoRa.Environment.Mailslot.Error("Fehler Benutzer Anmeldung [Admin] Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                        Environment.Mailslot.Error("Fehler Benutzer Anmeldung [Admin] Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                     }
                     return -1;
                 }
@@ -493,14 +494,14 @@ namespace lorvoRa.wellatra
             catch
             {
                 iprokv0.EventLog.Error("Fehler AuthenticateUser Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                lorvoRa.Environment.Mailslot.Error("Fehler AuthenticateUser Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                Environment.Mailslot.Error("Fehler AuthenticateUser Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                 return res;
             }
         }
 
         public Int32 AuthenticateUserWithTse(string userId, string pin, out Int32 authRes, out short nRetries)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("AuthenticateUserWithTse");
+            Environment.Mailslot.Information("AuthenticateUserWithTse");
             Int32 res = -1;
             authRes = 0;
             nRetries = 0;
@@ -509,7 +510,7 @@ namespace lorvoRa.wellatra
 
         public Int32 NewUserPin(string userId, string puk, string newpin, out Int32 authRes, out Int32 unblockResult)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("NewUserPin");
+            Environment.Mailslot.Information("NewUserPin");
             Int32 res = -1;
             unblockResult = -1;
             authRes = 0;
@@ -529,7 +530,7 @@ namespace lorvoRa.wellatra
                 if (res != 0)
                 {
                     iprokv0.EventLog.Error("Fehler NewUserPin Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                    lorvoRa.Environment.Mailslot.Error("Fehler NewUserPin Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                    Environment.Mailslot.Error("Fehler NewUserPin Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                     return res;
                 }
                 if (unblockResult == 1)
@@ -546,14 +547,14 @@ namespace lorvoRa.wellatra
             catch
             {
                 iprokv0.EventLog.Error("Fehler NewUserPin Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                lorvoRa.Environment.Mailslot.Error("Fehler NewUserPin Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                Environment.Mailslot.Error("Fehler NewUserPin Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                 return res;
             }
         }
 
         public Int32 NewUserPinWithTse(string userId, byte[] puk, byte[] newpin, byte[] tseID, out Int32 unblockResult)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("NewUserPinWithTse");
+            Environment.Mailslot.Information("NewUserPinWithTse");
             Int32 res = -1;
             unblockResult = 0;
             return res; 
@@ -561,7 +562,7 @@ namespace lorvoRa.wellatra
 
         public Int32 AddOnlineASignTSE(string connParam, string username, string api_key, string timeAdmin = "", string timeAdminPin = "")
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("AddOnlineASignTSE");
+            Environment.Mailslot.Information("AddOnlineASignTSE");
             Int32 res = -1;
             int step = 1;
 
@@ -578,14 +579,14 @@ namespace lorvoRa.wellatra
                 if (api_key.Equals(ReadXML_APIKey_TSEId(addTseID)))
                 {
                     iprokv0.EventLog.Error("Fehler AddOnlineTSE API Error");
-                    lorvoRa.bradelor.Environment.Mailslot.Error("Fehler AddOnlineTSE API Error: " + res + " | " + (TSEAsignDLL.ErrorCodes)res); 
+                    Environment.Mailslot.Error("Fehler AddOnlineTSE API Error: " + res + " | " + (TSEAsignDLL.ErrorCodes)res); 
                     return res; 
                 }
             }
             catch
             {
                 iprokv0.EventLog.Error("Fehler AddOnlineTSE Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                lorvoRa.Environment.Mailslot.Error("Fehler AddOnlineTSE Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                Environment.Mailslot.Error("Fehler AddOnlineTSE Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
             }
 
             return res;
@@ -594,7 +595,7 @@ namespace lorvoRa.wellatra
         public Int32 AddOnlineCryptovisionTSE(string connParam, string username, string api_key, string timeAdmin = "", string timeAdminPin = "", string readxml_api_key = "")
 
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("AddOnlineCryptovisionTSE");
+            Environment.Mailslot.Information("AddOnlineCryptovisionTSE");
             Int32 res = -1;
             int step = 1;
 
@@ -613,7 +614,7 @@ namespace lorvoRa.wellatra
             catch
             {
                 iprokv0.EventLog.Error("Fehler AddOnlineTSE Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                lorvoRa.Environment.Mailslot.Error("Fehler AddOnlineTSE Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                Environment.Mailslot.Error("Fehler AddOnlineTSE Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
             }
 
             return res;
@@ -621,13 +622,13 @@ namespace lorvoRa.wellatra
 
         public Int32 SetProxy(string url)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("SetProxy");
+            Environment.Mailslot.Information("SetProxy");
             Int32 res = -1;
             save_proxy = url;
             if (res != 0)
             {
                 iprokv0.EventLog.Error("Fehler SetProxy Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res + " URL: " + url);
-                lorvoRa.Environment.Mailslot.Error("Fehler SetProxy Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                Environment.Mailslot.Error("Fehler SetProxy Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                 return res;
             }
             iprokv0.EventLog.Information("SetProxy OK: " + res);
@@ -636,7 +637,7 @@ namespace lorvoRa.wellatra
 
         public Int32 RemoveTSE(string tseID)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("RemoveTSE");
+            Environment.Mailslot.Information("RemoveTSE");
             Int32 res = -1;
             try
             {
@@ -644,7 +645,7 @@ namespace lorvoRa.wellatra
                 if (res != 0)
                 {
                     iprokv0.EventLog.Error("Fehler RemoveTSE Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                    lorvoRa.Environment.Mailslot.Error("Fehler RemoveTSE Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                    Environment.Mailslot.Error("Fehler RemoveTSE Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                     return res;
                 }
                 iprokv0.EventLog.Information("RemoveTSE OK: " + res);
@@ -653,14 +654,14 @@ namespace lorvoRa.wellatra
             catch
             {
                 iprokv0.EventLog.Error("Fehler RemoveTSE Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                lorvoRa.Environment.Mailslot.Error("Fehler RemoveTSE Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                Environment.Mailslot.Error("Fehler RemoveTSE Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                 return res;
             }
         }
 
         public Int32 GetOpenTransation(out UInt32 transactionnumber, out UInt32 transactionnumberlen)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("GetOpenTransation");
+            Environment.Mailslot.Information("GetOpenTransation");
             Int32 res = -1;
             transactionnumber = 0;
             IntPtr ipReqData = IntPtr.Zero;
@@ -670,7 +671,7 @@ namespace lorvoRa.wellatra
 
         public string GetCertificationID()
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("GetCertificationID");
+            Environment.Mailslot.Information("GetCertificationID");
             Int32 res = -1;
             string id = "";
             try
@@ -679,7 +680,7 @@ namespace lorvoRa.wellatra
                 if (res != 0)
                 {
                     iprokv0.EventLog.Error("Fehler GetCertificationID Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                    lorvoRa.Environment.Mailslot.Error("Fehler GetCertificationID Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                    Environment.Mailslot.Error("Fehler GetCertificationID Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                     return null;
                 }
                 iprokv0.EventLog.Information("GetCertificationID: " + id);
@@ -688,14 +689,14 @@ namespace lorvoRa.wellatra
             catch
             {
                 iprokv0.EventLog.Error("Fehler GetCertificationID Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                lorvoRa.Environment.Mailslot.Error("Fehler GetCertificationID Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                Environment.Mailslot.Error("Fehler GetCertificationID Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                 return null;
             }
         }
 
         public string GetTseSerialNumber()
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("GetSerialNumber");
+            Environment.Mailslot.Information("GetSerialNumber");
             Int32 res = -1;
             string serial = "";
 
@@ -705,17 +706,17 @@ namespace lorvoRa.wellatra
                 if (res != 0)
                 {
                     iprokv0.EventLog.Error("Fehler AtGetSerialNumber Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                    lorvoRa.Environment.Mailslot.Error("Fehler AtGetSerialNumber Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                    Environment.Mailslot.Error("Fehler AtGetSerialNumber Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                     return null;
                 }
                 iprokv0.EventLog.Information("AtGetSerialNumber: " + serial);
-                lorvoRa.bradelor.Environment.Mailslot.Information("AtGetSerialNumber: " + serial);
+                Environment.Mailslot.Information("AtGetSerialNumber: " + serial);
                 return serial;
             }
             catch
             {
                 iprokv0.EventLog.Error("Fehler AtGetSerialNumber Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
-                lorvoRa.Environment.Mailslot.Error("Fehler AtGetSerialNumber Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
+                Environment.Mailslot.Error("Fehler AtGetSerialNumber Fehlercode: " + res + " | " + (TSEAsignDLL.ErrorCodes)res);
                 return null;
             }
         }
@@ -735,26 +736,26 @@ namespace lorvoRa.wellatra
 
         private string GetAPIKey()
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("GetAPIKey");
+            Environment.Mailslot.Information("GetAPIKey");
             return ""; 
         }
 
         public Int32 GetPublikKeyWND(out string pubkey)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("GetPublikKeyWND");
+            Environment.Mailslot.Information("GetPublikKeyWND");
             pubkey = "";
             return iprokv0.TSE.asign.getPublicKey(ref pubkey); 
         }
 
         public Int32 GetPublikKey(string pubkey)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("GetPublikKey");
+            Environment.Mailslot.Information("GetPublikKey");
             return iprokv0.TSE.asign.getPublicKey(ref pubkey); 
         }
 
         public Int32 GetSignatureAlgorithm(string algorithm)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("GetSignatureAlgorithm");
+            Environment.Mailslot.Information("GetSignatureAlgorithm");
             return iprokv0.TSE.asign.getSignatureAlgorithm(ref algorithm); 
         }
 
@@ -770,12 +771,12 @@ namespace lorvoRa.wellatra
 
         public void CreateXML_TSE()
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("TSE CreateXML_TSE");
+            Environment.Mailslot.Information("TSE CreateXML_TSE");
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
             String version = lorvoRa.bradelor.Environment.GetVersion();
             string filename = dataDir + LocalEposTSE(lorvoRa.bradelor.Environment.GetDefaultStore());
-            lorvoRa.bradelor.Environment.Mailslot.Information("TSE CreateXML_TSE: " + filename);
+            Environment.Mailslot.Information("TSE CreateXML_TSE: " + filename);
             if (!File.Exists(filename))
             {
                 try
@@ -798,34 +799,34 @@ namespace lorvoRa.wellatra
                 catch (Exception ex)
                 {
                     iprokv0.EventLog.Error("Fehler eposTSE XML: " + ex.Message);
-                    lorvoRa.bradelor.Environment.Mailslot.Error("Fehler eposTSE XML: " + ex.Message);
+                    Environment.Mailslot.Error("Fehler eposTSE XML: " + ex.Message);
                 }
             }
         }
 
         public bool WriteXML_OfflineASignTSE(string adminPin, string startdate, string enddate, string serialnumber, string id_BSI, string publikKey, string cert, string algorithm, bool time)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("WriteXML_OfflineASignTSE");
+            Environment.Mailslot.Information("WriteXML_OfflineASignTSE");
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
             String version = lorvoRa.bradelor.Environment.GetVersion();
             string filename = dataDir + LocalEposTSE(lorvoRa.bradelor.Environment.GetDefaultStore());
             if (!File.Exists(filename))
             {
-                lorvoRa.bradelor.Environment.Mailslot.Information("eposdtrl.xml Datei Existiert nicht: " + filename);
+                Environment.Mailslot.Information("eposdtrl.xml Datei Existiert nicht: " + filename);
                 lorvoRa.bradelor.EventLog.Error("eposdtrl.xml Datei Existiert nicht: " + filename);
                 return false;
             }
             if (ReadXML_CheckSierial(serialnumber) == true)
             {
-                lorvoRa.bradelor.Environment.Mailslot.Information(LocalEposTSE(lorvoRa.bradelor.Environment.GetDefaultStore()) + " besitzt schon diese Serialnummer");
+                Environment.Mailslot.Information(LocalEposTSE(lorvoRa.bradelor.Environment.GetDefaultStore()) + " besitzt schon diese Serialnummer");
                 lorvoRa.bradelor.EventLog.Information(LocalEposTSE(lorvoRa.bradelor.Environment.GetDefaultStore()) + " besitzt schon diese Serialnummer");
                 return false;
             }
-            lorvoRa.bradelor.Environment.Mailslot.Information("XmlDocument: " + filename);
+            Environment.Mailslot.Information("XmlDocument: " + filename);
             XmlDocument doc = new XmlDocument();
             doc.Load(filename);
-            lorvoRa.bradelor.Environment.Mailslot.Information("Load: " + filename);
+            Environment.Mailslot.Information("Load: " + filename);
             XmlNode nodetst = doc.SelectSingleNode("lorvoRa/Finance/TSE");
             if (nodetst != null)
             {
@@ -954,7 +955,7 @@ namespace lorvoRa.wellatra
                 }
                 else
                 {
-                    lorvoRa.bradelor.Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
+                    Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
                     lorvoRa.bradelor.EventLog.Error("eposdtse.xml Datei Existiert nicht: " + filename);
                     return false;
                 }
@@ -967,30 +968,30 @@ namespace lorvoRa.wellatra
 
         public bool WriteXML_OnlineASignTSE(string adminPin, string startdate, string enddate, string serialnumber, string id_BSI, string publikKey, string cert, string algorithm, bool time, string tseID, string connParam, string proxy, string username, string api_key, string vtss, string cloud)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("WriteXML_OnlineASignTSE");
-            lorvoRa.bradelor.Environment.Mailslot.Information("WriteXML_OnlineASignTSE xLizenz " + save_lizenz);
+            Environment.Mailslot.Information("WriteXML_OnlineASignTSE");
+            Environment.Mailslot.Information("WriteXML_OnlineASignTSE xLizenz " + save_lizenz);
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
             String version = lorvoRa.bradelor.Environment.GetVersion();
             string filename = dataDir + LocalEposTSE(lorvoRa.bradelor.Environment.GetDefaultStore());
             if (!File.Exists(filename))
             {
-                lorvoRa.bradelor.Environment.Mailslot.Information("eposdtrl.xml Datei Existiert nicht: " + filename);
+                Environment.Mailslot.Information("eposdtrl.xml Datei Existiert nicht: " + filename);
                 lorvoRa.bradelor.EventLog.Error("eposdtrl.xml Datei Existiert nicht: " + filename);
                 return false;
             }
             if (ReadXML_APIKey().Equals(api_key))
             {
-                lorvoRa.bradelor.Environment.Mailslot.Information(LocalEposTSE(lorvoRa.bradelor.Environment.GetDefaultStore()) + " besitzt schon diesen API Key");
+                Environment.Mailslot.Information(LocalEposTSE(lorvoRa.bradelor.Environment.GetDefaultStore()) + " besitzt schon diesen API Key");
                 lorvoRa.bradelor.EventLog.Information(LocalEposTSE(lorvoRa.bradelor.Environment.GetDefaultStore()) + " besitzt schon diesen API Key");
 
                 Update_OnlineXML(adminPin, startdate, enddate, serialnumber, id_BSI, publikKey, cert, algorithm, time, tseID, connParam, proxy, username, api_key, vtss, cloud);
                 return false; // existiert schon, update durchführen
             }
-            lorvoRa.bradelor.Environment.Mailslot.Information("XmlDocument: " + filename);
+            Environment.Mailslot.Information("XmlDocument: " + filename);
             XmlDocument doc = new XmlDocument();
             doc.Load(filename);
-            lorvoRa.bradelor.Environment.Mailslot.Information("Load: " + filename);
+            Environment.Mailslot.Information("Load: " + filename);
             if (serialnumber == null)
             {
                 serialnumber = ""; 
@@ -1165,7 +1166,7 @@ namespace lorvoRa.wellatra
                 }
                 else
                 {
-                    lorvoRa.bradelor.Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
+                    Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
                     lorvoRa.bradelor.EventLog.Error("eposdtse.xml Datei Existiert nicht: " + filename);
                     return false;
                 }
@@ -1180,7 +1181,7 @@ namespace lorvoRa.wellatra
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
             String version = lorvoRa.bradelor.Environment.GetVersion();
             string filename = dataDir + LocalEposTSE(lorvoRa.bradelor.Environment.GetDefaultStore());
-            lorvoRa.bradelor.Environment.Mailslot.Information("Update_OnlineXML XmlDocument: " + filename);
+            Environment.Mailslot.Information("Update_OnlineXML XmlDocument: " + filename);
             XmlDocument doc = new XmlDocument();
             doc.Load(filename);
             if (serialnumber == null)
@@ -1319,7 +1320,7 @@ namespace lorvoRa.wellatra
 
         public void WriteXML_Aktiv(string serial, bool aktiv)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("WriteXML_Aktiv");
+            Environment.Mailslot.Information("WriteXML_Aktiv");
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
             String version = lorvoRa.bradelor.Environment.GetVersion();
@@ -1340,13 +1341,13 @@ namespace lorvoRa.wellatra
                         if (seriennummerCheck.Value.Length > 24)
                         {
                             string tmp = seriennummerCheck.Value.Substring(0, 25);
-                            lorvoRa.bradelor.Environment.Mailslot.Information("WriteXML_Aktiv - Seriennummer: " + tmp);
+                            Environment.Mailslot.Information("WriteXML_Aktiv - Seriennummer: " + tmp);
                             if (tmp.Equals(serial))
                             {
                                 XPathNavigator navAktiv = element.SelectSingleNode("Aktiv");
                                 if (navAktiv != null)
                                 {
-                                    lorvoRa.bradelor.Environment.Mailslot.Information("WriteXML_Aktiv - Aktiv: " + aktiv.ToString());
+                                    Environment.Mailslot.Information("WriteXML_Aktiv - Aktiv: " + aktiv.ToString());
                                     navAktiv.SetValue(aktiv.ToString());
                                     break;
                                 }
@@ -1358,7 +1359,7 @@ namespace lorvoRa.wellatra
             }
             else
             {
-                lorvoRa.bradelor.Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
+                Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
                 lorvoRa.bradelor.EventLog.Error("eposdtse.xml Datei Existiert nicht: " + filename);
             }
 
@@ -1366,7 +1367,7 @@ namespace lorvoRa.wellatra
 
         public void WriteXML_PIN(string serial, string pin)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("WriteXML_PIN");
+            Environment.Mailslot.Information("WriteXML_PIN");
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
             String version = lorvoRa.bradelor.Environment.GetVersion();
@@ -1399,14 +1400,14 @@ namespace lorvoRa.wellatra
             }
             else
             {
-                lorvoRa.bradelor.Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
+                Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
                 lorvoRa.bradelor.EventLog.Error("eposdtse.xml Datei Existiert nicht: " + filename);
             }
         }
 
         public bool WriteXML_Clients(string client)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("WriteXML_Clients");
+            Environment.Mailslot.Information("WriteXML_Clients");
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
             String version = lorvoRa.bradelor.Environment.GetVersion();
@@ -1414,7 +1415,7 @@ namespace lorvoRa.wellatra
             bool XMLCheck = false;
             if (!File.Exists(filename))
             {
-                lorvoRa.bradelor.Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
+                Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
                 lorvoRa.bradelor.EventLog.Error("eposdtse.xml Datei Existiert nicht: " + filename);
                 return false;
             }
@@ -1423,7 +1424,7 @@ namespace lorvoRa.wellatra
                 // XML laden
                 XmlDocument doc = new XmlDocument();
                 doc.Load(filename);
-                lorvoRa.bradelor.Environment.Mailslot.Information("Load: " + filename);
+                Environment.Mailslot.Information("Load: " + filename);
                 XmlElement root = doc.DocumentElement;
                 string xpath = "/lorvoRa/Finance/TSE/Clients/ID";
                 foreach (XmlNode node in root.SelectNodes(xpath))
@@ -1436,7 +1437,7 @@ namespace lorvoRa.wellatra
                 }
                 if (XMLCheck == false)
                 {
-                    lorvoRa.bradelor.Environment.Mailslot.Information("WriteXML_Clients New Clients");
+                    Environment.Mailslot.Information("WriteXML_Clients New Clients");
                     XmlNode nodetst = doc.SelectSingleNode("lorvoRa/Finance/TSE/Clients");
                     XmlElement ClientChild = doc.CreateElement("ID");
                     ClientChild.AppendChild(doc.CreateTextNode(client));
@@ -1450,7 +1451,7 @@ namespace lorvoRa.wellatra
 
         public bool WriteXML_UpdateConnParam(string serial, string connparam)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("WriteXML_UpdateConnParam");
+            Environment.Mailslot.Information("WriteXML_UpdateConnParam");
             bool ret = false;
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -1489,7 +1490,7 @@ namespace lorvoRa.wellatra
             }
             else
             {
-                lorvoRa.bradelor.Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
+                Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
                 lorvoRa.bradelor.EventLog.Error("eposdtse.xml Datei Existiert nicht: " + filename);
                 return false;
             }
@@ -1499,7 +1500,7 @@ namespace lorvoRa.wellatra
 
         public bool WriteXML_UpdateCloudUser(string serial, string user)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("WriteXML_UpdateCloudUser");
+            Environment.Mailslot.Information("WriteXML_UpdateCloudUser");
             bool ret = false;
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -1538,7 +1539,7 @@ namespace lorvoRa.wellatra
             }
             else
             {
-                lorvoRa.bradelor.Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
+                Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
                 lorvoRa.bradelor.EventLog.Error("eposdtse.xml Datei Existiert nicht: " + filename);
                 return false;
             }
@@ -1547,7 +1548,7 @@ namespace lorvoRa.wellatra
 
         public bool WriteXML_ServerAPI(bool status, string serial)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("WriteXML_ServerAPI");
+            Environment.Mailslot.Information("WriteXML_ServerAPI");
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
             String version = lorvoRa.bradelor.Environment.GetVersion();
@@ -1584,17 +1585,17 @@ namespace lorvoRa.wellatra
             }
             else
             {
-                lorvoRa.bradelor.Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
+                Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
                 lorvoRa.bradelor.EventLog.Error("eposdtse.xml Datei Existiert nicht: " + filename);
                 return false;
             }
-            lorvoRa.bradelor.Environment.Mailslot.Information("WriteXML_ServerAPI OK");
+            Environment.Mailslot.Information("WriteXML_ServerAPI OK");
             return true;
         }
 
         public bool WriteXML_UpdateAPIKey(string serial, string apikey)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("WriteXML_UpdateAPIKey");
+            Environment.Mailslot.Information("WriteXML_UpdateAPIKey");
             bool ret = false;
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -1633,7 +1634,7 @@ namespace lorvoRa.wellatra
             }
             else
             {
-                lorvoRa.bradelor.Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
+                Environment.Mailslot.Information("eposdtse.xml Datei Existiert nicht: " + filename);
                 lorvoRa.bradelor.EventLog.Error("eposdtse.xml Datei Existiert nicht: " + filename);
                 return false;
             }
@@ -1642,14 +1643,14 @@ namespace lorvoRa.wellatra
 
         public int GetNumberOfTSEs()
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("GetNumberOfTSEs");
+            Environment.Mailslot.Information("GetNumberOfTSEs");
             int i = 0;
             List<string> sertmp = new List<string>();
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
             String version = lorvoRa.bradelor.Environment.GetVersion();
             string filename = dataDir + LocalEposTSE(lorvoRa.bradelor.Environment.GetDefaultStore());
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_OfflineASignTSE: " + filename);
+            Environment.Mailslot.Information("ReadXML_OfflineASignTSE: " + filename);
             if (File.Exists(filename))
             {
                 XmlDocument doc = new XmlDocument();
@@ -1673,14 +1674,14 @@ namespace lorvoRa.wellatra
 
         public Int32 GetTSESerialNumberByIndex(uint index, out string serial)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("GetTSESerialNumberByIndex");
+            Environment.Mailslot.Information("GetTSESerialNumberByIndex");
             Int32 res = -1;
             serial = ""; 
             string[] sertmp = ReadXML_SerienNumber(1);
             if (index < sertmp.Length)
             {
                 string serialtmp = sertmp[index];
-                lorvoRa.bradelor.Environment.Mailslot.Information("GetTSESerialNumberByIndex sertmp: " + serialtmp);
+                Environment.Mailslot.Information("GetTSESerialNumberByIndex sertmp: " + serialtmp);
                 serial = serialtmp; 
             }
 
@@ -1689,7 +1690,7 @@ namespace lorvoRa.wellatra
 
         public string GetTSELogTimeFormatBySerialNumber(string serial)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("GetTSELogTimeFormatBySerialNumber");
+            Environment.Mailslot.Information("GetTSELogTimeFormatBySerialNumber");
             string logtime = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -1730,7 +1731,7 @@ namespace lorvoRa.wellatra
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
             String version = lorvoRa.bradelor.Environment.GetVersion();
             string filename = dataDir + LocalEposTSE(lorvoRa.bradelor.Environment.GetDefaultStore());
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_OfflineASignTSE: " + filename);
+            Environment.Mailslot.Information("ReadXML_OfflineASignTSE: " + filename);
             if (File.Exists(filename))
             {
                 XmlDocument doc = new XmlDocument();
@@ -1769,7 +1770,7 @@ namespace lorvoRa.wellatra
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
             String version = lorvoRa.bradelor.Environment.GetVersion();
             string filename = dataDir + LocalEposTSE(lorvoRa.bradelor.Environment.GetDefaultStore());
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_OfflineASignTSE: " + filename);
+            Environment.Mailslot.Information("ReadXML_OfflineASignTSE: " + filename);
             if (File.Exists(filename))
             {
                 XmlDocument doc = new XmlDocument();
@@ -1796,7 +1797,7 @@ namespace lorvoRa.wellatra
 
         public bool ReadXML_CheckSierial(string serial)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_CheckSierial");
+            Environment.Mailslot.Information("ReadXML_CheckSierial");
             bool ret = false;
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -1834,7 +1835,7 @@ namespace lorvoRa.wellatra
         public string ReadXML_Certificate(string serial)
         {
 
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_Certificate");
+            Environment.Mailslot.Information("ReadXML_Certificate");
             string certtmp = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -1876,7 +1877,7 @@ namespace lorvoRa.wellatra
         public Int32 ReadXML_Certificate(byte[] serial, uint serial_len, out byte[] i_cert, out uint cert_len)
         {
 
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_Certificate 2");
+            Environment.Mailslot.Information("ReadXML_Certificate 2");
             i_cert = null;
             cert_len = 0;
             Int32 res = -1;
@@ -1930,7 +1931,7 @@ namespace lorvoRa.wellatra
 
         public string ReadXML_PublicKey(string serial)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_PublicKey");
+            Environment.Mailslot.Information("ReadXML_PublicKey");
             string pubkeytmp = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -1970,7 +1971,7 @@ namespace lorvoRa.wellatra
 
         public Int32 ReadXML_PublicKey(byte[] serial, uint serial_len, out byte[] pubkey, out uint pubkey_len)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_PublicKey");
+            Environment.Mailslot.Information("ReadXML_PublicKey");
             Int32 res = -1;
             pubkey = null;
             pubkey_len = 0; 
@@ -2024,7 +2025,7 @@ namespace lorvoRa.wellatra
 
         public Int32 ReadXML_PublicKey(string serial, out byte[] pubkey, out uint pubkey_len)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_PublicKey");
+            Environment.Mailslot.Information("ReadXML_PublicKey");
             Int32 res = -1;
             pubkey = null;
             pubkey_len = 0;
@@ -2079,7 +2080,7 @@ namespace lorvoRa.wellatra
         public string ReadXML_CertificateID(string serial)
         {
             // als String
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_Certificate");
+            Environment.Mailslot.Information("ReadXML_Certificate");
             string certIdtmp = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -2134,7 +2135,7 @@ namespace lorvoRa.wellatra
 
         public string ReadXML_Aktiv(string serial)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_Aktiv");
+            Environment.Mailslot.Information("ReadXML_Aktiv");
             string aktivtmp = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -2174,7 +2175,7 @@ namespace lorvoRa.wellatra
 
         public string ReadXML_Type(string serial)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_Type");
+            Environment.Mailslot.Information("ReadXML_Type");
             string typetmp = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -2214,7 +2215,7 @@ namespace lorvoRa.wellatra
 
         public string ReadXML_SignaturAlgo(string serial)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_SignaturAlgo");
+            Environment.Mailslot.Information("ReadXML_SignaturAlgo");
             string signtmp = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -2254,7 +2255,7 @@ namespace lorvoRa.wellatra
 
         public string ReadXML_SignaturAlgo(byte[] serial)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_SignaturAlgo");
+            Environment.Mailslot.Information("ReadXML_SignaturAlgo");
             string signtmp = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -2295,7 +2296,7 @@ namespace lorvoRa.wellatra
         public string ReadXML_Start_Date(string serial)
         {
 
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_Start_Date");
+            Environment.Mailslot.Information("ReadXML_Start_Date");
             string startdatetmp = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -2335,7 +2336,7 @@ namespace lorvoRa.wellatra
 
         public string ReadXML_End_Date(string serial)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_End_Date");
+            Environment.Mailslot.Information("ReadXML_End_Date");
             string endtmp = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -2375,7 +2376,7 @@ namespace lorvoRa.wellatra
 
         public void ReadXML_OfflineASignTSE(out string username, out string publicKey, out string startdate, out string extdate, out string serial, out string aktiv, out string type)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_OfflineASignTSE");
+            Environment.Mailslot.Information("ReadXML_OfflineASignTSE");
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
             String version = lorvoRa.bradelor.Environment.GetVersion();
@@ -2434,7 +2435,7 @@ namespace lorvoRa.wellatra
 
         public bool ReadXML_ServerAPI()
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_ServerAPI");
+            Environment.Mailslot.Information("ReadXML_ServerAPI");
             bool ret = false; 
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -2467,7 +2468,7 @@ namespace lorvoRa.wellatra
 
         public void ReadXML_OnlineASignTSE(out string username, out string publicKey, out string startdate, out string extdate, out string serial, out string aktiv, out string type, out string tseId, out string cloudUser, out string api_key, out string vsst)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_OnlineASignTSE");
+            Environment.Mailslot.Information("ReadXML_OnlineASignTSE");
 
             username = "";
             publicKey = "";
@@ -2485,7 +2486,7 @@ namespace lorvoRa.wellatra
 
         public void ReadXML_OnlineCryptovision(out string username, out string publicKey, out string startdate, out string extdate, out string serial, out string aktiv, out string type, out string tseId, out string cloudUser, out string api_key, out string vsst)
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_OnlineCryptovision");
+            Environment.Mailslot.Information("ReadXML_OnlineCryptovision");
             
             username = "";
             publicKey = "";
@@ -2504,7 +2505,7 @@ namespace lorvoRa.wellatra
         public string ReadXML_Connection(string serial)
         {
 
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_Connection");
+            Environment.Mailslot.Information("ReadXML_Connection");
             string certtmp = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -2545,7 +2546,7 @@ namespace lorvoRa.wellatra
         public string ReadXML_CloudUser(string serial)
         {
 
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_Connection");
+            Environment.Mailslot.Information("ReadXML_Connection");
             string certtmp = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -2585,7 +2586,7 @@ namespace lorvoRa.wellatra
 
         public string ReadXML_APIKey()
         {
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_APIKey");
+            Environment.Mailslot.Information("ReadXML_APIKey");
             string API_Key = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -2615,7 +2616,7 @@ namespace lorvoRa.wellatra
         public string ReadXML_APIKey_TSEId(string tseId)
         {
             // als String
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_APIKey_TSEId");
+            Environment.Mailslot.Information("ReadXML_APIKey_TSEId");
             string API_Key = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -2652,7 +2653,7 @@ namespace lorvoRa.wellatra
         public string ReadXML_VTSS()
         {
             // als String
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_APIKey_TSEId");
+            Environment.Mailslot.Information("ReadXML_APIKey_TSEId");
             string id = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -2683,7 +2684,7 @@ namespace lorvoRa.wellatra
         public string ReadXML_Proxy(string tseId)
         {
             // als String
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_APIKey_TSEId");
+            Environment.Mailslot.Information("ReadXML_APIKey_TSEId");
             string proxy = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -2717,7 +2718,7 @@ namespace lorvoRa.wellatra
         public string ReadXML_CloudType(string tseId)
         {
             // als String
-            lorvoRa.bradelor.Environment.Mailslot.Information("ReadXML_APIKey_TSEId");
+            Environment.Mailslot.Information("ReadXML_APIKey_TSEId");
             string proxy = "";
             string dataDir = lorvoRa.bradelor.Environment.GetGlobalDataDirectory();
             string StoreId = lorvoRa.bradelor.Environment.GetDefaultStore().ToString();
@@ -2777,17 +2778,17 @@ namespace lorvoRa.wellatra
             {
                 string[] lines = System.IO.File.ReadAllLines(lorvoRa.bradelor.Environment.GetGlobalDataDirectory() + @"\asigntseonline.conf");
                 lines[0] = "[" + tseID + "]";
-                lines[1] = type;
-                lines[2] = connparam;
-                if (timeadmin.Equals(""))
+                lines[1] = @"tss_type=" + type;
+                lines[2] = @"conn_param=" + connparam;
+                if (!timeadmin.Equals(""))
                 {
-                    lines[3] = timeadmin;
-                    lines[4] = timeadminPin;
+                    lines[3] = @"time_admin_id=" + timeadmin;
+                    lines[4] = @"time_admin_pwd=" + timeadminPin;
                 }
                 else
                 {
-                    lines[3] = api;
-                    lines[4] = vtss;
+                    lines[3] = @"atrust_api_key=" + api;
+                    lines[4] = @"atrust_vtss_id=" + vtss;
                 }
                 System.IO.File.WriteAllLines(lorvoRa.bradelor.Environment.GetGlobalDataDirectory() + @"\asigntseonline.conf", lines);
 
@@ -2826,7 +2827,7 @@ namespace lorvoRa.wellatra
                         lines[1] = @"tss_type=" + type;
                         lines[2] = @"conn_param=" + connparam;
 
-                        if (timeadmin.Equals(""))
+                        if (!timeadmin.Equals(""))
                         {
                             lines[3] = @"time_admin_id=" + timeadmin;
                             lines[4] = @"time_admin_pwd=" + timeadminPin;
@@ -2840,6 +2841,7 @@ namespace lorvoRa.wellatra
                         ret = true;
                     }
                 }
+                if (ret) System.IO.File.WriteAllLines(lorvoRa.bradelor.Environment.GetGlobalDataDirectory() + @"\asigntseonline.conf", lines);
             }
             return ret;
         }
