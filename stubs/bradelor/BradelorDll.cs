@@ -113,6 +113,8 @@ namespace lorvoRa.bradelor
         public static bool IsInactivatedPaymentMode(int Account) => false;
         public static string GetPatientName(int DBKey) => "";
         public static string GetClearingOfficeName(int Id, int IsClearing) => "";
+        /// <summary>Writes a repaired RKSV signature into a posting; the journal here holds no RKSV signatures</summary>
+        public static bool RepairSignature(int DatabaseId, int StoreId, int PostingId, byte[] Signature, byte[] RefSignature, byte[] SerialNo) => false;
     }
 
     public partial class Password

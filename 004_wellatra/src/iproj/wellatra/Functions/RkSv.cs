@@ -14,6 +14,7 @@ using System.Windows;
 using System.Xml;
 using System.Xml.XPath;
 using lorvoRa.wellatra.Finance;
+using iprokv0 = lorvoRa.bradelor;
 
 namespace lorvoRa.wellatra
 {
@@ -281,7 +282,7 @@ namespace lorvoRa.wellatra
         {
             Information("Open");
 
-            if (Country.NoCountry == GetCountryCode())
+            if (Country.Undefined == GetCountryCode())
             {
                 return;
             }
