@@ -4,15 +4,16 @@ using System.Linq;
 using System.Text;
 using System.Xml.Linq;
 using lorvoRa.wellatra;
+using Tests.Bradelor;
 using Xunit;
 
 namespace Tests.Wellatra
 {
-    [Collection("GlobalData")]
+    [Collection("GARSAVIK registry")]
     public class AbacusTests : IDisposable
     {
-        readonly GlobalDataFolder data = new GlobalDataFolder();
-        public void Dispose() { data.Dispose(); }
+        readonly GarsavikRegistry reg = new GarsavikRegistry();
+        public void Dispose() { reg.Dispose(); }
 
         static string Line(int count, params (int index, string value)[] fields)
         {
@@ -24,7 +25,7 @@ namespace Tests.Wellatra
         [Fact]
         public void ConvertsCustomersAndInvoicesToAbaConnectXml()
         {
-            string kd = data.Folder + "KD.ASC", rg = data.Folder + "RG.ASC";
+            string kd = reg.DataPath + "KD.ASC", rg = reg.DataPath + "RG.ASC";
             File.WriteAllLines(kd, new[] {
                 Line(19, (2, "920"), (3, "4711"), (4, "Müller"), (5, "Hans"), (9, "Herr"), (11, "CH"), (12, "8000"), (13, "Zürich"), (14, "D")),
                 Line(18, (2, "921"), (4, "044 123 45 67"), (5, "079 765 43 21"), (6, "hans@example.ch"), (7, "Stammkunde")),
@@ -37,13 +38,13 @@ namespace Tests.Wellatra
 
             Assert.True(Abacus.Convert(kd, rg));
 
-            var customer = XDocument.Load(data.Folder + "KD.XML").Descendants("Customer").Single();
+            var customer = XDocument.Load(reg.DataPath + "KD.XML").Descendants("Customer").Single();
             Assert.Equal("4711", customer.Element("CustomerNumber").Value);
             Assert.Equal("Müller", customer.Element("AddressData").Element("Name").Value);
             Assert.Equal("Zürich", customer.Element("AddressData").Element("City").Value);
             Assert.Equal("hans@example.ch", customer.Element("AddressData").Element("Email").Value);
 
-            var invoice = XDocument.Load(data.Folder + "RG.XML").Descendants("Document").Single();
+            var invoice = XDocument.Load(reg.DataPath + "RG.XML").Descendants("Document").Single();
             Assert.Equal("R-1001", invoice.Element("Number").Value);
             Assert.Equal("2024-03-15", invoice.Element("GeneralLedgerDate").Value);
             Assert.Equal("Hörgerät links", invoice.Element("Text").Value);
@@ -54,7 +55,7 @@ namespace Tests.Wellatra
 
             // the ASCII files are archived below the global data folder (the path as the code writes it) and removed
             Assert.False(File.Exists(kd) || File.Exists(rg));
-            Assert.Equal(4, Directory.GetFiles(data.Folder).Count(f => Path.GetFileName(f).StartsWith("Archiv\\Abacus\\")));
+            Assert.Equal(4, Directory.GetFiles(reg.DataPath).Count(f => Path.GetFileName(f).StartsWith("Archiv\\Abacus\\")));
         }
     }
 }
