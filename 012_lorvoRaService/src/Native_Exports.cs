@@ -6,142 +6,6 @@ using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
-namespace msclr.interop
-{
-    internal class context_node_base
-    {
-        public static bool _Needs_Context = true;
-    }
-
-    internal class marshal_context : IDisposable
-    {
-        internal readonly LinkedList<object> _clean_up_list = new LinkedList<object>();
-
-        private void CleanUp()
-        {
-            foreach (object item in _clean_up_list)
-            {
-                IDisposable disposable = item as IDisposable;
-                if (disposable != null)
-                    disposable.Dispose();
-            }
-        }
-
-        protected virtual void Dispose(bool A_0)
-        {
-            if (A_0)
-            {
-                CleanUp();
-            }
-        }
-
-        public void Dispose()
-        {
-            Dispose(true);
-            System.GC.SuppressFinalize(this);
-        }
-    }
-
-    internal class context_node_char : context_node_base, IDisposable
-    {
-        private unsafe sbyte* _ptr;
-
-        protected virtual unsafe void Dispose(bool A_0)
-        {
-            if (A_0)
-            {
-                ManagedExports.xp((void*)_ptr);
-            }
-            else
-            {
-                Helper();
-            }
-        }
-
-        private unsafe void Helper()
-        {
-            ManagedExports.xp((void*)_ptr);
-        }
-
-        public void Dispose()
-        {
-            Dispose(true);
-            System.GC.SuppressFinalize(this);
-        }
-    }
-
-    internal class context_node_wchar : context_node_base, IDisposable
-    {
-        private nint _ip;
-
-        public unsafe context_node_wchar(char** _to_object, string _from_object)
-        {
-            nint ptr = Marshal.StringToHGlobalUni(_from_object);
-            _ip = ptr;
-            *_to_object = (char*)((IntPtr)_ip).ToPointer();
-        }
-
-        protected virtual void Dispose(bool A_0)
-        {
-            if (A_0)
-            {
-                clean_up();
-            }
-            else
-            {
-                clean_up();
-            }
-        }
-
-        public void Dispose()
-        {
-            Dispose(true);
-            System.GC.SuppressFinalize(this);
-        }
-
-        private void clean_up()
-        {
-            if (_ip != IntPtr.Zero)
-            {
-                Marshal.FreeHGlobal(_ip);
-            }
-        }
-    }
-}
-
-namespace msclr
-{
-    internal struct _detail_class
-    {
-        public static string _safe_true = _detail_class.dummy_struct.dummy_string;
-        public static string _safe_false = null;
-
-        public struct dummy_struct
-        {
-            public static readonly string dummy_string = "";
-        }
-    }
-}
-
-namespace std
-{
-    [StructLayout(LayoutKind.Sequential, Size = 8)]
-    internal struct exception_ptr
-    {
-        [SpecialName]
-        public static unsafe void _CXX_Copy(exception_ptr* _Dest, exception_ptr* _Src)
-        {
-            ManagedExports.__ExceptionPtrCopy((void*)_Dest, (void*)_Src);
-        }
-
-        [SpecialName]
-        public static unsafe void _CXX_Destructor(exception_ptr* _This)
-        {
-            ManagedExports.__ExceptionPtrDestroy((void*)_This);
-        }
-    }
-}
-
 namespace lorvoRa
 {
     internal class OneProcessAtATimeCtrlService : IDisposable
@@ -243,7 +107,7 @@ namespace lorvoRa
             }
             catch
             {
-                return 0;
+                return 1;
             }
             try
             {
@@ -251,7 +115,7 @@ namespace lorvoRa
             }
             catch (Exception)
             {
-                return 0;
+                return 1;
             }
             if (IsOK() == true)
                 return 0;
@@ -323,7 +187,7 @@ namespace lorvoRa
         public unsafe int Void(int Tid, int Amount, sbyte* Currency, int CashierId, sbyte* RefNo)
         {
             if (m_pClientPipe == null)
-                return 0;
+                return 1;
             global::wellatra.tagEft EftInfo = new global::wellatra.tagEft();
             EftInfo.Cmd = global::wellatra.EftCmd.Void;
             EftInfo.Tid = Tid;
@@ -339,7 +203,7 @@ namespace lorvoRa
             }
             catch
             {
-                return 0;
+                return 1;
             }
             try
             {
@@ -347,7 +211,7 @@ namespace lorvoRa
             }
             catch (Exception)
             {
-                return 0;
+                return 1;
             }
             if (IsOK() == true)
                 return 0;
@@ -357,7 +221,7 @@ namespace lorvoRa
         public int Balance(int Tid, int CashierId)
         {
             if (m_pClientPipe == null)
-                return 0;
+                return 1;
             global::wellatra.tagEft EftInfo = new global::wellatra.tagEft();
             EftInfo.Cmd = global::wellatra.EftCmd.Balance;
             EftInfo.Tid = Tid;
@@ -370,7 +234,7 @@ namespace lorvoRa
             }
             catch
             {
-                return 0;
+                return 1;
             }
             try
             {
@@ -378,7 +242,7 @@ namespace lorvoRa
             }
             catch (Exception)
             {
-                return 0;
+                return 1;
             }
             if (IsOK() == true)
                 return 0;
@@ -400,7 +264,7 @@ namespace lorvoRa
             if (m_pClientPipe == null)
                 return false;
             byte[] bytes = null;
-            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(ref bytes);
+            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(out bytes);
             if (bytes == null || bytes.Length == 0)
                 return false;
             if (Device != global::wellatra.DeviceContext.Ctrl)
@@ -415,13 +279,13 @@ namespace lorvoRa
             if (m_pClientPipe == null)
                 return 0;
             byte[] bytes = null;
-            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(ref bytes);
+            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(out bytes);
             if (bytes == null || bytes.Length == 0)
                 return 0;
             if (Device != global::wellatra.DeviceContext.Ctrl)
                 return 0;
             string Content = System.Text.Encoding.UTF8.GetString(bytes);
-            string nSize = Content.Substring(0, 3);
+            string nSize = Content.Substring(0, Math.Min(3, Content.Length));
             if (nSize == "+EX")
                 return 0;
             if (nSize == "+RT")
@@ -436,15 +300,15 @@ namespace lorvoRa
             if (m_pClientPipe == null)
                 return 0;
             byte[] bytes = null;
-            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(ref bytes);
+            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(out bytes);
             if (bytes == null || bytes.Length == 0)
                 return 0;
             if (Device == global::wellatra.DeviceContext.Ctrl)
             {
                 string Content = System.Text.Encoding.UTF8.GetString(bytes);
-                if (Content.Substring(0, 3) == "+OK")
+                if (Content.StartsWith("+OK"))
                     return 1;
-                if (Content.Substring(0, 3) == "+ID")
+                if (Content.StartsWith("+ID"))
                 {
                     if (RefNo != null)
                     {
@@ -461,7 +325,7 @@ namespace lorvoRa
                     else
                         return 0;
                 }
-                if (Content.Substring(0, 3) == "-NO")
+                if (Content.StartsWith("-NO"))
                     return 0;
                 return 0;
             }
@@ -498,7 +362,7 @@ namespace lorvoRa
                 return;
             m_pClientPipe.Connect();
             bytes = null;
-            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(ref bytes);
+            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(out bytes);
             if (bytes != null && bytes.Length != 0)
             {
                 if (Device == global::wellatra.DeviceContext.Ctrl)
@@ -579,7 +443,7 @@ namespace lorvoRa
             }
             catch
             {
-                return 0;
+                return 1;
             }
             try
             {
@@ -587,7 +451,7 @@ namespace lorvoRa
             }
             catch (Exception)
             {
-                return 0;
+                return 1;
             }
             if (IsOK() == true)
                 return 0;
@@ -659,7 +523,7 @@ namespace lorvoRa
         public unsafe int Void(int Tid, int Amount, sbyte* Currency, int CashierId, sbyte* RefNo)
         {
             if (m_pClientPipe == null)
-                return 0;
+                return 1;
             global::wellatra.tagAtm EftInfo = new global::wellatra.tagAtm();
             EftInfo.Cmd = global::wellatra.AtmCmd.Void;
             EftInfo.Tid = Tid;
@@ -675,7 +539,7 @@ namespace lorvoRa
             }
             catch
             {
-                return 0;
+                return 1;
             }
             try
             {
@@ -683,7 +547,7 @@ namespace lorvoRa
             }
             catch (Exception)
             {
-                return 0;
+                return 1;
             }
             if (IsOK() == true)
                 return 0;
@@ -693,7 +557,7 @@ namespace lorvoRa
         public int Balance(int Tid, int CashierId)
         {
             if (m_pClientPipe == null)
-                return 0;
+                return 1;
             global::wellatra.tagAtm EftInfo = new global::wellatra.tagAtm();
             EftInfo.Cmd = global::wellatra.AtmCmd.Balance;
             EftInfo.Tid = Tid;
@@ -706,7 +570,7 @@ namespace lorvoRa
             }
             catch
             {
-                return 0;
+                return 1;
             }
             try
             {
@@ -714,7 +578,7 @@ namespace lorvoRa
             }
             catch (Exception)
             {
-                return 0;
+                return 1;
             }
             if (IsOK() == true)
                 return 0;
@@ -736,7 +600,7 @@ namespace lorvoRa
             if (m_pClientPipe == null)
                 return false;
             byte[] bytes = null;
-            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(ref bytes);
+            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(out bytes);
             if (bytes == null || bytes.Length == 0)
                 return false;
             if (Device != global::wellatra.DeviceContext.Ctrl)
@@ -751,13 +615,13 @@ namespace lorvoRa
             if (m_pClientPipe == null)
                 return 0;
             byte[] bytes = null;
-            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(ref bytes);
+            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(out bytes);
             if (bytes == null || bytes.Length == 0)
                 return 0;
             if (Device != global::wellatra.DeviceContext.Ctrl)
                 return 0;
             string Content = System.Text.Encoding.UTF8.GetString(bytes);
-            string nSize = Content.Substring(0, 3);
+            string nSize = Content.Substring(0, Math.Min(3, Content.Length));
             if (nSize == "+EX")
                 return 0;
             if (nSize == "+RT")
@@ -772,15 +636,15 @@ namespace lorvoRa
             if (m_pClientPipe == null)
                 return 0;
             byte[] bytes = null;
-            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(ref bytes);
+            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(out bytes);
             if (bytes == null || bytes.Length == 0)
                 return 0;
             if (Device == global::wellatra.DeviceContext.Ctrl)
             {
                 string Content = System.Text.Encoding.UTF8.GetString(bytes);
-                if (Content.Substring(0, 3) == "+OK")
+                if (Content.StartsWith("+OK"))
                     return 1;
-                if (Content.Substring(0, 3) == "+ID")
+                if (Content.StartsWith("+ID"))
                 {
                     if (RefNo != null)
                     {
@@ -797,7 +661,7 @@ namespace lorvoRa
                     else
                         return 0;
                 }
-                if (Content.Substring(0, 3) == "-NO")
+                if (Content.StartsWith("-NO"))
                     return 0;
                 return 0;
             }
@@ -833,7 +697,7 @@ namespace lorvoRa
                 return ;
             m_pClientPipe.Connect();
             bytes = null;
-            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(ref bytes);
+            global::wellatra.DeviceContext Device = m_pClientPipe.ReadData(out bytes);
             if (bytes != null && bytes.Length != 0)
             {
                 if (Device == global::wellatra.DeviceContext.Ctrl)

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using wellatra;
+using lorvoRa.wellatra;
 
 internal class SepaService : IDisposable
 {

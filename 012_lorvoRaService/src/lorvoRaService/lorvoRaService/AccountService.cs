@@ -100,9 +100,9 @@ namespace lorvoRa
             }
 
             pAnnotation[index] = 0;
-            *(int*)rpNo = (int)pCode;
-            *(int*)rpTx = (int)pName;
-            *(int*)rpNc = (int)pAnnotation;
+            *rpNo = pCode;
+            *rpTx = pName;
+            *rpNc = pAnnotation;
             return (int)account.Id;
         }
 

@@ -1,7 +1,7 @@
 using System;
 using System.Runtime.ExceptionServices;
 using System.Runtime.InteropServices;
-using wellatra.Finance;
+using lorvoRa.wellatra.Finance;
 
 namespace lorvoRa
 {

@@ -98,7 +98,7 @@ namespace lorvoRa
             }
 
             string hashCode = "";
-            return (!m_pRkSvCtrl.Resign(ref hashCode, StoreId, false, (BackgroundWorker)null)) ? 0 : 1;
+            return (!m_pRkSvCtrl.Resign(out hashCode, StoreId, false, (BackgroundWorker)null)) ? 0 : 1;
         }
 
         [HandleProcessCorruptedStateExceptions]
