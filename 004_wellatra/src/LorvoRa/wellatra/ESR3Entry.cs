@@ -6,6 +6,7 @@ using System.Text.RegularExpressions;
 using lorvoRa.bradelor;
 using lorvoRa.bradelor.Finance;
 using lorvoRa.wellatra.Finance;
+using Transaction = lorvoRa.wellatra.Finance.Transaction;
 
 namespace lorvoRa.wellatra
 {
@@ -501,8 +502,7 @@ namespace lorvoRa.wellatra
 
             if (DBKey > 0)//P1093DT-3501
             {
-                SepaEntry search = new SepaEntry(DBKey);
-                search.Read(0, 0, 0);
+                lorvoRa.bradelor.SepaEntry search = new lorvoRa.bradelor.SepaEntry(DBKey).Read(0, 0, 0);
                 DebtorName = search.Patient;
                 ParseReferenceError = ParseReferenceErrors.None;
                 return true;

@@ -258,7 +258,7 @@ namespace lorvoRa.wellatra
 
                 if (m_GarsavikSepaXml.m_Format != null)
                 {
-                    if (0 > SepaMessage.SelectedIndex || SepaMessage.SelectedIndex > SepaFormats.Formats.Count)
+                    if (0 > SepaMessage.SelectedIndex || SepaMessage.SelectedIndex >= SepaFormats.Formats.Count)
                     {
                         throw new Exception("Index passt nicht zur Formatliste.");
                     }
@@ -316,11 +316,13 @@ namespace lorvoRa.wellatra
             catch (SepaExportException ex)
             {
                 MessageBox.Show(ex.Message, "SEPA");
+                return;
             }
             catch (Exception ex)
             {
                 MessageBox.Show(ex.Message, "SEPA");
                 HandleException(ex);
+                return;
             }
 
             DialogResult = true;

@@ -293,7 +293,7 @@ namespace lorvoRa.wellatra
             if (double.Parse(Amount, System.Globalization.NumberStyles.Currency, System.Globalization.CultureInfo.GetCultureInfo(Environment.GetCultureInfo())) <= 0 || Status > 0)
             {
                 if (1 <= _ErrorDescription.Length)
-                    _ErrorDescription = global::wellatra.Translator.GetString("ErrorText_NoAmount1");
+                    _ErrorDescription += " " + global::wellatra.Translator.GetString("ErrorText_NoAmount1");
 
                 if(_ErrorDescription.Length == 0)
                     _ErrorDescription = global::wellatra.Translator.GetString("ErrorText_NoAmount2");

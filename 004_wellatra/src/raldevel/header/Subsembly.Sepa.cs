@@ -74,7 +74,7 @@ namespace lorvoRa.wellatra
 		}
 		public void UncheckedClick(Object sender, System.Windows.RoutedEventArgs e)
 		{
-			System.Windows.Controls.CheckBox checkAllCheckBox = (((this.Header as System.Windows.Controls.DockPanel).Children[0] as System.Windows.Controls.Border).Child as System.Windows.Controls.CheckBox);
+			System.Windows.Controls.CheckBox checkAllCheckBox = this.Header as System.Windows.Controls.CheckBox;
 
 			if (checkAllCheckBox.IsChecked == true)
 			{

@@ -2,8 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows.Forms;
-using lorvoRaCommand;
-using lorvoRa.Classes;
 using System.IO;
 
 

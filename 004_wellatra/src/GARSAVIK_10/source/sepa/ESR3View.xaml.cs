@@ -1,5 +1,5 @@
 namespace lorvoRa.wellatra {
-    using iprokv0;
+    using iprokv0 = lorvoRa.bradelor;
     using System;
     using System.Collections;
     using System.Collections.Generic;
@@ -645,7 +645,7 @@ namespace lorvoRa.wellatra {
                                                     else
                                                     {
                                                         item.BookingInformation = Translator.GetString("ESR3_NoRelatedOrderAmountFound");
-                                                        item.Amount = item.Amount;
+                                                        itemTable.Amount = item.Amount;
                                                         item.AmountWarning = true;
                                                     }
                                                     foundIndex = i;

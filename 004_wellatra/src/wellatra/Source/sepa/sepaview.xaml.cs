@@ -768,6 +768,7 @@ namespace lorvoRa.wellatra
 			else
 			{
 				RefData.IsEnabled = false;
+				return;
 			}
 			try
 			{
@@ -971,10 +972,11 @@ namespace lorvoRa.wellatra
 						flag = true;
 					}
 				}
-				string text3 = text + GenerateMySEPAFileName(array[i].Store, array[i].Index) + ".xml";
-				string text4 = sArchive + GenerateMySEPAFileName(array[i].Store, array[i].Index) + ".xml";
-				string text5 = sArchive + GenerateMySEPAFileName(array[i].Store, array[i].Index) + ".bak";
-				string text6 = sArchive + GenerateMySEPAFileName(array[i].Store, array[i].Index) + ".ref";
+				string fileName = GenerateMySEPAFileName(array[i].Store, array[i].Index);
+				string text3 = text + fileName + ".xml";
+				string text4 = sArchive + fileName + ".xml";
+				string text5 = sArchive + fileName + ".bak";
+				string text6 = sArchive + fileName + ".ref";
 
 				SepaWellKnownMessageInfos id2 = default(SepaWellKnownMessageInfos);
 				id2 = SepaWellKnownMessageInfos.Pain_008_003_02;
@@ -1176,7 +1178,7 @@ namespace lorvoRa.wellatra
 						text9 = SepaSettings.Convert(true, text9, 140);
 						if (text9.Length > 50)
 						{
-							text9 = text9.Substring(0, 49);
+							text9 = text9.Substring(0, 50);
 						}
 						if (Subsembly.Sepa.SepaUtil.IsLatin1(text9))
 						{
@@ -1736,7 +1738,8 @@ namespace lorvoRa.wellatra
 			if (text != "" && !Directory.Exists(Path.GetDirectoryName(text)))
 			{
                 System.Windows.MessageBox.Show(((TextBlock)FindResource("SEPAMessage_03")).Text, "SEPA", MessageBoxButton.OK, MessageBoxImage.Exclamation);
-                SepaSettings sepaSettings = new SepaSettings(this, false);
+                SepaSettings sepaSettings;
+                try { sepaSettings = new SepaSettings(this, false); } catch (SepaExportException) { return; }
 				bool flag2 = false;
 				bool? flag3 = sepaSettings.ShowDialog();
 				if (flag2 == flag3.GetValueOrDefault() & flag3 != null)
@@ -1795,7 +1798,8 @@ namespace lorvoRa.wellatra
 			if (text != "" && !Directory.Exists(Path.GetDirectoryName(text)))
 			{
                 System.Windows.MessageBox.Show(((TextBlock)FindResource("SEPAMessage_03")).Text, "SEPA", MessageBoxButton.OK, MessageBoxImage.Exclamation);
-                SepaSettings sepaSettings = new SepaSettings(this, false);
+                SepaSettings sepaSettings;
+                try { sepaSettings = new SepaSettings(this, false); } catch (SepaExportException) { return; }
 				bool flag = false;
 				bool? flag2 = sepaSettings.ShowDialog();
 				if (flag == flag2.GetValueOrDefault() & flag2 != null)
