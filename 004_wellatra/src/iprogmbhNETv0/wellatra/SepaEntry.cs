@@ -67,7 +67,7 @@ namespace lorvoRa.wellatra
             }
             set
             {
-                    sDebtorIBANValue = value;
+                    sDebtorIBANValue = value?.Replace(" ", "");
             }
         }
 
@@ -104,7 +104,7 @@ namespace lorvoRa.wellatra
             }
             set
             {
-                sCreditorIBANValue = value;
+                sCreditorIBANValue = value?.Replace(" ", "");
             }
         }
 
