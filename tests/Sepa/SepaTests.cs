@@ -120,12 +120,18 @@ namespace Tests.Sepa
         }
 
         [Fact]
-        public void A_payment_whose_order_is_not_in_the_core_is_not_found()
+        public void A_payment_whose_order_or_posting_is_not_in_the_core_is_not_found()
         {
             ESR3Entry entry = Payment("Rechnung vom 15.03.2024 Filiale 12 Auftrag 345", false);
             Assert.True(entry.ParseReference());
             Assert.False(entry.ReadReference());
             Assert.Equal(ESR3Entry.ReadReferenceErrors.OrderNotFoundInLorvoRa, entry.ReadReferenceError);
+
+            // the end-to-end id of the shop's own direct debit names the posting: "01", posting, store, unit, line
+            entry = Payment("", false);
+            entry.EndToEndId = "01" + "000000000042" + "001" + "001" + "0000000007" + "00001";
+            Assert.False(entry.ReadReference());
+            Assert.Equal(ESR3Entry.ReadReferenceErrors.TransactionNotFound, entry.ReadReferenceError);
         }
 
         [Fact]
