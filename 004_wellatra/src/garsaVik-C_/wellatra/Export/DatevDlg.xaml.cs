@@ -6,7 +6,7 @@ using System.Windows.Controls;
 using System.Windows.Markup;
 using lorvoRa.welritra;
 using lorvoRa.wellatra.Finance;
-using lorvoRa.wellatra.Finance.Account;
+using static lorvoRa.wellatra.Finance.Account;
 using Microsoft.Win32;
 
 namespace lorvoRa.wellatra

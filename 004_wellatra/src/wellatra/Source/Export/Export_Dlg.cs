@@ -19,7 +19,8 @@ using System.Diagnostics;
 
 using lorvoRa.wellatra;
 using lorvoRa.wellatra.Finance;
-using lorvoRa.wellatra.Finance.Account;
+using static lorvoRa.wellatra.Finance.Account;
+using Password = lorvoRa.bradelor.Password;
 
 using wellatra;
 
