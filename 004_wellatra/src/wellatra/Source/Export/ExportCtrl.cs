@@ -94,6 +94,8 @@ namespace lorvoRa.wellatra
       // per cash desk (store, desk): the range found by the scan and the status CheckScanProfile gave it
       readonly Dictionary<Tuple<int, int>, ExportRange> Ranges = new Dictionary<Tuple<int, int>, ExportRange>();
       readonly Dictionary<Tuple<int, int>, ExportRange.ExportStatus> Profiles = new Dictionary<Tuple<int, int>, ExportRange.ExportStatus>();
+      // per cash desk: the first posting id that the last export has not taken yet
+      readonly Dictionary<Tuple<int, int>, ulong> FirstPostingIds = new Dictionary<Tuple<int, int>, ulong>();
       // accounting periods (store, desk, period) whose postings cannot be exported as they are
       readonly HashSet<Tuple<int, int, ulong>> Errors = new HashSet<Tuple<int, int, ulong>>();
 
@@ -239,6 +241,7 @@ namespace lorvoRa.wellatra
          ScanMin = Min.Date;
          ScanMax = Max.Date;
          Profiles.Clear();
+         FirstPostingIds.Clear();
          string Path = GetChartOfAccounts().GetExportPath( Interface.DATEV, false );
          if( !string.IsNullOrEmpty( Path ) && !Directory.Exists( Path ) ) return Refuse( "PathDoesNotExist" );
          foreach( ExportCashDesk Desk in ExportCashDesks.Where( d => d.Selected ) )
@@ -260,13 +263,18 @@ namespace lorvoRa.wellatra
          System.Windows.MessageBox.Show( Text, Translator.GetString( "Export" ), System.Windows.MessageBoxButton.OK, System.Windows.MessageBoxImage.Exclamation );
       }
 
-      /// <summary>Whether the period follows the cash desk's last export (a real export) or not (a test export)</summary>
+      /// <summary>
+      /// Whether the period follows the cash desk's last export (a real export, which starts after the last posting
+      /// exported) or not (a test export)
+      /// </summary>
       public bool CheckScanProfile( DateTime Min, DateTime Max, CashDesk Desk )
       {
          DateTime? SyncMin = null;
          ExportRange.ExportStatus Status = GetChartOfAccounts().CheckExportProfile( Desk.StoreId, Desk.Id, Min.Date, Max.Date, -1, ref SyncMin, Interface.DATEV );
          if( Status == ExportRange.ExportStatus.Undefined ) return false;
+         ExportRange Last = GetChartOfAccounts().GetLastExport( Desk.StoreId, Desk.Id, Interface.DATEV );
          Profiles[ Tuple.Create( Desk.StoreId, Desk.Id ) ] = Status;
+         FirstPostingIds[ Tuple.Create( Desk.StoreId, Desk.Id ) ] = Status == ExportRange.ExportStatus.OK && Last != null ? Last.MaxPostingId + 1 : 0;
          return true;
       }
 
@@ -285,8 +293,10 @@ namespace lorvoRa.wellatra
             ExportRange Range = new ExportRange { StoreId = Desk.StoreId, CashDeskId = Desk.Id, StatusMin = ScanMin, StatusMax = ScanMax, EmployeeId = EmployeeId };
             List<ExportDataItem> Items = new List<ExportDataItem>();
             HashSet<ulong> OpenPeriods = new HashSet<ulong>();
+            ulong FirstPostingId;
+            FirstPostingIds.TryGetValue( Tuple.Create( Desk.StoreId, Desk.Id ), out FirstPostingId );
             Transaction Posting = new Transaction();
-            for( bool Found = Posting.FindFirstByDate( ScanMin, DateTime.MaxValue, Desk.StoreId ); Found; Found = Posting.FindNextByDate( DateTime.MaxValue, Desk.StoreId ) )
+            for( bool Found = Posting.NavigateExportStart( Desk.StoreId, ScanMin, FirstPostingId ); Found; Found = Posting.NavigateExportNext( Desk.StoreId ) )
             {
                if( Worker.CancellationPending )
                {
