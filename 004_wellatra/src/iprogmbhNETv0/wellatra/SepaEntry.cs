@@ -67,7 +67,7 @@ namespace lorvoRa.wellatra
             }
             set
             {
-                    sDebtorIBANValue = value;
+                    sDebtorIBANValue = value?.Replace(" ", "");
             }
         }
 
@@ -104,7 +104,7 @@ namespace lorvoRa.wellatra
             }
             set
             {
-                sCreditorIBANValue = value;
+                sCreditorIBANValue = value?.Replace(" ", "");
             }
         }
 
@@ -293,7 +293,7 @@ namespace lorvoRa.wellatra
             if (double.Parse(Amount, System.Globalization.NumberStyles.Currency, System.Globalization.CultureInfo.GetCultureInfo(Environment.GetCultureInfo())) <= 0 || Status > 0)
             {
                 if (1 <= _ErrorDescription.Length)
-                    _ErrorDescription = global::wellatra.Translator.GetString("ErrorText_NoAmount1");
+                    _ErrorDescription += " " + global::wellatra.Translator.GetString("ErrorText_NoAmount1");
 
                 if(_ErrorDescription.Length == 0)
                     _ErrorDescription = global::wellatra.Translator.GetString("ErrorText_NoAmount2");
