@@ -12,6 +12,8 @@ using Microsoft.Win32;
 static unsafe class Program
 {
     static sbyte* Ansi(string s) => (sbyte*)Marshal.StringToHGlobalAnsi(s);
+    // the host hands over its database keys; none opens the archive (file2.cs OpenSepaArchive)
+    static uint[] Keys(string[] p) => p.Length == 0 ? null : Array.ConvertAll(p, uint.Parse);
     static string Text(sbyte* p) => new string(p);
 
     static int Main(string[] args)
@@ -47,9 +49,14 @@ static unsafe class Program
             case "eft": return Eft(n[0], n[1], p[2], n[3]);
             case "atm": return Atm(n[0], n[1], p[2], n[3]);
             case "printeft": return PrintEft(p[0], p[1]);
+            case "sepa": return Sepa(Keys(p));
+            case "esr3": return Esr3(Keys(p));
+            case "export": return Export(n[0]);
+            case "exportdialog": return ExportDialog(n[0]);
         }
         Console.WriteLine("jobs: taxrate CODE DAY MONTH YEAR | taxoption OPTION DAY MONTH YEAR | stdaccounts | account CODE | carddialog ACCID"
-            + " | abacus KDFILE RGFILE | lock | tse | tsedialog | rksv STORE | eft|atm TID AMOUNT CURRENCY CASHIER | printeft FILE DEVICE");
+            + " | abacus KDFILE RGFILE | lock | tse | tsedialog | rksv STORE | eft|atm TID AMOUNT CURRENCY CASHIER | printeft FILE DEVICE"
+            + " | sepa [ORDERKEYS] | esr3 [KEYS] | export MODE | exportdialog EMPLOYEE");
         return 2;
     }
 
@@ -175,6 +182,35 @@ static unsafe class Program
         byte[] receipt = File.ReadAllBytes(file);
         fixed (byte* data = receipt)
             Console.WriteLine("printed {0}", EFTPrintService.PrintReceiptFromEft(data, (uint)receipt.Length, Ansi(device)));
+        return 0;
+    }
+
+    static int Sepa(uint[] keys)
+    {
+        using (var service = new SepaService())
+            service.ShowDialog(IntPtr.Zero, keys);
+        return 0;
+    }
+
+    static int Esr3(uint[] keys)
+    {
+        using (var service = new ESR3Service())
+            service.ShowDialog(keys);
+        return 0;
+    }
+
+    // DATEV export of last month without the dialog: mode 0 exports, any other mode is a test run
+    static int Export(int mode)
+    {
+        using (var service = new ExportCtrlService(null, 0, true))
+            Console.WriteLine("exported postings {0}", service.Automation(mode));
+        return 0;
+    }
+
+    static int ExportDialog(int employee)
+    {
+        using (var service = new ExportCtrlService(null, employee, false))
+            service.Show();
         return 0;
     }
 }
