@@ -16,7 +16,7 @@ using lorvoRa.wellatra.Finance;
 
 namespace lorvoRa.wellatra
 {
-	public partial class AuditDialog : Window, IComponentConnector
+	public partial class AuditDialog : Window
 	{
 		private string ExportFile = "";
 
@@ -189,182 +189,6 @@ namespace lorvoRa.wellatra
 
 		private CashDesk SelectedCashDesk;
 
-		internal MenuItem RkSvMenu;
-
-		internal MenuItem RkSvMenuDlg;
-
-		internal MenuItem RkSvMenuDep;
-
-		internal MenuItem RkSvMenuChk;
-
-		internal MenuItem RkSvMenuDev;
-
-		internal MenuItem AuditMenu;
-
-		internal MenuItem AuditTid;
-
-		internal MenuItem AuditCid;
-
-		internal MenuItem AuditSid;
-
-		internal Button ExitButton;
-
-		internal Button HelpButton;
-
-		internal Button PdfDocButton;
-
-		internal Button StartButton;
-
-		internal Button SaveButton;
-
-		internal Button ImportButton;
-
-		internal Button PrintButton;
-
-		internal Button BalanceButton;
-
-		internal Button AuditButton;
-
-		internal Button ReoButton;
-
-		internal ComboBox AuditFiles;
-
-		internal TextBlock CommentText;
-
-		internal DatePicker DpDateFrom;
-
-		internal DatePicker DpDateTo;
-
-		internal ComboBox CbCashDesks;
-
-		internal CheckBox ShowDetails;
-
-		internal CheckBox DefaultPrinter;
-
-		internal Label LabelGeneralStatus;
-
-		internal System.Windows.Documents.Hyperlink GeneralStatusLink;
-
-		internal AccessText GeneralStatusText;
-
-		internal System.Windows.Shapes.Path ArrowGeneralStatus;
-
-		internal Label LabelTNoStatus;
-
-		internal System.Windows.Documents.Hyperlink TrxItemStatusLink;
-
-		internal AccessText TrxItemStatusText;
-
-		internal System.Windows.Shapes.Path ArrowTNoStatus;
-
-		internal Label LabelBalanceStatus;
-
-		internal System.Windows.Documents.Hyperlink BalanceStatusLink;
-
-		internal AccessText BalanceStatusText;
-
-		internal System.Windows.Shapes.Path ArrowBalanceStatus;
-
-		internal Label LabelPeriodStatus;
-
-		internal System.Windows.Documents.Hyperlink PeriodsStatusLink;
-
-		internal AccessText PeriodsStatusText;
-
-		internal System.Windows.Shapes.Path ArrowPeriodStatus;
-
-		internal Label ReportingStatus;
-
-		internal Label LabelAccountingStatus;
-
-		internal System.Windows.Documents.Hyperlink AccountStatusLink;
-
-		internal AccessText AccountStatusText;
-
-		internal System.Windows.Shapes.Path ArrowAccountingStatus;
-
-		internal Label LabelDeficitStatus;
-
-		internal System.Windows.Documents.Hyperlink CashAccStatusLink;
-
-		internal AccessText CashAccStatusText;
-
-		internal System.Windows.Shapes.Path ArrowDeficitStatus;
-
-		internal Label CashAccStatus;
-
-		internal TextBlock RevenueStatus;
-
-		internal TextBlock ExpenseStatus;
-
-		internal StackPanel SelectionPanel;
-
-		internal System.Windows.Media.GradientStop SelectionOffset1;
-
-		internal System.Windows.Media.GradientStop SelectionOffset2;
-
-		internal System.Windows.Media.GradientStop SelectionOffset3;
-
-		internal System.Windows.Media.GradientStop SelectionOffset4;
-
-		internal System.Windows.Media.GradientStop SelectionOffset5;
-
-		internal DataGrid DgGDPdU;
-
-		internal DataGridTextColumn ColPatientId;
-
-		internal DataGridTextColumn ColPatientLastName;
-
-		internal DataGridTextColumn ColPatientFirstName;
-
-		internal DataGridTextColumn ColStoreId;
-
-		internal DataGridTextColumn ColStore;
-
-		internal DataGridTextColumn ColCashDeskId;
-
-		internal DataGridTextColumn ColCashierId;
-
-		internal DataGridTextColumn ColCashierLastName;
-
-		internal DataGridTextColumn ColCashierFirstName;
-
-		internal DataGridTextColumn ColStatus;
-
-		internal DataGridTextColumn ColDebitAccountId;
-
-		internal DataGridTextColumn ColCreditAccountId;
-
-		internal DataGridTextColumn ColSerialNo;
-
-		internal DataGridTextColumn ColCounter;
-
-		internal DataGrid DgAudit;
-
-		internal DataGridTextColumn ColStoreNo;
-
-		internal DataGridTextColumn ColOrderNo;
-
-		internal DataGridTextColumn ColOrderDate;
-
-		internal DataGridTextColumn ColOrderKind;
-
-		internal DataGridTextColumn ColOrderAudit;
-
-		internal DataGridTextColumn ColPatientNo;
-
-		internal DataGridTextColumn ColPostingId;
-
-		internal DataGridTextColumn ColAuditStatus;
-
-		internal ProgressBar ProgressControler;
-
-		internal TextBlock ProgressInnerText;
-
-		internal TextBlock SizeOf;
-
-		private bool _contentLoaded;
-
 		public AuditDialog(IntPtr hWnd)
 		{
 			Environment.Mailslot.Debug("Entering AuditDialog 0");
@@ -467,7 +291,7 @@ namespace lorvoRa.wellatra
 			}
 			Environment.Mailslot.Debug("Entering AuditDialog 9");
 			CbCashDesks.ItemsSource = EPoSConfig.GetCashDesks(false);
-			CbCashDesks.SelectedItem = EPoSConfig.GetCurrentStoreName();
+			CbCashDesks.SelectedItem = EPoSConfig.FindCashDeskByStoreName(EPoSConfig.GetCurrentStoreName());
 			CbSelectedStoreIndex = CbCashDesks.SelectedIndex;
 			if (!EPoSConfig.CashDeskExists())
 			{

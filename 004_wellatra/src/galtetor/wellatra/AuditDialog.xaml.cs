@@ -5,14 +5,10 @@ using System.Text;
 using System.Windows;
 using System.Windows.Controls;
 using lorvoRa.wellatra.Finance;
-using iprokv0;
 using System.Globalization;
 using System.Data;
-using lorvoRa.wellatra.Interface;
 using System.Linq;
 using System.Runtime.CompilerServices;
-using lorvoRa.wellatra.Masterdata;
-using welritra;
 using wellatra;
 
 namespace lorvoRa.wellatra {

@@ -9,14 +9,8 @@ using System.Windows.Documents;
 using System.Windows.Markup;
 using System.Windows.Media;
 using System.Windows.Media.Animation;
-using lorvoRa.wellatra.Database;
 using lorvoRa.wellatra.Finance;
-using lorvoRa.wellatra.PrinterSpooler;
-using lorvoRa.wellatra.FileServer;
-using garsavik.Primitives;
 using System.Windows.Input;
-using winUIAlign = lorvoRa.wellatra.UI.Align;
-using lorvoRa.wellatra.UI;
 using wellatra;
 
 namespace lorvoRa.wellatra
@@ -24,7 +18,7 @@ namespace lorvoRa.wellatra
     /// <summary>
     /// AuditDialog.xaml の相互作用ロジック
     /// </summary>
-    public partial class AuditDialog : Window, IComponentConnector
+    public partial class AuditDialog : Window
     {
         private void ShowBalanceStatusJob_RunWorkerCompleted(object Sender, System.ComponentModel.RunWorkerCompletedEventArgs e)
         {
@@ -130,7 +124,7 @@ namespace lorvoRa.wellatra
             this.DpDateFrom.IsEnabled = false;
             this.DpDateTo.IsEnabled = false;
             this.ImportButton.IsEnabled = false;
-            this.StopAdding = false;
+            StopAdding = false;
             this.HelpButton.Focus();
             this.SizeOf.Text = "";
             this.NullAmounts();
@@ -228,7 +222,7 @@ namespace lorvoRa.wellatra
             this.DpDateFrom.IsEnabled = false;
             this.DpDateTo.IsEnabled = false;
             this.ImportButton.IsEnabled = false;
-            this.StopAdding = false;
+            StopAdding = false;
             this.HelpButton.Focus();
             this.SizeOf.Text = "";
             this.NullAmounts();
@@ -280,7 +274,7 @@ namespace lorvoRa.wellatra
             this.DpDateFrom.IsEnabled = false;
             this.DpDateTo.IsEnabled = false;
             this.ImportButton.IsEnabled = false;
-            this.StopAdding = false;
+            StopAdding = false;
             this.HelpButton.Focus();
             this.SizeOf.Text = "";
             this.NullAmounts();

@@ -355,7 +355,7 @@ namespace lorvoRa.wellatra
                     if (!SrtPostings.Contains(this.RkSvList[i].PostingId)  && !String.IsNullOrEmpty(aTransaction.GetSerialNumber()))
                     {
                         SrtPostings.Add(aTransaction.GetId());
-                        if (aTransaction.GetSignatureKind() != Transaction.TType.None)
+                        if (aTransaction.GetSignatureKind() != Transaction.SignatureKind.Undefined)
                         {
                             if (aLastSerialNumber != aTransaction.GetSerialNumber())
                             {
@@ -409,13 +409,13 @@ namespace lorvoRa.wellatra
                 if (!SrtPostings.Contains(aDateItem.PostingId))
                 if (aTransaction.StructuralLoadByTransactionNo(aDateItem.PostingId, aDateItem.StoreId))
                 {
-                    if (aTransaction.GetSignatureKind() != Transaction.TType.None)
+                    if (aTransaction.GetSignatureKind() != Transaction.SignatureKind.Undefined)
                         TillDE += 1;
                     SrtPostings.Add(aTransaction.GetId());
                     for (int i = 0; i < RkSvArch.Length; i++)
                         if (RkSvArch[i].StartPostingId <= aTransaction.GetId() && aTransaction.GetId() <= RkSvArch[i].StoppPostingId)
                             RkSvArch[i].IsHit = true;
-                    if (aTransaction.GetSignatureKind() != Transaction.TType.None)
+                    if (aTransaction.GetSignatureKind() != Transaction.SignatureKind.Undefined)
                     {
                         bool IsHitArch = false; 
                         for (int i = 0; i < RkSvArch.Length; i++)
@@ -466,7 +466,7 @@ namespace lorvoRa.wellatra
                 {
                     if (!String.IsNullOrEmpty(aTransaction.GetSerialNumber()))
                     {
-                        if (aTransaction.GetSignatureKind() != Transaction.TType.None)
+                        if (aTransaction.GetSignatureKind() != Transaction.SignatureKind.Undefined)
                             ulCount += 1;
                         SrtPostings.Add(aTransaction.GetId());
                     }

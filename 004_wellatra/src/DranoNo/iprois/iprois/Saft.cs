@@ -84,6 +84,7 @@ namespace lorvoRa.wellatra
             else
                 Target.Close();
 
+            SaveAccFile();
             return CreatePackage(sXmlFile, sZipFile, sPdfFileName, sCsvFileName);
         }
         #endregion

@@ -10,13 +10,9 @@ using System.Windows.Xps;
 using System.Windows.Xps.Packaging;
 using System.Windows.Xps.Serialization;
 using System.IO;
-using Subsembly.Sepa;
-using Subsembly.Crypto;
 using System.Windows.Threading;
 using System.IO.Compression;
 using lorvoRa.wellatra.Finance;
-using lorvoRa.welritra.Workspaces;
-using lorvoRa.bradelor;
 
 namespace lorvoRa.wellatra
 {
@@ -137,37 +133,45 @@ namespace lorvoRa.wellatra
             AddJob("ShowAccountStatusJob", ShowAccountStatusJob_DoWork, ShowAccountStatusJob_RunWorkerCompleted, ShowAccountStatusJob_ProgressChanged);
             AddJob("CheckCashAccStatusJob", CheckCashAccStatusJob_DoWork, CheckCashAccStatusJob_RunWorkerCompleted, CheckCashAccStatusJob_ProgressChanged);
             AddJob("ShowCashAccStatusJob", ShowCashAccStatusJob_DoWork, ShowCashAccStatusJob_RunWorkerCompleted, ShowCashAccStatusJob_ProgressChanged);
+            AddStoryBoard("HyperlinkTrxItemStoryBoard");
+            AddStoryBoard("HyperlinkBalanceStoryBoard");
+            AddStoryBoard("HyperlinkPeriodsStoryBoard");
+            AddStoryBoard("HyperlinkAccountStoryBoard");
+            AddStoryBoard("HyperlinkCashAccStoryBoard");
 
             System.Windows.Controls.Menu MainMenu = new System.Windows.Controls.Menu();
             System.Windows.Controls.MenuItem CloseItem = new System.Windows.Controls.MenuItem();
+            CloseItem.Header = global::wellatra.Translator.GetString("Close");
             CloseItem.Click += CloseCockpit;
             MainMenu.Items.Add(CloseItem);
 
             RkSvMenu = new System.Windows.Controls.MenuItem();
-            RkSvMenuDlg = NewMenuItem(RkSvMenu, Create_RkSvDlg);
-            RkSvMenuDep = NewMenuItem(RkSvMenu, Create_RkSvDep);
-            RkSvMenuChk = NewMenuItem(RkSvMenu, Create_RkSvChk);
-            RkSvMenuDev = NewMenuItem(RkSvMenu, Create_RkSvDev);
+            RkSvMenu.Header = "RKSV";
+            RkSvMenuDlg = NewMenuItem(RkSvMenu, "Settings", Create_RkSvDlg);
+            RkSvMenuDep = NewMenuItem(RkSvMenu, "RkSvDep", Create_RkSvDep);
+            RkSvMenuChk = NewMenuItem(RkSvMenu, "RkSvChk", Create_RkSvChk);
+            RkSvMenuDev = NewMenuItem(RkSvMenu, "RkSvDev", Create_RkSvDev);
             MainMenu.Items.Add(RkSvMenu);
 
             AuditMenu = new System.Windows.Controls.MenuItem();
-            AuditTid = NewMenuItem(AuditMenu, Command_AuditTanReo);
-            AuditCid = NewMenuItem(AuditMenu, Command_AuditCashDeskReo);
-            AuditSid = NewMenuItem(AuditMenu, Command_AuditResign);
+            AuditMenu.Header = global::wellatra.Translator.GetString("Audit");
+            AuditTid = NewMenuItem(AuditMenu, "CockpitMenuAuditCmdTanReo", Command_AuditTanReo);
+            AuditCid = NewMenuItem(AuditMenu, "CockpitMenuAuditCmdCashDeskReo", Command_AuditCashDeskReo);
+            AuditSid = NewMenuItem(AuditMenu, "CockpitMenuAuditCmdResign", Command_AuditResign);
             MainMenu.Items.Add(AuditMenu);
 
             System.Windows.Controls.StackPanel ButtonBar = new System.Windows.Controls.StackPanel();
             ButtonBar.Orientation = System.Windows.Controls.Orientation.Horizontal;
-            ExitButton = NewButton(ButtonBar, Click_Exit);
-            HelpButton = NewButton(ButtonBar, Click_Help);
-            PdfDocButton = NewButton(ButtonBar, Click_Xps);
-            StartButton = NewButton(ButtonBar, Click_Scan);
-            SaveButton = NewButton(ButtonBar, Click_SaveAs);
-            ImportButton = NewButton(ButtonBar, Click_Import);
-            PrintButton = NewButton(ButtonBar, Click_Print);
-            BalanceButton = NewButton(ButtonBar, Click_Balance);
-            AuditButton = NewButton(ButtonBar, Click_Audit);
-            ReoButton = NewButton(ButtonBar, Click_Service);
+            ExitButton = NewButton(ButtonBar, "Exit", Click_Exit);
+            HelpButton = NewButton(ButtonBar, "Help", Click_Help);
+            PdfDocButton = NewButton(ButtonBar, "EposReference", Click_Xps);
+            StartButton = NewButton(ButtonBar, "Start", Click_Scan);
+            SaveButton = NewButton(ButtonBar, "SaveAs", Click_SaveAs);
+            ImportButton = NewButton(ButtonBar, "Import", Click_Import);
+            PrintButton = NewButton(ButtonBar, "Print", Click_Print);
+            BalanceButton = NewButton(ButtonBar, "Balance", Click_Balance);
+            AuditButton = NewButton(ButtonBar, "Audit", Click_Audit);
+            ReoButton = NewButton(ButtonBar, "Service", Click_Service);
 
             System.Windows.Controls.StackPanel FilterBar = new System.Windows.Controls.StackPanel();
             FilterBar.Orientation = System.Windows.Controls.Orientation.Horizontal;
@@ -186,9 +190,11 @@ namespace lorvoRa.wellatra
             CbCashDesks.SelectionChanged += CashDesk_SelectionChanged;
             FilterBar.Children.Add(CbCashDesks);
             ShowDetails = new System.Windows.Controls.CheckBox();
+            ShowDetails.Content = global::wellatra.Translator.GetString("ShowAllColumns");
             ShowDetails.Click += Click_ShowAll;
             FilterBar.Children.Add(ShowDetails);
             DefaultPrinter = new System.Windows.Controls.CheckBox();
+            DefaultPrinter.Content = global::wellatra.Translator.GetString("DefaultPrinter");
             FilterBar.Children.Add(DefaultPrinter);
 
             System.Windows.Controls.StackPanel StatusPanel = new System.Windows.Controls.StackPanel();
@@ -201,6 +207,7 @@ namespace lorvoRa.wellatra
             StatusPanel.Children.Add(StatusRow(LabelGeneralStatus, GeneralStatusLink, GeneralStatusText, ArrowGeneralStatus));
 
             LabelTNoStatus = new System.Windows.Controls.Label();
+            LabelTNoStatus.Content = global::wellatra.Translator.GetString("TNoStatus");
             TrxItemStatusLink = new System.Windows.Documents.Hyperlink();
             TrxItemStatusLink.RequestNavigate += Click_ShowTrxItemStatus;
             TrxItemStatusText = new System.Windows.Controls.AccessText();
@@ -208,6 +215,7 @@ namespace lorvoRa.wellatra
             StatusPanel.Children.Add(StatusRow(LabelTNoStatus, TrxItemStatusLink, TrxItemStatusText, ArrowTNoStatus));
 
             LabelBalanceStatus = new System.Windows.Controls.Label();
+            LabelBalanceStatus.Content = global::wellatra.Translator.GetString("BalanceStatus");
             BalanceStatusLink = new System.Windows.Documents.Hyperlink();
             BalanceStatusLink.RequestNavigate += Click_ShowBalanceStatus;
             BalanceStatusText = new System.Windows.Controls.AccessText();
@@ -215,6 +223,7 @@ namespace lorvoRa.wellatra
             StatusPanel.Children.Add(StatusRow(LabelBalanceStatus, BalanceStatusLink, BalanceStatusText, ArrowBalanceStatus));
 
             LabelPeriodStatus = new System.Windows.Controls.Label();
+            LabelPeriodStatus.Content = global::wellatra.Translator.GetString("PeriodStatus");
             PeriodsStatusLink = new System.Windows.Documents.Hyperlink();
             PeriodsStatusLink.RequestNavigate += Click_ShowPeriodsStatus;
             PeriodsStatusText = new System.Windows.Controls.AccessText();
@@ -225,6 +234,7 @@ namespace lorvoRa.wellatra
             StatusPanel.Children.Add(ReportingStatus);
 
             LabelAccountingStatus = new System.Windows.Controls.Label();
+            LabelAccountingStatus.Content = global::wellatra.Translator.GetString("AccountingStatus");
             AccountStatusLink = new System.Windows.Documents.Hyperlink();
             AccountStatusLink.RequestNavigate += Click_ShowAccountStatus;
             AccountStatusText = new System.Windows.Controls.AccessText();
@@ -232,6 +242,7 @@ namespace lorvoRa.wellatra
             StatusPanel.Children.Add(StatusRow(LabelAccountingStatus, AccountStatusLink, AccountStatusText, ArrowAccountingStatus));
 
             LabelDeficitStatus = new System.Windows.Controls.Label();
+            LabelDeficitStatus.Content = global::wellatra.Translator.GetString("DeficitStatus");
             CashAccStatusLink = new System.Windows.Documents.Hyperlink();
             CashAccStatusLink.RequestNavigate += Click_ShowCashAccStatus;
             CashAccStatusText = new System.Windows.Controls.AccessText();
@@ -263,31 +274,39 @@ namespace lorvoRa.wellatra
             DgGDPdU.AutoGenerateColumns = false;
             DgGDPdU.SelectionChanged += RowSelectionChanged;
             DgGDPdU.LoadingRow += GDPdU_LoadingRow;
-            ColPatientId = AddColumn(DgGDPdU);
-            ColPatientLastName = AddColumn(DgGDPdU);
-            ColPatientFirstName = AddColumn(DgGDPdU);
-            ColStoreId = AddColumn(DgGDPdU);
-            ColStore = AddColumn(DgGDPdU);
-            ColCashDeskId = AddColumn(DgGDPdU);
-            ColCashierId = AddColumn(DgGDPdU);
-            ColCashierLastName = AddColumn(DgGDPdU);
-            ColCashierFirstName = AddColumn(DgGDPdU);
-            ColStatus = AddColumn(DgGDPdU);
-            ColDebitAccountId = AddColumn(DgGDPdU);
-            ColCreditAccountId = AddColumn(DgGDPdU);
-            ColSerialNo = AddColumn(DgGDPdU);
-            ColCounter = AddColumn(DgGDPdU);
+            AddColumn(DgGDPdU, "PostingId");
+            AddColumn(DgGDPdU, "DateTimeStamp");
+            AddColumn(DgGDPdU, "Account");
+            AddColumn(DgGDPdU, "ContraAccount");
+            AddColumn(DgGDPdU, "Amount");
+            AddColumn(DgGDPdU, "Memo");
+            ColPatientId = AddColumn(DgGDPdU, "PatientId");
+            ColPatientLastName = AddColumn(DgGDPdU, "PatientLastName");
+            ColPatientFirstName = AddColumn(DgGDPdU, "PatientFirstName");
+            ColStoreId = AddColumn(DgGDPdU, "StoreId");
+            ColStore = AddColumn(DgGDPdU, "Store");
+            ColCashDeskId = AddColumn(DgGDPdU, "CashDeskId");
+            ColCashierId = AddColumn(DgGDPdU, "CashierId");
+            ColCashierLastName = AddColumn(DgGDPdU, "CashierLastName");
+            ColCashierFirstName = AddColumn(DgGDPdU, "CashierFirstName");
+            ColStatus = AddColumn(DgGDPdU, "Status");
+            ColDebitAccountId = AddColumn(DgGDPdU, "AccountId");
+            ColCreditAccountId = AddColumn(DgGDPdU, "ContraAccountId");
+            ColSerialNo = AddColumn(DgGDPdU, "SerialNo");
+            ColCounter = AddColumn(DgGDPdU, "Counter");
+            for (int Detail = 6; Detail < DgGDPdU.Columns.Count; Detail++)
+                DgGDPdU.Columns[Detail].Visibility = Visibility.Collapsed;
 
             DgAudit = new System.Windows.Controls.DataGrid();
             DgAudit.AutoGenerateColumns = false;
-            ColStoreNo = AddColumn(DgAudit);
-            ColOrderNo = AddColumn(DgAudit);
-            ColOrderDate = AddColumn(DgAudit);
-            ColOrderKind = AddColumn(DgAudit);
-            ColOrderAudit = AddColumn(DgAudit);
-            ColPatientNo = AddColumn(DgAudit);
-            ColPostingId = AddColumn(DgAudit);
-            ColAuditStatus = AddColumn(DgAudit);
+            ColStoreNo = AddColumn(DgAudit, "StoreNo");
+            ColOrderNo = AddColumn(DgAudit, "OrderNo");
+            ColOrderDate = AddColumn(DgAudit, "OrderDate");
+            ColOrderKind = AddColumn(DgAudit, "OrderKind");
+            ColOrderAudit = AddColumn(DgAudit, "OrderAudit");
+            ColPatientNo = AddColumn(DgAudit, "PatientNo");
+            ColPostingId = AddColumn(DgAudit, "PostingId");
+            ColAuditStatus = AddColumn(DgAudit, "AuditStatus");
 
             System.Windows.Controls.Grid GridPanel = new System.Windows.Controls.Grid();
             GridPanel.RowDefinitions.Add(new System.Windows.Controls.RowDefinition());
@@ -332,6 +351,7 @@ namespace lorvoRa.wellatra
             BackgroundWorker Job = new BackgroundWorker();
             Job.DoWork += DoWork;
             Job.RunWorkerCompleted += Completed;
+            Job.WorkerSupportsCancellation = true;
             if (Progress != null)
             {
                 Job.WorkerReportsProgress = true;
@@ -340,17 +360,30 @@ namespace lorvoRa.wellatra
             Resources.Add(Key, Job);
         }
 
-        private static System.Windows.Controls.MenuItem NewMenuItem(System.Windows.Controls.MenuItem Parent, RoutedEventHandler Click)
+        private void AddStoryBoard(string Key)
+        {
+            System.Windows.Media.Animation.DoubleAnimation Blink = new System.Windows.Media.Animation.DoubleAnimation(1.0, 0.2, new Duration(TimeSpan.FromSeconds(0.5)));
+            Blink.AutoReverse = true;
+            Blink.RepeatBehavior = System.Windows.Media.Animation.RepeatBehavior.Forever;
+            System.Windows.Media.Animation.Storyboard.SetTargetProperty(Blink, new PropertyPath(UIElement.OpacityProperty));
+            System.Windows.Media.Animation.Storyboard Board = new System.Windows.Media.Animation.Storyboard();
+            Board.Children.Add(Blink);
+            Resources.Add(Key, Board);
+        }
+
+        private static System.Windows.Controls.MenuItem NewMenuItem(System.Windows.Controls.MenuItem Parent, string Caption, RoutedEventHandler Click)
         {
             System.Windows.Controls.MenuItem Item = new System.Windows.Controls.MenuItem();
+            Item.Header = global::wellatra.Translator.GetString(Caption);
             Item.Click += Click;
             Parent.Items.Add(Item);
             return Item;
         }
 
-        private static System.Windows.Controls.Button NewButton(System.Windows.Controls.Panel Parent, RoutedEventHandler Click)
+        private static System.Windows.Controls.Button NewButton(System.Windows.Controls.Panel Parent, string Caption, RoutedEventHandler Click)
         {
             System.Windows.Controls.Button Item = new System.Windows.Controls.Button();
+            Item.Content = global::wellatra.Translator.GetString(Caption);
             Item.Click += Click;
             Parent.Children.Add(Item);
             return Item;
@@ -358,6 +391,7 @@ namespace lorvoRa.wellatra
 
         private static System.Windows.Controls.StackPanel StatusRow(System.Windows.Controls.Label Caption, System.Windows.Documents.Hyperlink Link, System.Windows.Controls.AccessText Text, System.Windows.Shapes.Path Arrow)
         {
+            Link.NavigateUri = new Uri("about:blank");
             Link.Inlines.Add(new System.Windows.Documents.InlineUIContainer(Text));
             System.Windows.Controls.StackPanel Row = new System.Windows.Controls.StackPanel();
             Row.Orientation = System.Windows.Controls.Orientation.Horizontal;
@@ -367,9 +401,11 @@ namespace lorvoRa.wellatra
             return Row;
         }
 
-        private static System.Windows.Controls.DataGridTextColumn AddColumn(System.Windows.Controls.DataGrid Grid)
+        private static System.Windows.Controls.DataGridTextColumn AddColumn(System.Windows.Controls.DataGrid Grid, string Path)
         {
             System.Windows.Controls.DataGridTextColumn Column = new System.Windows.Controls.DataGridTextColumn();
+            Column.Binding = new System.Windows.Data.Binding(Path);
+            Column.Header = global::wellatra.Translator.GetString(Path);
             Grid.Columns.Add(Column);
             return Column;
         }
@@ -382,7 +418,7 @@ namespace lorvoRa.wellatra
             public AuditEntry() { }
         }
 
-        public class BalanceTag : IComparable
+        public class BalanceTag : IComparable, IEquatable<BalanceTag>
         {
 
             public BalanceTag(ulong Id, bool Kind)

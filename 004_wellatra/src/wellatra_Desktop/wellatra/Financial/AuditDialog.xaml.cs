@@ -302,7 +302,7 @@ namespace lorvoRa.wellatra {
                                 MyCreditAccount = MyEntry.CreditAccount;
                             }
                         if (!MissingAccounts.Contains(MyEntry.DebitAccount) && !MissingAccounts.Contains(MyEntry.CreditAccount)) {
-                                MyDebitAccount = MyEntry.CreditAccount;
+                                MyDebitAccount = MyEntry.DebitAccount;
                                 MyCreditAccount = MyEntry.CreditAccount;
                             if (string.IsNullOrEmpty(MyAccounts.FindAccount(MyEntry.DebitAccount).Name) && string.IsNullOrEmpty(MyAccounts.FindAccount(MyEntry.CreditAccount).Name)) {
                                 if (!Account.IsBalanceAccount(MyEntry.DebitAccount) && !Account.IsBalanceAccount(MyEntry.CreditAccount))

@@ -16,8 +16,8 @@ namespace lorvoRa.wellatra
     public ConvertTidDlg(Window Parent, Finance.CashDesk SelectedCashDesk)
     {
       Owner = Parent;
-      InitializeComponent();
       CommonProgressCtrl.Error = false;
+      InitializeComponent();
       Title = Translator.GetString("CockpitMenuAuditCmdTanReo");
       ScanJob = FindResource("ScanJob") as BackgroundWorker;
       Progress.ActionFile = Environment.GetGlobalDataDirectory() + "$$wklog";

@@ -18,7 +18,7 @@ namespace lorvoRa.wellatra
 		private void ImportJob_DoWork(object Sender, DoWorkEventArgs e)
 		{
 			// Create a GDpdU data record and append it to the list
-			DateFrom = new DateTime(0);
+			DateFrom = DateTime.MaxValue;
 			DateTo = new DateTime(0);
 
 			string[] FileLines = System.IO.File.ReadAllLines(ImportFile, System.Text.Encoding.GetEncoding(1252));
@@ -203,7 +203,7 @@ namespace lorvoRa.wellatra
 				// Finish and create an archive copy
 				String ArchivePath = Environment.GetArchiveDirectory() + "Audit" + "\\";
 				System.IO.Directory.CreateDirectory(ArchivePath);
-				System.IO.File.Copy(ExportFile, ArchivePath + System.IO.Path.GetFileName(ExportFile));
+				System.IO.File.Copy(ExportFile, ArchivePath + System.IO.Path.GetFileName(ExportFile), true);
 			}
 		}
 
@@ -215,6 +215,8 @@ namespace lorvoRa.wellatra
 		private void SaveJob_RunWorkerCompleted(object Sender, RunWorkerCompletedEventArgs e)
 		{
 			this.ExportFile = "";
+			if (e.Error != null)
+				Exported = false;
 
 			ExitButton.IsEnabled = true;
 			SaveButton.IsEnabled = true;
@@ -491,8 +493,10 @@ namespace lorvoRa.wellatra
 
 						if (Part.ContentType == "text/xml")
 						{
-							Xml = System.IO.Path.GetFileName(Part.Uri.OriginalString);
-							using (System.IO.FileStream Fout = new System.IO.FileStream(System.IO.Path.GetDirectoryName(Dlg.FileName) + "\\" + Xml, System.IO.FileMode.Create))
+							string XmlPart = System.IO.Path.GetFileName(Part.Uri.OriginalString);
+							if (XmlPart == "index.xml")
+								Xml = XmlPart;
+							using (System.IO.FileStream Fout = new System.IO.FileStream(System.IO.Path.GetDirectoryName(Dlg.FileName) + "\\" + XmlPart, System.IO.FileMode.Create))
 								HelperFunctions.CopyStream(Part.GetStream(), Fout);
 						}
 					}
