@@ -762,6 +762,7 @@ namespace lorvoRa.wellatra
             XmlReaderSettings settings = new XmlReaderSettings();
             settings.DtdProcessing = DtdProcessing.Parse;
             settings.ValidationType = ValidationType.DTD;
+            settings.XmlResolver = new XmlUrlResolver();
             settings.ValidationEventHandler += new ValidationEventHandler(ValidationHandler);
 
             XmlReader reader = XmlReader.Create("index.xml", settings);
