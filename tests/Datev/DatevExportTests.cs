@@ -16,7 +16,7 @@ namespace Tests.Datev
         [InlineData(".")]
         public void A_booking_line_is_read_back_by_ImportDataItem_with_its_accounts_and_amount(string DecimalSymbol)
         {
-            var Sale = new ExportCtrl.Booking { Cents = 123456, Account = "1000", ContraAccount = "8400", Date = new DateTime(2026, 11, 3), Receipt = "4711", Memo = "Hörgerät \"links\"", CostCentre1 = "100" };
+            var Sale = new ExportCtrl.Booking { Cents = 123456, Account = "1000", ContraAccount = "8400", Date = new DateTime(2026, 11, 3), Receipt = "4711", Memo = "Hörgerät \"links\"", CostCentre1 = "100", Customer = "Erika Muster", SepaRef = "2024017" };
             var Refund = new ExportCtrl.Booking { Cents = -5, Account = "1000", ContraAccount = "8300", Date = new DateTime(2026, 11, 30) };
 
             var Read = new ImportDataItem(Sale.Format(DecimalSymbol, true));
@@ -28,6 +28,8 @@ namespace Tests.Datev
             Assert.Equal("4711", Read.InvoiceNo);
             Assert.Equal("Hörgerät links", Read.Memo);
             Assert.Equal("100", Read.DatevCostCentre1);
+            Assert.Equal("Erika Muster", Read.Content48);
+            Assert.Equal("2024017", Read.SepaRef);
             Assert.Null(Read.Header);
 
             // a negative amount is written unsigned on the credit side

@@ -41,7 +41,7 @@ namespace lorvoRa.wellatra
       internal sealed class Booking
       {
          public long Cents;
-         public string Account, ContraAccount, Receipt = "", Memo = "", CostCentre1 = "", CostCentre2 = "";
+         public string Account, ContraAccount, Receipt = "", Memo = "", CostCentre1 = "", CostCentre2 = "", Customer = "", SepaRef = "";
          public DateTime Date;
 
          static string Text( string Value ) => "\"" + ( Value ?? "" ).Replace( "\"", "" ) + "\"";
@@ -60,6 +60,12 @@ namespace lorvoRa.wellatra
             Fields[ 14 ] = "0";
             Fields[ 36 ] = Text( CostCentre1 );
             Fields[ 37 ] = Text( CostCentre2 );
+            if( Customer.Length > 0 )
+            {
+               Fields[ 47 ] = Text( "Kunde" );
+               Fields[ 48 ] = Text( Customer.Length > 210 ? Customer.Substring( 0, 210 ) : Customer );
+            }
+            Fields[ 104 ] = Text( SepaRef );
             Fields[ 113 ] = Locked ? "1" : "0";
             return string.Join( ";", Fields );
          }
@@ -406,6 +412,9 @@ namespace lorvoRa.wellatra
          string CostCentre1 = Acc.GetExportCostCentreId( Desk.StoreId, Desk.Id, 1, Interface.DATEV );
          string CostCentre2 = Acc.GetExportCostCentreId( Desk.StoreId, Desk.Id, 2, Interface.DATEV );
          bool WithInvoiceNo = Acc.WithExportInvoiceNo( Interface.DATEV );
+         bool RefNoTransit = Acc.GenerateRefNoForAutomaticFinalPostings( Interface.DATEV );
+         bool RefNoExpense = Acc.GenerateRefNoForExpensesAndVoucher( Interface.DATEV );
+         bool WithCustomer = Acc.ExportCustomerAddress( Interface.DATEV );
          List<Booking> Bookings = new List<Booking>();
 
          foreach( ExportDataItem Item in Exported.Where( i => i.StoreId == Desk.StoreId && i.CashDeskId == Desk.Id ).ToList() )
@@ -416,14 +425,19 @@ namespace lorvoRa.wellatra
                string InvoiceNo = WithInvoiceNo ? Posting.GetInvoiceNoAsString( true ) : "";
                foreach( DoubleEntry Entry in Posting.GetDoubleEntries().Where( e => !e.IsZero() ) )
                {
+                  // the references the cash register notes in the memo: "dp re" of an automatic posting, "#" of an expense or voucher
+                  string Reference = RefNoTransit && Entry.IsAutomatic() ? Entry.GetDpReferenceIfExists()
+                     : RefNoExpense && ( Account.IsExpense( Entry.DebitAccount ) || Account.IsCoupon( Entry.DebitAccount ) || Account.IsCoupon( Entry.CreditAccount ) ) ? Entry.GetReceiptIfExists() : "";
                   Bookings.Add( new Booking
                   {
                      Cents = Entry.Amount,
                      Account = Code( Acc, Entry.DebitAccount, Desk ),
                      ContraAccount = Code( Acc, Entry.CreditAccount, Desk ),
                      Date = Item.TimeStamp,
-                     Receipt = string.IsNullOrEmpty( InvoiceNo ) ? Item.PostingId.ToString() : InvoiceNo,
+                     Receipt = Reference.Length > 0 ? Reference : string.IsNullOrEmpty( InvoiceNo ) ? Item.PostingId.ToString() : InvoiceNo,
                      Memo = Entry.Memo,
+                     SepaRef = Entry.GetSepaIdIfExists(),
+                     Customer = !WithCustomer ? "" : Entry.GetTradingDebtorOnDemand() is string Name && Name.Length > 0 ? Name : Entry.GetInsuranceDebtorOnDemand(),
                      CostCentre1 = CostCentre1,
                      CostCentre2 = CostCentre2
                   } );
