@@ -77,7 +77,6 @@ namespace SignoAPI
 			if (_stPadLib == null)
 			{
 				_stPadLib = new STPadLib();
-				StPadLib().DeviceOpen(0, false);
 				if( _stPadLib.DeviceGetCount() == 0 )
 				{
 					_stPadLib.DeviceSetComPort("all");
@@ -86,6 +85,7 @@ namespace SignoAPI
 						return null;
 					}
 				}
+				StPadLib().DeviceOpen(0, false);
 
 			}
 			return _stPadLib;

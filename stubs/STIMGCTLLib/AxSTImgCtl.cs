@@ -1,6 +1,6 @@
 // Stand-in for the ActiveX PDF viewer STImgCtl (AxSTIMGCTLLib.AxSTImgCtl; 014_AxSTIMGCTLLib and 006_part are its
 // interop wrappers, which Mono's AxHost cannot create). A plain control that holds the document bytes, the page and
-// the selection, and draws the page frame with its signature fields and the selection; the page content is not rendered.
+// the selection, and draws the page's words, its form fields and the selection; images and graphics are not rendered.
 using System;
 using System.ComponentModel;
 using System.Drawing;
@@ -16,6 +16,9 @@ namespace AxSTIMGCTLLib
         int mPage, mPageCount, mFormFields, mFormularMode;
         SizeF mPageSize;
         Rectangle mSelection;
+        short mHighlightFields;
+        RectangleF[] mFields = new RectangleF[0];
+        System.Collections.Generic.List<Tuple<string, RectangleF>> mWords = new System.Collections.Generic.List<Tuple<string, RectangleF>>();
 
         public AxHost.State OcxState { get; set; }
 
@@ -31,7 +34,7 @@ namespace AxSTIMGCTLLib
         public void AllowMouseSelection(int allow) { }
         public void ShowToolbar(int mode) { }
         public bool SetRenderInternal(int render) { return true; }
-        public int SetHighlightFields(short highlight) { return 0; }
+        public int SetHighlightFields(short highlight) { mHighlightFields = highlight; return 0; }
         public void FitTo(short mode) { Invalidate(); }
         public int IsModified() { return 0; }
 
@@ -78,6 +81,12 @@ namespace AxSTIMGCTLLib
                     {
                         var page = pdf.GetPage(mPage);
                         mPageSize = new SizeF((float)page.Width, (float)page.Height);
+                        Func<UglyToad.PdfPig.Core.PdfRectangle, RectangleF> topLeft = r =>
+                            new RectangleF((float)r.Left, (float)(page.Height - r.Top), (float)r.Width, (float)r.Height);
+                        mWords = page.GetWords().Select(w => Tuple.Create(w.Text, topLeft(w.BoundingBox))).ToList();
+                        mFields = pdf.TryGetForm(out var form)
+                            ? form.Fields.Where(f => f.PageNumber == mPage && f.Bounds.HasValue).Select(f => topLeft(f.Bounds.Value)).ToArray()
+                            : new RectangleF[0];
                     }
                 Invalidate();
             }
@@ -102,6 +111,17 @@ namespace AxSTIMGCTLLib
             var page = new RectangleF(10, 30, mPageSize.Width * scale, mPageSize.Height * scale);
             e.Graphics.FillRectangle(Brushes.White, page);
             e.Graphics.DrawString("Seite " + mPage + " / " + mPageCount, Font, Brushes.White, 10, 8);
+            Func<RectangleF, RectangleF> toScreen = r => new RectangleF(page.X + r.X * scale, page.Y + r.Y * scale, r.Width * scale, r.Height * scale);
+            foreach (var word in mWords)
+            {
+                var r = toScreen(word.Item2);
+                using (var font = new Font(FontFamily.GenericSansSerif, Math.Max(1f, r.Height), GraphicsUnit.Pixel))
+                    e.Graphics.DrawString(word.Item1, font, Brushes.Black, r.X, r.Y);
+            }
+            if (mHighlightFields != 0)
+                using (var brush = new SolidBrush(Color.FromArgb(80, Color.RoyalBlue)))
+                    foreach (var field in mFields)
+                        e.Graphics.FillRectangle(brush, toScreen(field));
             if (!mSelection.IsEmpty)
                 using (var pen = new Pen(Color.Red, 2))
                     e.Graphics.DrawRectangle(pen, page.X + mSelection.X * scale, page.Y + mSelection.Y * scale, mSelection.Width * scale, mSelection.Height * scale);

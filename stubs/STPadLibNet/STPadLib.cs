@@ -196,13 +196,24 @@ namespace obsanor.STPadLibNet
             mAutoTimer.Start();
         }
 
-        // pressure 0 ends a stroke
+        // pressure 0 ends a stroke; the pen is sampled every 2 pixels along its way, as the pad does
         internal void AddPoint(int x, int y, int pressure)
         {
             if (!mCapturing || (pressure > 0 && !mSignRect.Contains(x, y)))
                 return;
+            Interpolate(Points, x, y, pressure, mStartTicks);
             Points.Add(new[] { x, y, pressure, Environment.TickCount - mStartTicks });
             DisplayChanged?.Invoke(this, EventArgs.Empty);
+        }
+
+        internal static void Interpolate(List<int[]> points, int x, int y, int pressure, int startTicks)
+        {
+            var last = points.LastOrDefault();
+            if (pressure == 0 || last == null || last[2] == 0)
+                return;
+            int steps = (int)(Math.Sqrt((x - last[0]) * (x - last[0]) + (y - last[1]) * (y - last[1])) / 2);
+            for (int i = 1; i < steps; i++)
+                points.Add(new[] { last[0] + (x - last[0]) * i / steps, last[1] + (y - last[1]) * i / steps, pressure, Environment.TickCount - startTicks });
         }
 
         internal bool PressAt(int x, int y)

@@ -137,10 +137,12 @@ namespace obsanor.signoMobileCapture
             }
         }
 
+        // pressure 0 ends a stroke; the pen is sampled every 2 pixels along its way, as the device does
         internal void AddPoint(int x, int y, int pressure)
         {
             if (!Capturing)
                 return;
+            obsanor.STPadLibNet.STPadLib.Interpolate(Points, x, y, pressure, mStartTicks);
             Points.Add(new[] { x, y, pressure, Environment.TickCount - mStartTicks });
             Changed?.Invoke(this, EventArgs.Empty);
         }

@@ -93,7 +93,7 @@ namespace SignoAPI
                 case ("fr"):
                     break;
                 default:
-                    System.Globalization.CultureInfo culture = new System.Globalization.CultureInfo("en-EN");
+                    System.Globalization.CultureInfo culture = new System.Globalization.CultureInfo("en-US");
                     Thread.CurrentThread.CurrentCulture = culture;
                     Thread.CurrentThread.CurrentUICulture = culture;
                     break;
@@ -133,7 +133,7 @@ namespace SignoAPI
 
             foreach (string str in System.Environment.GetCommandLineArgs())
             {
-                if (str.Contains(".pdf"))
+                if (str.EndsWith(".pdf", StringComparison.OrdinalIgnoreCase))
                 {
                     mPdfFileName = str;
                 }
@@ -258,10 +258,11 @@ namespace SignoAPI
                     dHeight = 0;
                 }
 
+                int occurrence = 0;
                 foreach (Match matchSignBox in Regex.Matches(sText, expressionSignBoxes, RegexOptions.IgnoreCase))
                 {
                     //  Retrieve the position of the Text String 
-                    mSignPdf.GetAsciiTextPosition3(mPdfFileName, "SIGNATURE(", ref page, ref dLeftCoordinate, ref dTopCoordinate, ref dWidth, ref dHeight, 0, 0);
+                    mSignPdf.GetAsciiTextPosition3(mPdfFileName, "SIGNATURE(", ref page, ref dLeftCoordinate, ref dTopCoordinate, ref dWidth, ref dHeight, occurrence++, 0);
 
                     string signatureArgs = matchSignBox.Value;
                     List<string> signatureList = signatureArgs.Split(',').ToList();
@@ -338,7 +339,7 @@ namespace SignoAPI
         private int ConvertToPoint(int number)
         {
             double result = new double();
-            result = ((number / 10) / 3.527e-1);
+            result = ((number / 10d) / 3.527e-1);
             return (int)result;
         }
 
@@ -595,8 +596,7 @@ namespace SignoAPI
                     System.IO.File.WriteAllBytes(mPdfFileName.Remove(mPdfFileName.Length - 4) + ".pdf", mPdfFileData);
                     axSTImgCtl1.ClearDisplay();
                     mPdfFileData = null;
-                    Dispose(true);
-                    this.Dispose();
+                    Close();
 
                     return true;
                 }
@@ -630,17 +630,17 @@ namespace SignoAPI
 
         private string CreateXML(int strDigSigfieldName, int left, int right, int top, int bottom, int page, DateTime timestamp, string signatureh1h2)
         {
-            string xml2 = "<?xml version=\"1.0\" encoding=\"ut-8\" ?>\n";
+            string xml2 = "<?xml version=\"1.0\" encoding=\"utf-8\" ?>\n";
             xml2 = xml2 + "<SIGNATURE_INFO>";
             xml2 = xml2 + "<TimeStamp>";
             xml2 = xml2 + "<Text>" + timestamp.ToString("\\D\\:yyyyMMddHHmmsszz\\'\\0\\0\\'") + "</Text>";
             xml2 = xml2 + "<Color>FF0000</Color>";
             xml2 = xml2 + "</TimeStamp>\n";
             xml2 = xml2 + "<CustomText>";
-            xml2 = xml2 + "<Text>" + mPdfSigners.ElementAt(mCurrentSignField - 1) + " </Text>";
+            xml2 = xml2 + "<Text>" + mPdfSigners.ElementAtOrDefault(mCurrentSignField - 1) + " </Text>";
             xml2 = xml2 + "</CustomText>\n";
-            xml2 = xml2 + "<Name>" + mPdfSigners.ElementAt(mCurrentSignField - 1) + "</Name>\n";
-            xml2 = xml2 + "<Reason>Ich " + mPdfSigners.ElementAt(mCurrentSignField - 1);
+            xml2 = xml2 + "<Name>" + mPdfSigners.ElementAtOrDefault(mCurrentSignField - 1) + "</Name>\n";
+            xml2 = xml2 + "<Reason>Ich " + mPdfSigners.ElementAtOrDefault(mCurrentSignField - 1);
             xml2 = xml2 + " habe das Dokument gelesen</Reason>\n";
             xml2 = xml2 + "<Location>Musterstadt</Location>\n";
             xml2 = xml2 + "<ContactInfo>GARSAVIK GmbH</ContactInfo>\n";
@@ -660,7 +660,7 @@ namespace SignoAPI
         private string CreateXML(Rectangle signRect, int page, PadBase pad)
         {
             StringBuilder sb = new StringBuilder();
-            string xml2 = "<?xml version=\"1.0\" encoding=\"ut-8\" ?>";
+            string xml2 = "<?xml version=\"1.0\" encoding=\"utf-8\" ?>";
 
             XmlWriter xml = XmlWriter.Create(sb);
 
