@@ -13,8 +13,13 @@ using Xunit;
 
 namespace Tests.SignoAPI
 {
+    // run alone: other tests close every open form of the process on Application.Idle
+    [CollectionDefinition("SignoAPI windows", DisableParallelization = true)]
+    public class SignoApiWindows { }
+
     // The signing jobs through SignoDigitalSign as the program starts it, under Xvfb, with the stand-in pad and
     // mobile device signing by themselves (SIGNO_AUTOSIGN=1).
+    [Collection("SignoAPI windows")]
     public class SignoDigitalSignTests : IDisposable
     {
         readonly string mDir = Path.Combine(Path.GetTempPath(), "signo-" + Guid.NewGuid().ToString("N"));
