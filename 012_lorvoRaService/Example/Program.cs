@@ -53,23 +53,27 @@ static unsafe class Program
             case "esr3": return Esr3(Keys(p));
             case "export": return Export(n[0]);
             case "exportdialog": return ExportDialog(n[0]);
+            case "gobd": return GoBD();
+            case "saft": return Saft();
         }
         Console.WriteLine("jobs: taxrate CODE DAY MONTH YEAR | taxoption OPTION DAY MONTH YEAR | stdaccounts | account CODE | carddialog ACCID"
             + " | abacus KDFILE RGFILE | lock | tse | tsedialog | rksv STORE | eft|atm TID AMOUNT CURRENCY CASHIER | printeft FILE DEVICE"
-            + " | sepa [ORDERKEYS] | esr3 [KEYS] | export MODE | exportdialog EMPLOYEE");
+            + " | sepa [ORDERKEYS] | esr3 [KEYS] | export MODE | exportdialog EMPLOYEE | gobd | saft");
         return 2;
     }
 
     // the host hands in code, day, month, year; the rate comes back times 10000 (1900 = 19.00 %)
     static int TaxRate(int[] n)
     {
-        Console.WriteLine("tax rate {0} %", FinanceService.FindTaxRateAsIntWith2DecimalPlaces(n[0], n[1], n[2], n[3]) / 100m);
+        int rate = FinanceService.FindTaxRateAsIntWith2DecimalPlaces(n[0], n[1], n[2], n[3]);
+        Console.WriteLine("tax rate {0} ({1} %)", rate, rate / 100m);
         return 0;
     }
 
     static int TaxOption(int[] n)
     {
-        Console.WriteLine("tax options defined {0}, rate {1} %", FinanceService.IsAnyTaxOptionDefined(), FinanceService.FindTaxRateByOption(n[0], n[1], n[2], n[3]) / 100m);
+        int rate = FinanceService.FindTaxRateByOption(n[0], n[1], n[2], n[3]);
+        Console.WriteLine("tax options defined {0}, rate {1} ({2} %; -10000 = none)", FinanceService.IsAnyTaxOptionDefined(), rate, rate / 100m);
         return 0;
     }
 
@@ -210,6 +214,21 @@ static unsafe class Program
     static int ExportDialog(int employee)
     {
         using (var service = new ExportCtrlService(null, employee, false))
+            service.Show();
+        return 0;
+    }
+
+    // the GoBD (GDPdU) and SAF-T audit cockpits
+    static int GoBD()
+    {
+        using (var service = new GoBDService(null))
+            service.Show();
+        return 0;
+    }
+
+    static int Saft()
+    {
+        using (var service = new SaftService(null))
             service.Show();
         return 0;
     }
