@@ -23,23 +23,28 @@ namespace Tests.SignoAPI
     public class SignoDigitalSignTests : IDisposable
     {
         readonly string mDir = Path.Combine(Path.GetTempPath(), "signo-" + Guid.NewGuid().ToString("N"));
+        // the certificate the program reads next to the running exe (here the test host)
+        readonly string mCertificate = Path.Combine(Application.StartupPath, "IPROCP12.FIX");
+        readonly bool mOwnCertificate;
 
         public SignoDigitalSignTests()
         {
             Directory.CreateDirectory(mDir);
             Environment.SetEnvironmentVariable("SIGNO_AUTOSIGN", "1");
-            string pfx = Path.Combine(Application.StartupPath, "IPROCP12.FIX");
-            if (!File.Exists(pfx))
+            if (!File.Exists(mCertificate))
             {
+                mOwnCertificate = true;
                 Run("openssl", "req -x509 -newkey rsa:2048 -nodes -days 2 -subj /CN=SignoTest -keyout key.pem -out cert.pem");
                 Run("openssl", "pkcs12 -export -inkey key.pem -in cert.pem -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1 -passout pass:"
-                    + global::SignoAPI.Properties.Resources.CertificatePassword + " -out \"" + pfx + "\"");
+                    + global::SignoAPI.Properties.Resources.CertificatePassword + " -out \"" + mCertificate + "\"");
             }
         }
 
         public void Dispose()
         {
             Directory.Delete(mDir, true);
+            if (mOwnCertificate)
+                File.Delete(mCertificate);
         }
 
         void Run(string file, string args)
