@@ -1,17 +1,19 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.IO.Packaging;
 using System.Linq;
 using System.Xml;
 using System.Xml.Schema;
 using lorvoRa.wellatra;
+using lorvoRa.wellatra.Finance;
 using Xunit;
 
 namespace Tests.Audit
 {
     // The GoBD / SAF-T cockpit (AuditDialog) and its nested types, Gdpdu and Saft are WPF-bound: Gdpdu and Saft hold the
-    // AuditDialog window in a field, so Mono cannot load them. What runs here: the audit log rows and the schemas and
-    // reference documents that the exports and viewers read from the assembly.
+    // AuditDialog window in a field, so Mono cannot load them. What runs here: the audit log rows, the SAF-T journals of the
+    // scanned rows, and the schemas and reference documents that the exports and viewers read from the assembly.
     public class AuditTests
     {
         static Stream Resource(string name) => typeof(AuditLogViewItem).Assembly.GetManifestResourceStream("wellatra.Resource." + name);
@@ -39,6 +41,33 @@ namespace Tests.Audit
             Assert.Equal(global::wellatra.Translator.GetString("No"), row.OrderAudit);
             Assert.Equal("815", row.PostingId);
             Assert.Equal(global::wellatra.Translator.GetString("SkippedOrConverted"), row.AuditStatus);
+        }
+
+        [Fact]
+        public void SaftJournalsHoldTheScannedPostingsOfOneDayAndCashDesk()
+        {
+            // SaveJob (AT): one query per accounting period and cash desk, one journal entry per posting
+            AuditDataItem Row(ulong posting, int index, int desk, ulong period, decimal amount) => new AuditDataItem
+            {
+                PostingId = posting, PostingIndex = index, StoreId = 1, CashDeskId = desk, AccountingPeriod = period, Amount = amount,
+                DateTimeStamp = new DateTime(2024, 3, (int)period, 10, 0, 0), AccountId = 150101002, ContraAccountId = 300000010, Quantity = "1"
+            };
+            var rows = new List<AuditDataItem> { Row(7, 1, 1, 3, 119m), Row(7, 2, 1, 3, 5.5m), Row(8, 1, 1, 3, 20m), Row(9, 1, 2, 3, 1m), Row(10, 1, 1, 4, 2m) };
+            var queries = new List<DailyJournalQuery>();
+            foreach (var row in rows)
+            {
+                var query = new DailyJournalQuery { AccountingPeriod = row.AccountingPeriod, StoreId = row.StoreId, CashDeskId = row.CashDeskId, EntryDate = row.DateTimeStamp };
+                if (!queries.Contains(query))
+                    queries.Add(query);
+            }
+            queries.Sort();
+            Assert.Equal(new[] { "1/3", "1/4", "2/3" }, queries.Select(q => q.CashDeskId + "/" + q.AccountingPeriod));
+
+            var journal = new DailyJournal();
+            journal.LoadFromAuditData(queries[0], rows);
+            Assert.Equal(3UL, journal.GetId());
+            Assert.Equal(new ulong[] { 7, 8 }, journal.GetEntries().Select(e => e.EntryId));
+            Assert.Equal(new[] { 119m, 5.5m }, journal.GetEntries()[0].GetItems().Select(i => i.Amount));
         }
 
         [Fact]

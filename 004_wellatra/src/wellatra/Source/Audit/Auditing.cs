@@ -158,6 +158,8 @@ namespace lorvoRa.wellatra
             AuditTid = NewMenuItem(AuditMenu, "CockpitMenuAuditCmdTanReo", Command_AuditTanReo);
             AuditCid = NewMenuItem(AuditMenu, "CockpitMenuAuditCmdCashDeskReo", Command_AuditCashDeskReo);
             AuditSid = NewMenuItem(AuditMenu, "CockpitMenuAuditCmdResign", Command_AuditResign);
+            NewMenuItem(AuditMenu, "Settings", Click_Settings);
+            AuditMenu.Visibility = Visibility.Collapsed;
             MainMenu.Items.Add(AuditMenu);
 
             System.Windows.Controls.StackPanel ButtonBar = new System.Windows.Controls.StackPanel();
@@ -172,6 +174,12 @@ namespace lorvoRa.wellatra
             BalanceButton = NewButton(ButtonBar, "Balance", Click_Balance);
             AuditButton = NewButton(ButtonBar, "Audit", Click_Audit);
             ReoButton = NewButton(ButtonBar, "Service", Click_Service);
+            SaveButton.IsEnabled = false;
+            PrintButton.IsEnabled = false;
+            AuditButton.IsEnabled = false;
+            AuditButton.Visibility = Visibility.Collapsed;
+            ReoButton.IsEnabled = false;
+            ReoButton.Visibility = Visibility.Collapsed;
 
             System.Windows.Controls.StackPanel FilterBar = new System.Windows.Controls.StackPanel();
             FilterBar.Orientation = System.Windows.Controls.Orientation.Horizontal;
@@ -274,6 +282,9 @@ namespace lorvoRa.wellatra
             DgGDPdU.AutoGenerateColumns = false;
             DgGDPdU.SelectionChanged += RowSelectionChanged;
             DgGDPdU.LoadingRow += GDPdU_LoadingRow;
+            System.Windows.FrameworkElementFactory Details = new System.Windows.FrameworkElementFactory(typeof(System.Windows.Controls.TextBlock));
+            Details.SetBinding(System.Windows.Controls.TextBlock.TextProperty, new System.Windows.Data.Binding("StatusDescription"));
+            DgGDPdU.RowDetailsTemplate = new DataTemplate { VisualTree = Details };
             AddColumn(DgGDPdU, "PostingId");
             AddColumn(DgGDPdU, "DateTimeStamp");
             AddColumn(DgGDPdU, "Account");
