@@ -161,14 +161,14 @@ static unsafe class Program
     // the host opens the terminal, then debits; the terminal host answers on the pipe iproepos
     static int Eft(int tid, int amount, string currency, int cashier)
     {
-        tagEposRefNo refNo;
+        tagEposRefNo refNo = default;
         using (var service = new EposEftService())
             return Debited(service.Open(tid, cashier), service.Debit(tid, amount, Ansi(currency), cashier, &refNo), &refNo);
     }
 
     static int Atm(int tid, int amount, string currency, int cashier)
     {
-        tagEposRefNo refNo;
+        tagEposRefNo refNo = default;
         using (var service = new EposAtmService())
             return Debited(service.Open(tid, cashier), service.Debit(tid, amount, Ansi(currency), cashier, &refNo), &refNo);
     }
@@ -176,7 +176,7 @@ static unsafe class Program
     static int Debited(int open, int debit, tagEposRefNo* refNo)
     {
         Console.WriteLine("open {0} (0 = ok), debit {1} (0 = failed)", open, debit);
-        if (debit > 1)
+        if (debit > 0)
             Console.WriteLine("reference {0}, card {1}", Text(refNo->RefNo), Text(refNo->Brand));
         return debit == 0 ? 1 : 0;
     }
