@@ -3,22 +3,22 @@ using System.IO;
 using System.Linq;
 using System.Xml.Linq;
 using lorvoRa.wellatra;
-using Tests.Wellatra;
+using Tests.Bradelor;
 using Xunit;
 
 namespace Tests.Tse
 {
-    [Collection("GlobalData")]
+    [Collection("GARSAVIK registry")]
     public class TseTests : IDisposable
     {
         // TSE serial numbers are 64 hex digits; the dialogs and the XML look them up by their first 25
         const string Serial = "3F8A0C5E91D2B7460A1C3E5F7091B2D4E6F8091A2B3C4D5E6F708192A3B4C5D6";
         static readonly string Short = Serial.Substring(0, 25);
 
-        readonly GlobalDataFolder data = new GlobalDataFolder();
+        readonly GarsavikRegistry data = new GarsavikRegistry();
         public void Dispose() { data.Dispose(); }
 
-        string TseFile => data.Folder + "eposdtrl.001.xml";
+        string TseFile => data.DataPath + "eposdtrl.001.xml";
 
         [Fact]
         public void WithoutTseTheCardSetupFailsAndNoTseIsRecorded()
@@ -85,7 +85,7 @@ namespace Tests.Tse
         [Fact]
         public void AsignConfigurationGetsTheKeysOfTheTimeAdminOrTheCloudAccess()
         {
-            string conf = data.Folder + @"\asigntseonline.conf";
+            string conf = data.DataPath + @"\asigntseonline.conf";
             File.WriteAllLines(conf, new[] { "[tse]", "tss_type=", "conn_param=", "time_admin_id=", "time_admin_pwd=" });
             var tse = new TSE();
 
