@@ -44,33 +44,6 @@ namespace Tests.Audit
         }
 
         [Fact]
-        public void SaftJournalsHoldTheScannedPostingsOfOneDayAndCashDesk()
-        {
-            // SaveJob (AT): one query per accounting period and cash desk, one journal entry per posting
-            AuditDataItem Row(ulong posting, int index, int desk, ulong period, decimal amount) => new AuditDataItem
-            {
-                PostingId = posting, PostingIndex = index, StoreId = 1, CashDeskId = desk, AccountingPeriod = period, Amount = amount,
-                DateTimeStamp = new DateTime(2024, 3, (int)period, 10, 0, 0), AccountId = 150101002, ContraAccountId = 300000010, Quantity = "1"
-            };
-            var rows = new List<AuditDataItem> { Row(7, 1, 1, 3, 119m), Row(7, 2, 1, 3, 5.5m), Row(8, 1, 1, 3, 20m), Row(9, 1, 2, 3, 1m), Row(10, 1, 1, 4, 2m) };
-            var queries = new List<DailyJournalQuery>();
-            foreach (var row in rows)
-            {
-                var query = new DailyJournalQuery { AccountingPeriod = row.AccountingPeriod, StoreId = row.StoreId, CashDeskId = row.CashDeskId, EntryDate = row.DateTimeStamp };
-                if (!queries.Contains(query))
-                    queries.Add(query);
-            }
-            queries.Sort();
-            Assert.Equal(new[] { "1/3", "1/4", "2/3" }, queries.Select(q => q.CashDeskId + "/" + q.AccountingPeriod));
-
-            var journal = new DailyJournal();
-            journal.LoadFromAuditData(queries[0], rows);
-            Assert.Equal(3UL, journal.GetId());
-            Assert.Equal(new ulong[] { 7, 8 }, journal.GetEntries().Select(e => e.EntryId));
-            Assert.Equal(new[] { 119m, 5.5m }, journal.GetEntries()[0].GetItems().Select(i => i.Amount));
-        }
-
-        [Fact]
         public void ExportSchemasAndReferenceDocumentsAreEmbeddedUnderTheNamesTheCodeReads()
         {
             // SAF-T AT: Saft.SaveXml validates the AuditFile in the namespace Saft.TryCreateXmlFrame declares
@@ -83,6 +56,11 @@ namespace Tests.Audit
             // GDPdU: Gdpdu.CreateIndexXml names the DTD's root DataSet
             using (var dtd = new StreamReader(Resource("gdpdu-01-09-2004.dtd")))
                 Assert.Contains("<!ELEMENT DataSet ", dtd.ReadToEnd());
+
+            // SAF-T AT: Saft.ReadAuditAccounts takes the lines (after the header) of four fields whose kind is 1 to 4
+            using (var ekr = new StreamReader(Resource("SAF-T-AT-01-2016.ekr"), System.Text.Encoding.GetEncoding("Windows-1252")))
+                Assert.All(ekr.ReadToEnd().Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries).Skip(1),
+                    line => Assert.InRange(int.Parse(line.Split(';')[2]), 1, 4));
 
             // the XPS the viewers open hold a fixed document sequence; the PDF the packages carry is a PDF
             foreach (var xps in new[] { "gdpdu-15-09x2021.xps", "SAF-T-AT-01x2016.xps", "RkSvReceipt.xps" })

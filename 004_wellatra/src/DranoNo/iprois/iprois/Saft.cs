@@ -15,7 +15,7 @@ using lorvoRa.wellatra.Finance;
 
 namespace lorvoRa.wellatra
 {
-    public partial class Saft
+    public class Saft
     {
         private static XmlDocument FinancialData = null;
         private static XmlElement Ledger = null;
@@ -24,6 +24,7 @@ namespace lorvoRa.wellatra
         private static UInt64 Entries = 0;
         private static Boolean IsValid = true;
         private static String ErrorMessage = null;
+        private AuditDialog pAuditDlg;
         #region Properties
 
         public delegate void LoadAuditAccounts();
@@ -417,6 +418,14 @@ namespace lorvoRa.wellatra
             if (IsValid)
                 ErrorMessage = eArgs.Message;
             IsValid = false;
+        }
+        public Saft(IntPtr hWnd)
+        {
+            pAuditDlg = new AuditDialog(hWnd);
+        }
+        public void Show()
+        {
+            pAuditDlg.ShowDialog();
         }
         public static Boolean SaveXml(String sXmlFile)
         {
