@@ -276,7 +276,7 @@ namespace obsanor.STPadLibNet
                 if ((flags & SignatureImageFlag.Smooth) != 0)
                     g.SmoothingMode = SmoothingMode.AntiAlias;
                 float sx = width / source.Width, sy = height / source.Height;
-                foreach (var stroke in Strokes())
+                foreach (var stroke in Strokes(Points))
                 {
                     var pts = stroke.Select(p => new PointF((p[0] - source.Left) * sx, (p[1] - source.Top) * sy)).ToArray();
                     if (pts.Length > 1)
@@ -286,10 +286,11 @@ namespace obsanor.STPadLibNet
             return bmp;
         }
 
-        internal IEnumerable<List<int[]>> Strokes()
+        // the points split into strokes (pressure 0 ends one)
+        internal static IEnumerable<List<int[]>> Strokes(List<int[]> points)
         {
             var stroke = new List<int[]>();
-            foreach (var p in Points)
+            foreach (var p in points)
             {
                 if (p[2] > 0) { stroke.Add(p); continue; }
                 if (stroke.Count > 0) yield return stroke;

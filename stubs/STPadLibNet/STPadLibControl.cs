@@ -82,7 +82,7 @@ namespace obsanor.STPadLibNet
             e.Graphics.DrawImage(mLib.Display, 0, 0, Width, Height);
             float sx = (float)Width / mLib.DisplayWidth, sy = (float)Height / mLib.DisplayHeight;
             using (var pen = new Pen(ControlPenColor, Math.Max(1, ControlPenWidth)))
-                foreach (var stroke in mLib.Strokes())
+                foreach (var stroke in STPadLib.Strokes(mLib.Points))
                     if (stroke.Count > 1)
                         e.Graphics.DrawLines(pen, stroke.Select(p => new PointF(p[0] * sx, p[1] * sy)).ToArray());
         }

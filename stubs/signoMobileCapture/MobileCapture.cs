@@ -147,17 +147,7 @@ namespace obsanor.signoMobileCapture
             Changed?.Invoke(this, EventArgs.Empty);
         }
 
-        internal IEnumerable<List<int[]>> Strokes()
-        {
-            var stroke = new List<int[]>();
-            foreach (var p in Points)
-            {
-                if (p[2] > 0) { stroke.Add(p); continue; }
-                if (stroke.Count > 0) yield return stroke;
-                stroke = new List<int[]>();
-            }
-            if (stroke.Count > 0) yield return stroke;
-        }
+        internal IEnumerable<List<int[]>> Strokes() => obsanor.STPadLibNet.STPadLib.Strokes(Points);
 
         public void ConfirmSignature()
         {

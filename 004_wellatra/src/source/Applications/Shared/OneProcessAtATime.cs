@@ -8,7 +8,7 @@ namespace lorvoRa.wellatra
   /// </summary>
   public class OneProcessAtATime : IDisposable
   {
-    private readonly Mutex m_Mutex = new Mutex(false, "lorvoRa.OneProcessAtATime");
+    private readonly Mutex m_Mutex = new Mutex(false, @"Global\lorvoRa.OneProcessAtATime");
     private bool m_Locked;
 
     /// <summary>
