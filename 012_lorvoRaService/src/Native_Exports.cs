@@ -6,6 +6,145 @@ using System.Runtime.InteropServices;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 
+// Decompiler residue of the native host (C++/CLI marshalling and CRT helpers), used only by file2.cs: out of the build.
+#if NATIVE_HOST_RESIDUE
+namespace msclr.interop
+{
+    internal class context_node_base
+    {
+        public static bool _Needs_Context = true;
+    }
+
+    internal class marshal_context : IDisposable
+    {
+        internal readonly LinkedList<object> _clean_up_list = new LinkedList<object>();
+
+        private void CleanUp()
+        {
+            foreach (object item in _clean_up_list)
+            {
+                IDisposable disposable = item as IDisposable;
+                if (disposable != null)
+                    disposable.Dispose();
+            }
+        }
+
+        protected virtual void Dispose(bool A_0)
+        {
+            if (A_0)
+            {
+                CleanUp();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+
+    internal class context_node_char : context_node_base, IDisposable
+    {
+        private unsafe sbyte* _ptr;
+
+        protected virtual unsafe void Dispose(bool A_0)
+        {
+            if (A_0)
+            {
+                ManagedExports.xp((void*)_ptr);
+            }
+            else
+            {
+                Helper();
+            }
+        }
+
+        private unsafe void Helper()
+        {
+            ManagedExports.xp((void*)_ptr);
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+    }
+
+    internal class context_node_wchar : context_node_base, IDisposable
+    {
+        private nint _ip;
+
+        public unsafe context_node_wchar(char** _to_object, string _from_object)
+        {
+            nint ptr = Marshal.StringToHGlobalUni(_from_object);
+            _ip = ptr;
+            *_to_object = (char*)((IntPtr)_ip).ToPointer();
+        }
+
+        protected virtual void Dispose(bool A_0)
+        {
+            if (A_0)
+            {
+                clean_up();
+            }
+            else
+            {
+                clean_up();
+            }
+        }
+
+        public void Dispose()
+        {
+            Dispose(true);
+            System.GC.SuppressFinalize(this);
+        }
+
+        private void clean_up()
+        {
+            if (_ip != IntPtr.Zero)
+            {
+                Marshal.FreeHGlobal(_ip);
+            }
+        }
+    }
+}
+
+namespace msclr
+{
+    internal struct _detail_class
+    {
+        public static string _safe_true = _detail_class.dummy_struct.dummy_string;
+        public static string _safe_false = null;
+
+        public struct dummy_struct
+        {
+            public static readonly string dummy_string = "";
+        }
+    }
+}
+
+namespace std
+{
+    [StructLayout(LayoutKind.Sequential, Size = 8)]
+    internal struct exception_ptr
+    {
+        [SpecialName]
+        public static unsafe void _CXX_Copy(exception_ptr* _Dest, exception_ptr* _Src)
+        {
+            ManagedExports.__ExceptionPtrCopy((void*)_Dest, (void*)_Src);
+        }
+
+        [SpecialName]
+        public static unsafe void _CXX_Destructor(exception_ptr* _This)
+        {
+            ManagedExports.__ExceptionPtrDestroy((void*)_This);
+        }
+    }
+}
+#endif
+
 namespace lorvoRa
 {
     internal class OneProcessAtATimeCtrlService : IDisposable
