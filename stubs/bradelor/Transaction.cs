@@ -1,15 +1,36 @@
-// Stand-in for the posting journal of the native cash-register core bradelor.dll: the managed
-// lorvoRa.bradelor.Finance.Transaction in place of the decompiled native wrapper 015_bin/src/Finance/Transaction.cs.
-// The journal is held in memory and is empty unless a caller adds postings (CreateStandardOpeningBalance,
-// CreateStandardFinalBalance). A posting that the native host hands in by pointer cannot be read here.
+// Stand-in for the posting journal of the native cash-register core bradelor.dll: the native side of the wrapper
+// 015_bin/src/Finance/Transaction.cs, that is the structs lorvoRa::Finance::Transaction and lorvoRa::Shortcut, their
+// construction and the core functions on them. The journal is held in memory and is empty unless a caller adds postings
+// (CreateStandardOpeningBalance, CreateStandardFinalBalance); the native struct holds the cursor key and the key of the
+// loaded posting. There are no orders, patients, cashiers or RKSV signatures behind the postings here.
 using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
+using System.Runtime.InteropServices;
+using Native = lorvoRa.Finance.Transaction;
+
+namespace lorvoRa.Finance
+{
+    /// <summary>The core's posting object (12 bytes): cursor key and key of the loaded posting</summary>
+    public struct Transaction
+    {
+        internal int Key, LoadedKey, Reserved;
+    }
+}
+
+namespace lorvoRa
+{
+    /// <summary>The core's patient shortcut (16 bytes)</summary>
+    public struct Shortcut
+    {
+        internal int PatientId, Reserved1, Reserved2, Reserved3;
+    }
+}
 
 namespace lorvoRa.bradelor.Finance
 {
-    public partial class Transaction : IDisposable
+    public partial class Transaction
     {
         internal sealed class Line
         {
@@ -26,125 +47,168 @@ namespace lorvoRa.bradelor.Finance
 
         internal static readonly List<Posting> Journal = new List<Posting>();
 
-        private int m_Key;
-        private Posting m_Loaded;
+        // the core's strings stay valid while the process runs
+        private static readonly Dictionary<string, IntPtr> AnsiStrings = new Dictionary<string, IntPtr>();
 
-        public unsafe Transaction(void* A_0)
+        private static unsafe sbyte* Ansi(string Value)
         {
+            lock (AnsiStrings)
+            {
+                if (!AnsiStrings.TryGetValue(Value, out IntPtr p))
+                    AnsiStrings[Value] = p = Marshal.StringToHGlobalAnsi(Value);
+                return (sbyte*)p;
+            }
         }
 
-        public Transaction()
+        private static unsafe void* AllocateNative(uint Size) => (void*)Marshal.AllocHGlobal((int)Size);
+        private static unsafe void FreeNative(void* p, uint Size) => Marshal.FreeHGlobal((IntPtr)p);
+
+        private static unsafe Native* Construct(Native* p)
         {
+            *p = default(Native);
+            return p;
         }
+
+        // a posting that the host hands in: take its cursor
+        private static unsafe Native* Construct(Native* p, void* Posting)
+        {
+            *p = default(Native);
+            p->Key = ((Native*)Posting)->Key;
+            return p;
+        }
+
+        private static unsafe lorvoRa.Shortcut* Construct(lorvoRa.Shortcut* p)
+        {
+            *p = default(lorvoRa.Shortcut);
+            return p;
+        }
+
+        private static unsafe void Destruct(Native* p) { }
+        private static unsafe void Destruct(lorvoRa.Shortcut* p) { }
 
         private static Posting Find(Func<Posting, bool> Match, bool Last = false)
         {
             lock (Journal) return Last ? Journal.LastOrDefault(Match) : Journal.FirstOrDefault(Match);
         }
 
-        private bool MoveTo(Posting p)
+        private static unsafe bool MoveTo(Native* p, Posting Found)
         {
-            if (p == null) return false;
-            m_Key = p.Key;
+            if (Found == null) return false;
+            p->Key = Found.Key;
             return true;
         }
 
-        private Posting Current => Find(p => p.Key == m_Key);
+        private static unsafe Posting Current(Native* p) => Find(x => x.Key == p->Key);
+        private static unsafe Posting Loaded(Native* p) => p->LoadedKey == 0 ? null : Find(x => x.Key == p->LoadedKey);
 
-        public bool FindFirstByIndex() => MoveTo(Find(p => true));
-        public bool FindNextByIndex() => MoveTo(Find(p => p.Key > m_Key));
-        public bool FindRightByIndex() => MoveTo(Find(p => p.Key < m_Key, true));
-        public bool FindLeftByIndex() => FindNextByIndex();
+        private static unsafe bool FindFirstByIndex(Native* p) => MoveTo(p, Find(x => true));
+        private static unsafe bool FindNextByIndex(Native* p) { int key = p->Key; return MoveTo(p, Find(x => x.Key > key)); }
+        private static unsafe bool FindRightByIndex(Native* p) { int key = p->Key; return MoveTo(p, Find(x => x.Key < key, true)); }
 
-        public bool FindFirstByDate(DateTime From, DateTime To) => MoveTo(Find(p => p.Date >= From && p.Date <= To));
-        public bool FindFirstByDate(DateTime From, DateTime To, int StoreId) => MoveTo(Find(p => p.StoreId == StoreId && p.Date >= From && p.Date <= To));
-        public bool FindNextByDate(DateTime To) => MoveTo(Find(p => p.Key > m_Key && p.Date <= To));
-        public bool FindNextByDate(DateTime To, int StoreId) => MoveTo(Find(p => p.Key > m_Key && p.StoreId == StoreId && p.Date <= To));
+        private static unsafe bool FindFirstByDate(Native* p, DateTime From, DateTime To) => MoveTo(p, Find(x => x.Date >= From && x.Date <= To));
+        private static unsafe bool FindFirstByDate(Native* p, DateTime From, DateTime To, int StoreId) => MoveTo(p, Find(x => x.StoreId == StoreId && x.Date >= From && x.Date <= To));
+        private static unsafe bool FindNextByDate(Native* p, DateTime To) { int key = p->Key; return MoveTo(p, Find(x => x.Key > key && x.Date <= To)); }
+        private static unsafe bool FindNextByDate(Native* p, DateTime To, int StoreId) { int key = p->Key; return MoveTo(p, Find(x => x.Key > key && x.StoreId == StoreId && x.Date <= To)); }
 
-        public bool FindByTransactionNo(int Id, int StoreId) => MoveTo(Find(p => p.Id == Id && p.StoreId == StoreId));
-        public bool FindPreviousByTransactionNo(int Id, int StoreId)
+        // the cash desk -1 is any
+        private static unsafe bool FindByTransactionNo(Native* p, int Id, int StoreId, int CashDeskId) => MoveTo(p, Find(x => x.Id == Id && x.StoreId == StoreId && (CashDeskId < 0 || x.CashDeskId == CashDeskId)));
+        private static unsafe bool FindPreviousByTransactionNo(Native* p, int Id, int StoreId, int CashDeskId)
         {
-            lock (Journal) return MoveTo(Journal.Where(p => p.StoreId == StoreId && p.Id < Id).OrderBy(p => p.Id).LastOrDefault());
+            lock (Journal) return MoveTo(p, Journal.Where(x => x.StoreId == StoreId && x.Id < Id && (CashDeskId < 0 || x.CashDeskId == CashDeskId)).OrderBy(x => x.Id).LastOrDefault());
         }
-        public bool FindNextByTransactionNo(int Id, int StoreId)
+        private static unsafe bool FindNextByTransactionNo(Native* p, int Id, int StoreId, int CashDeskId)
         {
-            lock (Journal) return MoveTo(Journal.Where(p => p.StoreId == StoreId && p.Id > Id).OrderBy(p => p.Id).FirstOrDefault());
+            lock (Journal) return MoveTo(p, Journal.Where(x => x.StoreId == StoreId && x.Id > Id && (CashDeskId < 0 || x.CashDeskId == CashDeskId)).OrderBy(x => x.Id).FirstOrDefault());
         }
-        public bool FindByStore(int StoreId, int Id) => MoveTo(Find(p => p.StoreId == StoreId && p.Id >= Id));
+        private static unsafe bool FindByStore(Native* p, int StoreId, int Id) => MoveTo(p, Find(x => x.StoreId == StoreId && x.Id >= Id));
 
-        public bool NavigateExportStart(int StoreId, DateTime MinDate, int MinId) => MoveTo(Find(p => p.StoreId == StoreId && p.Date >= MinDate && p.Id >= MinId));
-        public bool NavigateExportNext(int StoreId) => MoveTo(Find(p => p.Key > m_Key && p.StoreId == StoreId));
+        private static unsafe bool NavigateExportStart(Native* p, int StoreId, DateTime MinDate, int MinId) => MoveTo(p, Find(x => x.StoreId == StoreId && x.Date >= MinDate && x.Id >= MinId));
+        private static unsafe bool NavigateExportNext(Native* p, int StoreId) { int key = p->Key; return MoveTo(p, Find(x => x.Key > key && x.StoreId == StoreId)); }
 
-        public bool SetCurrentKey(int Key)
+        private static unsafe bool SetCurrentKey(Native* p, int Key)
         {
-            m_Key = Key;
+            p->Key = Key;
             return true;
         }
-        public bool SetCurrentKey() => Current != null;
-        public int GetCurrentKey() => m_Key;
+        private static unsafe bool SetCurrentKey(Native* p) => Current(p) != null;
+        private static unsafe int GetCurrentKey(Native* p) => p->Key;
 
-        public bool Load(bool WithPatient) => (m_Loaded = Current) != null;
-        public bool LoadWithoutNhs(bool WithPatient) => Load(WithPatient);
-        public bool LoadWithPurchase() => Load(false);
-        public bool StructuralLoad() => Load(false);
-        public bool Resign() => false;
+        private static unsafe bool Load(Native* p)
+        {
+            p->LoadedKey = Current(p)?.Key ?? 0;
+            return p->LoadedKey != 0;
+        }
+        private static unsafe bool LoadWithPurchase(Native* p) => Load(p);
+        private static unsafe bool StructuralLoad(Native* p) => Load(p);
+        private static unsafe bool Resign(Native* p) => false;
 
-        public int FindAccountingPeriod() => Current?.AccountingPeriod ?? 0;
-        public int FindPatientId() => 0;
-        public string FindPatientNo() => "";
-        public string GetPatientAddressXML(int PatientId) => "";
+        private static unsafe int FindAccountingPeriod(Native* p) => Current(p)?.AccountingPeriod ?? 0;
+        private static unsafe int FindPatientId(Native* p) => 0;
+        private static unsafe sbyte* FindPatientNo(Native* p) => Ansi("");
 
-        public int GetId() => m_Loaded?.Id ?? 0;
-        public ValueType GetTransactionDate() => m_Loaded?.Date ?? lorvoRa.bradelor.Environment.SerialdateToDateTime(0, 0);
-        public int GetCashDeskId() => m_Loaded?.CashDeskId ?? 0;
-        public int GetDatabaseId() => m_Key;
-        public int GetBalanceId() => m_Loaded?.BalanceId ?? 0;
-        public int GetStoreId() => m_Loaded?.StoreId ?? 0;
-        public string GetStoreName() => lorvoRa.bradelor.Environment.GetStoreName(GetStoreId());
-        public int GetAccountingPeriod() => m_Loaded?.AccountingPeriod ?? 0;
-        public int GetCashierId() => m_Loaded?.CashierId ?? 0;
-        public int GetLength() => m_Loaded?.Lines.Count ?? 0;
+        private static unsafe int GetId(Native* p) => Loaded(p)?.Id ?? 0;
+        // serial date: Julian day number (2415021 = 01.01.1900); time: milliseconds of the day
+        private static unsafe int GetTransactionDate(Native* p) => Loaded(p) is Posting x ? (x.Date.Date - new DateTime(1900, 1, 1)).Days + 2415021 : 0;
+        private static unsafe int GetTransactionTime(Native* p) => (int)(Loaded(p)?.Date.TimeOfDay.TotalMilliseconds ?? 0);
+        private static unsafe int GetCashDeskId(Native* p) => Loaded(p)?.CashDeskId ?? 0;
+        private static unsafe int GetBalanceId(Native* p) => Loaded(p)?.BalanceId ?? 0;
+        private static unsafe int GetStoreId(Native* p) => Loaded(p)?.StoreId ?? 0;
+        private static unsafe sbyte* GetStoreName(Native* p) => Ansi(lorvoRa.bradelor.Environment.GetStoreName(GetStoreId(p)));
+        private static unsafe int GetAccountingPeriod(Native* p) => Loaded(p)?.AccountingPeriod ?? 0;
+        private static unsafe int GetCashierId(Native* p) => Loaded(p)?.CashierId ?? 0;
+        private static unsafe int GetLength(Native* p) => Loaded(p)?.Lines.Count ?? 0;
 
-        private Line GetLine(int Index) => m_Loaded != null && Index >= 1 && Index <= m_Loaded.Lines.Count ? m_Loaded.Lines[Index - 1] : new Line();
-        public int GetDebitAccount(int Index) => GetLine(Index).DebitAccount;
-        public int GetCreditAccount(int Index) => GetLine(Index).CreditAccount;
-        public int GetAmount(int Index) => GetLine(Index).Amount;
-        public int GetTaxrate(int Index) => GetLine(Index).Taxrate;
-        public int GetQuantity(int Index) => GetLine(Index).Quantity;
-        public string GetMemo(int Index) => GetLine(Index).Memo;
+        private static unsafe Line GetLine(Native* p, int Index) => Loaded(p) is Posting x && Index >= 1 && Index <= x.Lines.Count ? x.Lines[Index - 1] : new Line();
+        private static unsafe int GetDebitAccount(Native* p, int Index) => GetLine(p, Index).DebitAccount;
+        private static unsafe int GetCreditAccount(Native* p, int Index) => GetLine(p, Index).CreditAccount;
+        private static unsafe int GetAmount(Native* p, int Index) => GetLine(p, Index).Amount;
+        private static unsafe int GetTaxrate(Native* p, int Index) => GetLine(p, Index).Taxrate;
+        private static unsafe int GetQuantity(Native* p, int Index) => GetLine(p, Index).Quantity;
+        private static unsafe sbyte* GetMemo(Native* p, int Index) => Ansi(GetLine(p, Index).Memo);
 
-        // no orders, patients, cashiers or receipts behind the postings here
-        public int GetCheckDigit() => 0;
-        public int GetOrderId() => 0;
-        public string GetOrderIdAsString() => lorvoRa.bradelor.Environment.GetOrderIdAsString(0, 0);
-        public string GetInvoiceNoAsString() => "";
-        public int GetPatientId() => 0;
-        public string GetPatientName() => "";
-        public string GetPatientLastName() => "";
-        public string GetPatientFirstName() => "";
-        public string GetCashierName() => "";
-        public string GetCashierLastName() => "";
-        public string GetCashierFirstName() => "";
-        public bool IsReversal() => false;
-        public bool IsComplete() => m_Loaded != null;
-        public bool IsVoid() => false;
-        public bool IsLegal() => m_Loaded != null;
-        public bool Is0xFF() => false;
-        public bool Is0xFC() => false;
-        public bool IsConformity() => m_Loaded != null;
+        private static unsafe int GetCheckDigit(Native* p) => 0;
+        private static unsafe int GetOrderId(Native* p) => 0;
+        private static unsafe int GetOrderNumber(Native* p) => 0;
+        private static unsafe int GetBranchOfOrder(Native* p) => 0;
+        private static unsafe sbyte* GetInvoiceNoAsString(Native* p) => Ansi("");
+        private static unsafe int GetPatientId(Native* p) => 0;
+        private static unsafe sbyte* GetCashierName(Native* p) => Ansi("");
+        private static unsafe sbyte* GetCashierLastName(Native* p) => Ansi("");
+        private static unsafe sbyte* GetCashierFirstName(Native* p) => Ansi("");
+        private static unsafe bool IsReversal(Native* p) => false;
+        private static unsafe bool IsComplete(Native* p) => Loaded(p) != null;
+        private static unsafe bool IsVoid(Native* p) => false;
+        private static unsafe bool IsLegal(Native* p) => Loaded(p) != null;
+        private static unsafe bool Is0xFF(Native* p) => false;
+        private static unsafe bool Is0xFC(Native* p) => false;
+        private static unsafe bool IsConformity(Native* p) => Loaded(p) != null;
+
+        private static unsafe bool LoadPatient(lorvoRa.Shortcut* p, int PatientId)
+        {
+            p->PatientId = PatientId;
+            return false;
+        }
+        private static unsafe sbyte* GetLastName(lorvoRa.Shortcut* p) => Ansi("");
+        private static unsafe sbyte* GetFirstName(lorvoRa.Shortcut* p) => Ansi("");
+        private static unsafe sbyte* GetName(lorvoRa.Shortcut* p) => Ansi("");
+        private static unsafe sbyte* GetAddressXML(lorvoRa.Shortcut* p, int PatientId) => Ansi("");
 
         // RKSV signature data: none without a signature card
-        public int GetRkSvSignatureKind() => 0;
-        public byte[] GetRkSvPrevConcatSig() => new byte[0];
-        public byte[] GetRkSvSerialNumber() => new byte[0];
-        public byte[] GetRkSvSignature() => new byte[0];
-        public byte[] GetRkSvConcatSig() => new byte[0];
-        public long GetRkSvCounter() => 0;
-        public int GetRkSvAmountByStandardRated() => 0;
-        public int GetRkSvAmountByReducedRated1() => 0;
-        public int GetRkSvAmountByReducedRated2() => 0;
-        public int GetRkSvAmountByZeroRated() => 0;
-        public int GetRkSvAmountByDiverseRated() => 0;
+        private static unsafe int GetRkSvCryptography(Native* p) => 0;
+        private static unsafe int GetRkSvSignatureKind(Native* p) => 0;
+        private static unsafe byte* GetRkSvPrevConcatSig(Native* p) => null;
+        private static unsafe int GetRkSvPrevConcatSigLength(Native* p) => 0;
+        private static unsafe byte* GetRkSvSerialNumber(Native* p) => null;
+        private static unsafe int GetRkSvSerialNumberLength(Native* p) => 0;
+        private static unsafe byte* GetRkSvSignature(Native* p) => null;
+        private static unsafe int GetRkSvSignatureLength(Native* p) => 0;
+        private static unsafe byte* GetRkSvConcatSig(Native* p) => null;
+        private static unsafe long GetRkSvCounter(Native* p) => 0;
+        private static unsafe int GetRkSvAmountByStandardRated(Native* p) => 0;
+        private static unsafe int GetRkSvAmountByReducedRated1(Native* p) => 0;
+        private static unsafe int GetRkSvAmountByReducedRated2(Native* p) => 0;
+        private static unsafe int GetRkSvAmountByZeroRated(Native* p) => 0;
+        private static unsafe int GetRkSvAmountByDiverseRated(Native* p) => 0;
 
         private static bool AddBalance(int StoreId, int CashDeskId, int CashierId, bool Final)
         {
@@ -164,20 +228,6 @@ namespace lorvoRa.bradelor.Finance
                 });
             }
             return true;
-        }
-
-        public static bool CreateStandardFinalBalance(int StoreId, int CashDeskId, int CashierId) => AddBalance(StoreId, CashDeskId, CashierId, true);
-        public static bool CreateStandardOpeningBalance(int StoreId, int CashDeskId, int CashierId) => AddBalance(StoreId, CashDeskId, CashierId, false);
-
-        protected virtual void Dispose(bool A_0)
-        {
-            m_Loaded = null;
-        }
-
-        public void Dispose()
-        {
-            Dispose(true);
-            GC.SuppressFinalize(this);
         }
     }
 }

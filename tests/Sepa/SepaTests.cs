@@ -135,6 +135,18 @@ namespace Tests.Sepa
         }
 
         [Fact]
+        public void A_payment_naming_a_posting_of_the_journal_reads_the_posting_through_the_wrapper()
+        {
+            // the core's opening balance is the first posting of store 077; no order stands behind it
+            Assert.True(lorvoRa.bradelor.Finance.Transaction.CreateStandardOpeningBalance(77, 1, 1));
+            ESR3Entry entry = Payment("", false);
+            entry.EndToEndId = "01" + "000000000001" + "077" + "001" + "0000000007" + "00001";
+            Assert.False(entry.ReadReference());
+            Assert.Equal(ESR3Entry.ReadReferenceErrors.OrderNumberNotFound, entry.ReadReferenceError);
+            Assert.NotEqual(0U, entry.TransactionDBKey);
+        }
+
+        [Fact]
         public void The_print_of_selected_payments_groups_them_by_message()
         {
             var payments = new ObservableCollection<ESR3Entry>

@@ -500,12 +500,10 @@ namespace lorvoRa.bradelor.Finance
         }
 
         [return: MarshalAs(UnmanagedType.U1)]
-        [DllImport("bradelor.dll", EntryPoint = "?CreateStandardFinalBalance@Transaction@Finance@lorvoRa@@SA_NHHH@Z", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern bool CreateStandardFinalBalance(int A_0, int A_1, int A_2);
+        public static bool CreateStandardFinalBalance(int A_0, int A_1, int A_2) => AddBalance(A_0, A_1, A_2, true);
 
         [return: MarshalAs(UnmanagedType.U1)]
-        [DllImport("bradelor.dll", EntryPoint = "?CreateStandardOpeningBalance@Transaction@Finance@lorvoRa@@SA_NHHH@Z", CallingConvention = global::System.Runtime.InteropServices.CallingConvention.Cdecl)]
-        public static extern bool CreateStandardOpeningBalance(int A_0, int A_1, int A_2);
+        public static bool CreateStandardOpeningBalance(int A_0, int A_1, int A_2) => AddBalance(A_0, A_1, A_2, false);
 
         [HandleProcessCorruptedStateExceptions]
         protected virtual void Dispose([MarshalAs(UnmanagedType.U1)] bool A_0)
