@@ -198,7 +198,7 @@ static unsafe class Program
 
     static int Esr3(uint[] keys)
     {
-        using (var service = new ESR3Service())
+        using (var service = new ESR3Service(null))
             service.ShowDialog(keys);
         return 0;
     }

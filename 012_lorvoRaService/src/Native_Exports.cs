@@ -871,6 +871,11 @@ internal class ESR3Service : IDisposable
 {
     public IntPtr m_hWnd;
 
+    public unsafe ESR3Service(HWND__* hWnd)
+    {
+        m_hWnd = (IntPtr)hWnd;
+    }
+
     public void ShowDialog(uint[] A_0)
     {
       lorvoRa.wellatra.IPESR3Dlg iPESR3Dlg = new lorvoRa.wellatra.IPESR3Dlg(this.m_hWnd, A_0);

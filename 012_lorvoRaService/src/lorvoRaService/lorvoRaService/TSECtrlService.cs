@@ -72,11 +72,35 @@ namespace lorvoRa
             return -1L;
         }
 
+        public unsafe int GetTSEPublicKeyBySerialNumber(sbyte* serial, byte** pubkey, uint* pubkey_len)
+        {
+            if (m_pTSECtrl != null)
+            {
+                int result = m_pTSECtrl.GetTSEPublicKeyBySerialNumber(Module1.jt(serial), out byte[] key, out _);
+                *pubkey = Module1.ToHost(key, (int*)pubkey_len);
+                return result;
+            }
+
+            return -1;
+        }
+
         public int GetNumberOfTSEs()
         {
             if (m_pTSECtrl != null)
             {
                 return m_pTSECtrl.GetNumberOfTSEs();
+            }
+
+            return -1;
+        }
+
+        public unsafe int GetTSECertificateBySerialNumber(sbyte* serial, byte** cert, uint* cert_len)
+        {
+            if (m_pTSECtrl != null)
+            {
+                int result = m_pTSECtrl.GetTSECertificateBySerialNumber(Module1.jt(serial), out byte[] certificate, out _);
+                *cert = Module1.ToHost(certificate, (int*)cert_len);
+                return result;
             }
 
             return -1;
