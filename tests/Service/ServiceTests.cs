@@ -75,6 +75,13 @@ namespace Tests.Service
                 Assert.True(service.GetStatusTSE(Ansi(Short)));
                 Assert.Equal(0, service.GetTSEType(Ansi(Short)));
                 Assert.Equal(new DateTimeOffset(2026, 3, 1, 10, 0, 0, TimeSpan.Zero).ToUnixTimeSeconds(), service.GetTseStartDateBySerialNumber(Ansi(Short)));
+                // public key and certificate come back in memory that the host frees
+                byte* bytes;
+                uint size;
+                Assert.Equal(0, service.GetTSEPublicKeyBySerialNumber(Ansi(Short), &bytes, &size));
+                Assert.Equal("BPubKey", Encoding.ASCII.GetString(bytes, (int)size));
+                Assert.Equal(0, service.GetTSECertificateBySerialNumber(Ansi(Short), &bytes, &size));
+                Assert.Equal("MIICert", Encoding.ASCII.GetString(bytes, (int)size));
                 Assert.False(service.IsCloud());
                 Assert.False(service.IsServerAPI());
                 Assert.False(service.TseBackup());
