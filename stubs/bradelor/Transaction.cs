@@ -12,19 +12,18 @@ using Native = lorvoRa.Finance.Transaction;
 
 namespace lorvoRa.Finance
 {
-    /// <summary>The core's posting object (12 bytes): cursor key and key of the loaded posting</summary>
+    /// <summary>The core's posting object: cursor key and key of the loaded posting</summary>
     public struct Transaction
     {
-        internal int Key, LoadedKey, Reserved;
+        internal int Key, LoadedKey;
     }
 }
 
 namespace lorvoRa
 {
-    /// <summary>The core's patient shortcut (16 bytes)</summary>
+    /// <summary>The core's patient shortcut (no patients here)</summary>
     public struct Shortcut
     {
-        internal int PatientId, Reserved1, Reserved2, Reserved3;
     }
 }
 
@@ -102,28 +101,27 @@ namespace lorvoRa.bradelor.Finance
         private static unsafe Posting Loaded(Native* p) => p->LoadedKey == 0 ? null : Find(x => x.Key == p->LoadedKey);
 
         private static unsafe bool FindFirstByIndex(Native* p) => MoveTo(p, Find(x => true));
-        private static unsafe bool FindNextByIndex(Native* p) { int key = p->Key; return MoveTo(p, Find(x => x.Key > key)); }
-        private static unsafe bool FindRightByIndex(Native* p) { int key = p->Key; return MoveTo(p, Find(x => x.Key < key, true)); }
+        private static unsafe bool FindNextByIndex(Native* p) => MoveTo(p, Find(x => x.Key > p->Key));
+        private static unsafe bool FindRightByIndex(Native* p) => MoveTo(p, Find(x => x.Key < p->Key, true));
 
         private static unsafe bool FindFirstByDate(Native* p, DateTime From, DateTime To) => MoveTo(p, Find(x => x.Date >= From && x.Date <= To));
         private static unsafe bool FindFirstByDate(Native* p, DateTime From, DateTime To, int StoreId) => MoveTo(p, Find(x => x.StoreId == StoreId && x.Date >= From && x.Date <= To));
-        private static unsafe bool FindNextByDate(Native* p, DateTime To) { int key = p->Key; return MoveTo(p, Find(x => x.Key > key && x.Date <= To)); }
-        private static unsafe bool FindNextByDate(Native* p, DateTime To, int StoreId) { int key = p->Key; return MoveTo(p, Find(x => x.Key > key && x.StoreId == StoreId && x.Date <= To)); }
+        private static unsafe bool FindNextByDate(Native* p, DateTime To) => MoveTo(p, Find(x => x.Key > p->Key && x.Date <= To));
+        private static unsafe bool FindNextByDate(Native* p, DateTime To, int StoreId) => MoveTo(p, Find(x => x.Key > p->Key && x.StoreId == StoreId && x.Date <= To));
 
-        // the cash desk -1 is any
-        private static unsafe bool FindByTransactionNo(Native* p, int Id, int StoreId, int CashDeskId) => MoveTo(p, Find(x => x.Id == Id && x.StoreId == StoreId && (CashDeskId < 0 || x.CashDeskId == CashDeskId)));
+        private static unsafe bool FindByTransactionNo(Native* p, int Id, int StoreId, int CashDeskId) => MoveTo(p, Find(x => x.Id == Id && x.StoreId == StoreId));
         private static unsafe bool FindPreviousByTransactionNo(Native* p, int Id, int StoreId, int CashDeskId)
         {
-            lock (Journal) return MoveTo(p, Journal.Where(x => x.StoreId == StoreId && x.Id < Id && (CashDeskId < 0 || x.CashDeskId == CashDeskId)).OrderBy(x => x.Id).LastOrDefault());
+            lock (Journal) return MoveTo(p, Journal.Where(x => x.StoreId == StoreId && x.Id < Id).OrderBy(x => x.Id).LastOrDefault());
         }
         private static unsafe bool FindNextByTransactionNo(Native* p, int Id, int StoreId, int CashDeskId)
         {
-            lock (Journal) return MoveTo(p, Journal.Where(x => x.StoreId == StoreId && x.Id > Id && (CashDeskId < 0 || x.CashDeskId == CashDeskId)).OrderBy(x => x.Id).FirstOrDefault());
+            lock (Journal) return MoveTo(p, Journal.Where(x => x.StoreId == StoreId && x.Id > Id).OrderBy(x => x.Id).FirstOrDefault());
         }
         private static unsafe bool FindByStore(Native* p, int StoreId, int Id) => MoveTo(p, Find(x => x.StoreId == StoreId && x.Id >= Id));
 
         private static unsafe bool NavigateExportStart(Native* p, int StoreId, DateTime MinDate, int MinId) => MoveTo(p, Find(x => x.StoreId == StoreId && x.Date >= MinDate && x.Id >= MinId));
-        private static unsafe bool NavigateExportNext(Native* p, int StoreId) { int key = p->Key; return MoveTo(p, Find(x => x.Key > key && x.StoreId == StoreId)); }
+        private static unsafe bool NavigateExportNext(Native* p, int StoreId) => MoveTo(p, Find(x => x.Key > p->Key && x.StoreId == StoreId));
 
         private static unsafe bool SetCurrentKey(Native* p, int Key)
         {
@@ -183,11 +181,7 @@ namespace lorvoRa.bradelor.Finance
         private static unsafe bool Is0xFC(Native* p) => false;
         private static unsafe bool IsConformity(Native* p) => Loaded(p) != null;
 
-        private static unsafe bool LoadPatient(lorvoRa.Shortcut* p, int PatientId)
-        {
-            p->PatientId = PatientId;
-            return false;
-        }
+        private static unsafe bool LoadPatient(lorvoRa.Shortcut* p, int PatientId) => false;
         private static unsafe sbyte* GetLastName(lorvoRa.Shortcut* p) => Ansi("");
         private static unsafe sbyte* GetFirstName(lorvoRa.Shortcut* p) => Ansi("");
         private static unsafe sbyte* GetName(lorvoRa.Shortcut* p) => Ansi("");
