@@ -327,7 +327,7 @@ namespace WpfNoah
             }
 
             // Check if necessary mobile data are filled correctly
-            if (String.IsNullOrEmpty(NoahAppCfgData.Alias()) ||
+            if (String.IsNullOrEmpty(Alias) ||
                 String.IsNullOrEmpty(Support) ||
                 String.IsNullOrEmpty(UserPassword) ||
                 String.IsNullOrEmpty(UserLogin))
@@ -352,7 +352,7 @@ namespace WpfNoah
                     TxPassword.Focus();
                     return;
                 }
-                if (String.IsNullOrEmpty(NoahAppCfgData.Alias()))
+                if (String.IsNullOrEmpty(Alias))
                 {
                     TxAlias.GetBindingExpression(TextBox.TextProperty).UpdateSource();
                     TxAlias.Focus();

@@ -141,16 +141,16 @@ namespace lorvoRa.wellatra
 
             System.Windows.Controls.Menu MainMenu = new System.Windows.Controls.Menu();
             System.Windows.Controls.MenuItem CloseItem = new System.Windows.Controls.MenuItem();
-            CloseItem.Header = global::wellatra.Translator.GetString("Close");
+            CloseItem.Header = global::wellatra.Translator.GetString("CockpitMenuClose");
             CloseItem.Click += CloseCockpit;
             MainMenu.Items.Add(CloseItem);
 
             RkSvMenu = new System.Windows.Controls.MenuItem();
             RkSvMenu.Header = "RKSV";
             RkSvMenuDlg = NewMenuItem(RkSvMenu, "Settings", Create_RkSvDlg);
-            RkSvMenuDep = NewMenuItem(RkSvMenu, "RkSvDep", Create_RkSvDep);
-            RkSvMenuChk = NewMenuItem(RkSvMenu, "RkSvChk", Create_RkSvChk);
-            RkSvMenuDev = NewMenuItem(RkSvMenu, "RkSvDev", Create_RkSvDev);
+            RkSvMenuDep = NewMenuItem(RkSvMenu, "CockpitMenuRkSvDep", Create_RkSvDep);
+            RkSvMenuChk = NewMenuItem(RkSvMenu, "CockpitMenuRkSvCheck", Create_RkSvChk);
+            RkSvMenuDev = NewMenuItem(RkSvMenu, "CockpitMenuRkSvData", Create_RkSvDev);
             MainMenu.Items.Add(RkSvMenu);
 
             AuditMenu = new System.Windows.Controls.MenuItem();
@@ -166,7 +166,7 @@ namespace lorvoRa.wellatra
             ButtonBar.Orientation = System.Windows.Controls.Orientation.Horizontal;
             ExitButton = NewButton(ButtonBar, "Exit", Click_Exit);
             HelpButton = NewButton(ButtonBar, "Help", Click_Help);
-            PdfDocButton = NewButton(ButtonBar, "EposReference", Click_Xps);
+            PdfDocButton = NewButton(ButtonBar, "Audit_Reference", Click_Xps);
             StartButton = NewButton(ButtonBar, "Start", Click_Scan);
             SaveButton = NewButton(ButtonBar, "SaveAs", Click_SaveAs);
             ImportButton = NewButton(ButtonBar, "Import", Click_Import);
@@ -208,9 +208,11 @@ namespace lorvoRa.wellatra
             System.Windows.Controls.StackPanel StatusPanel = new System.Windows.Controls.StackPanel();
 
             LabelGeneralStatus = new System.Windows.Controls.Label();
+            LabelGeneralStatus.Content = global::wellatra.Translator.GetString("Status");
             GeneralStatusLink = new System.Windows.Documents.Hyperlink();
             GeneralStatusLink.RequestNavigate += Click_ShowGeneralStatus;
             GeneralStatusText = new System.Windows.Controls.AccessText();
+            GeneralStatusText.Text = global::wellatra.Translator.GetString("GeneralView");
             ArrowGeneralStatus = new System.Windows.Shapes.Path();
             StatusPanel.Children.Add(StatusRow(LabelGeneralStatus, GeneralStatusLink, GeneralStatusText, ArrowGeneralStatus));
 
