@@ -142,7 +142,7 @@ namespace Tests.Noah
         {
             Translator.sUILanguage = "fr";
             Assert.Equal("Session 01/02/2020", string.Format(System.Globalization.CultureInfo.InvariantCulture, Translator.GetString("Session"), new DateTime(2020, 1, 2)));
-            Assert.Equal("NhaxExported", Translator.GetString("NhaxExported"));
+            Assert.Equal("NoSuchKeyAnywhere", Translator.GetString("NoSuchKeyAnywhere"));
             Translator.sUILanguage = "de";
             Assert.StartsWith("Sitzung", Translator.GetString("Session"));
         }

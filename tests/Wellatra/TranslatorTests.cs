@@ -19,6 +19,8 @@ namespace Tests.Wellatra
 
                 Assert.Equal("NoSuchKeyAnywhere", Translator.GetString("NoSuchKeyAnywhere"));
                 Assert.Equal("{1} of {0} items", Translator.GetString("NumberOfViewItems"));
+                // the audit test report formats the period with its two dates (AuditDialog)
+                Assert.Equal("Reporting period: 1 May to 31 May", string.Format(Translator.GetString("ReportingPeriodFromTo"), "1 May", "31 May"));
             }
             finally { Translator.rUICulture = ""; }
         }
@@ -28,8 +30,10 @@ namespace Tests.Wellatra
         {
             try
             {
-                Translator.LocalResourceManager = welritra.Properties.Resources.ResourceManager;
+                // as NoahCtrl's App joins its own texts
+                Translator.LocalResourceManager = global::NoahCtrl.Properties.Resources.ResourceManager;
                 Translator.rUICulture = "de";
+                Assert.Equal("lorvoRa Noah setup", Translator.GetString("lorvoRa_NoahSetup"));
                 Assert.Equal("Einstellungen", Translator.GetString("Settings"));
                 Assert.Equal("NoSuchKeyAnywhere", Translator.GetString("NoSuchKeyAnywhere"));
             }
