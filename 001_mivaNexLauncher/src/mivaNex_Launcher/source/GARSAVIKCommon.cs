@@ -435,6 +435,8 @@ namespace lorvoRa.welritra
         {
             using (Process process = Process.Start(Document))
             {
+                if (process == null)
+                    return;
                 process.WaitForExit();
                 int ExitCode = process.ExitCode;
             }
