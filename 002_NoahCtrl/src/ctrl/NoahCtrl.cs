@@ -2500,6 +2500,14 @@ namespace NoahCtrl
         private void DownloadFileCompletedCallback(object sender, AsyncCompletedEventArgs e)
         {
             EventLog.Information("DownloadFileCompletedCallback");
+            if (e.Error != null)
+            {
+                iprokv0.EventLog.Error("DownloadFileCompletedCallback Error: " + e.Error.Message);
+                File.Delete(App.sDownPath + Path.GetFileName(ZipPackage));
+                MessageBox.Show(e.Error.Message, wellatra.Translator.GetString("lorvoRa_NoahSetup"),
+                     MessageBoxButton.OK, MessageBoxImage.Warning);
+                return;
+            }
             ProgressMsg.Text = wellatra.Translator.GetString("CopyInProgress");
             ProgressBar.Value = 0;
             if (App.DoInstall)
@@ -2532,6 +2540,14 @@ namespace NoahCtrl
         private void DownloadFileCompletedWithVCCallback(object sender, AsyncCompletedEventArgs e)
         {
             EventLog.Information("DownloadFileCompletedWithVCCallback");
+            if (e.Error != null)
+            {
+                iprokv0.EventLog.Error("DownloadFileCompletedWithVCCallback Error: " + e.Error.Message);
+                MessageBox.Show(e.Error.Message, wellatra.Translator.GetString("lorvoRa_NoahSetup"),
+                     MessageBoxButton.OK, MessageBoxImage.Warning);
+                EnableControls();
+                return;
+            }
             ProgressMsg.Text = wellatra.Translator.GetString("CopyInProgress");
             ProgressBar.Value = 0;
 
@@ -3501,6 +3517,7 @@ namespace NoahCtrl
             ProgressMsg.Text = "";
             ProgressBar.Value = 0;
 
+            DisableControls();
             RestartThread.RunWorkerAsync();
         }
         private async void Click_Mobile(object sender, RoutedEventArgs e)
