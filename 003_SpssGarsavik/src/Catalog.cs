@@ -745,7 +745,7 @@ namespace lorvoRa
 			if (IsUnit(sQueryItem))
 			{
 				ai Vars = ParseUnitItem(sQueryItem);
-				if (1 < Vars.size())
+				if (0 < Vars.size())
 				{
 					ar end = Vars.end();
 					for (ar it = Vars.begin(); !it.equal_to(ref end); it = ar.op_Increment(ref it))
@@ -759,7 +759,7 @@ namespace lorvoRa
 			if (IsNode(sQueryItem))
 			{
 				ai Vars2 = ParseNodeItem(sQueryItem);
-				if (1 < Vars2.size())
+				if (0 < Vars2.size())
 				{
 					ar end = Vars2.end();
 					for (ar it = Vars2.begin(); !it.equal_to(ref end); it = ar.op_Increment(ref it))
