@@ -197,7 +197,7 @@ namespace lorvoRa.wellatra.Finance
             XPathExpression xpe;
             xnInterface = XmlFile.SelectSingleNode(String.Format("lorvoRa/Finance/Export/Interface[@Product='{0}']", Interface));
             xpn = XmlFile.CreateNavigator();
-            xpe = xpn.Compile("lorvoRa/Finance/Export/Interface/Store/.");
+            xpe = xpn.Compile(String.Format("lorvoRa/Finance/Export/Interface[@Product='{0}']/Store/.", Interface));
             foreach (XPathNavigator xpni2 in xpn.Select(xpe))
             {
                 String Store = xpni2.GetAttribute("Id", "");
@@ -232,7 +232,7 @@ namespace lorvoRa.wellatra.Finance
             XPathExpression xpe;
             xnInterface = XmlFile.SelectSingleNode(String.Format("lorvoRa/Finance/Export/Interface[@Product='{0}']", Interface));
             xpn = XmlFile.CreateNavigator();
-            xpe = xpn.Compile("lorvoRa/Finance/Export/Interface/Store/.");
+            xpe = xpn.Compile(String.Format("lorvoRa/Finance/Export/Interface[@Product='{0}']/Store/.", Interface));
             foreach (XPathNavigator xpni2 in xpn.Select(xpe))
             {
                 String Store = xpni2.GetAttribute("Id", "");
@@ -268,7 +268,7 @@ namespace lorvoRa.wellatra.Finance
             XPathExpression xpe;
             xnInterface = XmlFile.SelectSingleNode(String.Format("lorvoRa/Finance/Export/Interface[@Product='{0}']", Interface));
             xpn = XmlFile.CreateNavigator();
-            xpe = xpn.Compile("lorvoRa/Finance/Export/Interface/Store/.");
+            xpe = xpn.Compile(String.Format("lorvoRa/Finance/Export/Interface[@Product='{0}']/Store/.", Interface));
             foreach (XPathNavigator xpni2 in xpn.Select(xpe))
             {
                 String Store = xpni2.GetAttribute("Id", "");
@@ -304,7 +304,7 @@ namespace lorvoRa.wellatra.Finance
             if (xnInterface == null)
                 return false;
             xpn = XmlFile.CreateNavigator();
-            xpe = xpn.Compile("lorvoRa/Finance/Export/Interface/Store/.");
+            xpe = xpn.Compile(String.Format("lorvoRa/Finance/Export/Interface[@Product='{0}']/Store/.", Interface));
             foreach (XPathNavigator xpni2 in xpn.Select(xpe))
             {
                 String Store = xpni2.GetAttribute("Id", "");

@@ -164,18 +164,7 @@ namespace lorvoRa.wellatra.Finance
                     {
                         XDocument Settings = XDocument.Load(BackupEposQtrl);
 
-                        // if Export-Interface node not exist delete backup
-                        if (Settings.Element("lorvoRa").Element("Finance").Element("Export") == null || Settings.Element("lorvoRa").Element("Finance").Element("Export").Elements("Interface") == null)
-                        {
-                            File.Delete(BackupEposQtrl);
-                        }
-                        // if Export-Interface node not exist return
-                        if (Settings.Element("lorvoRa").Element("Finance").Element("Export") == null || Settings.Element("lorvoRa").Element("Finance").Element("Export").Elements("Interface") == null)
-                        {
-                            return;
-                        }
-
-                        var xQuery = from xSaft in Settings.Element("lorvoRa").Element("Finance").Element("Export").Elements("Interface")
+                        var xQuery = from xSaft in Settings.Element("lorvoRa").Element("Finance").Elements("Export").Elements("Interface")
                                      where xSaft.Attribute("Product").Value == OnlineShopProductName
                                      select xSaft;
 
