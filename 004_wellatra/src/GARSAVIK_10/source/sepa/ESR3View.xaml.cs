@@ -222,7 +222,13 @@ namespace lorvoRa.wellatra {
         }
 
         void PostingThreadCompleted(object Sender, RunWorkerCompletedEventArgs e) {
-            MessageBox.Show(((TextBlock) FindResource("ESR3Message_00")).Text, "ESR3", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+            if (e.Error != null) {
+                MessageBox.Show(e.Error.Message, "ESR3", MessageBoxButton.OK, MessageBoxImage.Warning);
+                this.HandleException(e.Error);
+            }
+            else {
+                MessageBox.Show(((TextBlock) FindResource("ESR3Message_00")).Text, "ESR3", MessageBoxButton.OK, MessageBoxImage.Asterisk);
+            }
             Progress.Visibility = Visibility.Visible;
             Progress.IsIndeterminate = false;
             Progress.Value = 0;
@@ -359,6 +365,9 @@ namespace lorvoRa.wellatra {
                 return;
             }
 
+            RecordButton.IsEnabled = false;
+            UndoButton.IsEnabled = false;
+            ImportButton.IsEnabled = false;
             PostingThread.RunWorkerAsync();
             e.Handled = true;
         }
