@@ -513,7 +513,7 @@ namespace lorvoRa.wellatra
 			{
 				lorvoRa.wellatra.Finance.DoubleEntry doubleEntry = new lorvoRa.wellatra.Finance.DoubleEntry();
 
-				doubleEntry.Amount = ((int)DataList[i].Amount) * 100;
+				doubleEntry.Amount = (int)Math.Round(DataList[i].Amount * 100);
 				doubleEntry.DebitAccount = DataList[i].AccountId;
 				doubleEntry.CreditAccount = DataList[i].ContraAccountId;
 
