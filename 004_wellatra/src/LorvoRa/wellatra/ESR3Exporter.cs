@@ -61,7 +61,7 @@ namespace lorvoRa.wellatra
             parameterBuilder.Append("-2");
             parameterBuilder.Append(" ");
 
-            parameterBuilder.Append(String.Format("-f{0}", filePath));
+            parameterBuilder.Append(String.Format("-f\"{0}\"", filePath));
             parameterBuilder.Append(" ");
 
             //enables unattended printing, set this parameter as final parameter
