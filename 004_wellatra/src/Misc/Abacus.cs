@@ -370,7 +370,7 @@ namespace lorvoRa.wellatra
 
           var dataFirst = aLines[i].Split(',');
           var dataF101 = aLines[i + 1].Split(',');
-          var aDataNext = new string[iLigneElements - 2][];
+          var aDataNext = new string[Math.Max(iLigneElements - 2, 0)][];
           for (int iSplitPos = 0; iSplitPos < iLigneElements - 2; ++iSplitPos)
             aDataNext[iSplitPos] = aLines[i + iSplitPos + 2].Split(',');
 
