@@ -91,11 +91,12 @@ namespace wellatra
                 return ResolvedString;
             }
             // search for the neutral variant
-            if (rUICulture.Length == 5)
+            string NeutralCulture = rUICulture;
+            if (NeutralCulture.Length == 5)
             {
-                rUICulture = rUICulture.Substring(0, 2);
+                NeutralCulture = NeutralCulture.Substring(0, 2);
             }
-            ResolvedString = ContextualResources != null ? ContextualResources.GetString("IDS_" + Identifier + "_" + rUICulture) : wellatra.Properties.Resources.ResourceManager.GetString("IDS_" + Identifier + "_" + rUICulture);
+            ResolvedString = ContextualResources != null ? ContextualResources.GetString("IDS_" + Identifier + "_" + NeutralCulture) : wellatra.Properties.Resources.ResourceManager.GetString("IDS_" + Identifier + "_" + NeutralCulture);
             if (!string.IsNullOrEmpty(ResolvedString))
             {
                 return ResolvedString;
@@ -115,7 +116,7 @@ namespace wellatra
             // same thing in the string resources with the language name
             if (ContextualResources != null)
             {
-                ResolvedString = wellatra.Properties.Resources.ResourceManager.GetString("IDS_" + Identifier + "_" + rUICulture);
+                ResolvedString = wellatra.Properties.Resources.ResourceManager.GetString("IDS_" + Identifier + "_" + NeutralCulture);
             }
             if (!string.IsNullOrEmpty(ResolvedString))
             {
