@@ -20,6 +20,7 @@ namespace lorvoRa.wellatra
     {
         private List<XpsDetails> XpsImages = new List<XpsDetails>();
         private List<XpsDetails> XpsFonts = new List<XpsDetails>();
+        private XpsDocument receiptDoc;
 
         public ReceiptViewDlg(Window ParentWindow)
         {
@@ -51,7 +52,11 @@ namespace lorvoRa.wellatra
         }
         private void ReceiptView_Closed(object sender, EventArgs e)
         {
-
+            if (receiptDoc != null)
+            {
+                receiptDoc.Close();
+                receiptDoc = null;
+            }
         }
         private void ReceiptView_Loaded(object sender, RoutedEventArgs e)
         {
@@ -99,7 +104,7 @@ namespace lorvoRa.wellatra
 
                 // show receipt
                 ReceiptViewer.GetXpsViewer().Document = d.GetFixedDocumentSequence();
-                d.Close();
+                receiptDoc = d;
             }
             catch (Exception ex)
             {
@@ -247,14 +252,20 @@ namespace lorvoRa.wellatra
 
                 }
 
-                XpsImage newimg = pageWriter.AddImage(XpsImageType.JpegImageType);
-                WriteToStream(newimg.GetStream(), "G:\\picture.jpg");
-                newimg.Commit();
-                XpsDetails xInf = new XpsDetails();
-                xInf.resource = newimg;
-                xInf.sourceURI = null;
-                xInf.destURI = null;
-                XpsImages.Add(xInf);
+                if (File.Exists("G:\\picture.jpg"))
+                {
+                    XpsImage newimg = pageWriter.AddImage(XpsImageType.JpegImageType);
+                    using (Stream imgStream = newimg.GetStream())
+                    {
+                        WriteToStream(imgStream, "G:\\picture.jpg");
+                    }
+                    newimg.Commit();
+                    XpsDetails xInf = new XpsDetails();
+                    xInf.resource = newimg;
+                    xInf.sourceURI = null;
+                    xInf.destURI = null;
+                    XpsImages.Add(xInf);
+                }
             }
         }
 
