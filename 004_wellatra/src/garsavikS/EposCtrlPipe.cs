@@ -305,7 +305,7 @@ namespace wellatra
         /// <returns></returns>
         public bool Connect()
         {
-            if (m_IsConnected)
+            if (IsConnected())
             {
                 return m_IsConnected;
             }
@@ -328,7 +328,7 @@ namespace wellatra
         /// <returns>true if a connection is present, false elsewise</returns>
         public bool IsConnected()
         {
-            return m_IsConnected;
+            return m_IsConnected && m_PipeStream != null && m_PipeStream.IsConnected;
         }
 
         /// <summary>
@@ -364,7 +364,7 @@ namespace wellatra
         /// <param name="sMessage">The message to transmit</param>
         public void SendData(DeviceContext Dc, string sMessage)
         {
-            if (m_PipeStream == null || !m_IsConnected)
+            if (m_PipeStream == null || !IsConnected())
             {
                 return;
             }
@@ -391,7 +391,7 @@ namespace wellatra
         /// <param name="RawData">The data to transmit</param>
         public void SendData(DeviceContext Dc, System.IO.MemoryStream RawData)
         {
-            if (m_PipeStream == null || !m_IsConnected)
+            if (m_PipeStream == null || !IsConnected())
             {
                 return;
             }
@@ -437,7 +437,7 @@ namespace wellatra
         /// </summary>
         public void Close()
         {
-            if (m_PipeStream == null || !IsConnected())
+            if (m_PipeStream == null || !m_IsConnected)
             {
                 return;
             }
@@ -448,6 +448,7 @@ namespace wellatra
             catch (Exception)
             {
             }
+            m_IsConnected = false;
             m_PipeStream.Close();
         }
 
@@ -505,15 +506,17 @@ namespace wellatra
         }
 
         /// <summary>
-        /// Restricts deserialization to the acknowledge types and non-delegate core types
+        /// Restricts deserialization to the acknowledge types and core value types and strings
         /// </summary>
         private sealed class AckBinder : System.Runtime.Serialization.SerializationBinder
         {
             public override Type BindToType(string assemblyName, string typeName)
             {
                 Type type = Type.GetType(typeName + ", " + assemblyName);
+                Type elem = (type != null && type.IsArray) ? type.GetElementType() : type;
                 if (type != null && !typeof(Delegate).IsAssignableFrom(type) &&
-                    (type.Assembly == typeof(tagAck).Assembly || type.Assembly == typeof(object).Assembly))
+                    (type.Assembly == typeof(tagAck).Assembly ||
+                     (elem.Assembly == typeof(object).Assembly && (elem.IsValueType || elem == typeof(string)))))
                 {
                     return type;
                 }
