@@ -290,7 +290,8 @@ namespace lorvoRa.wellatra
                 _ErrorDescription = global::wellatra.Translator.GetString("ErrorText_NoSEPAMandate");
             }
 
-            if (double.Parse(Amount, System.Globalization.NumberStyles.Currency, System.Globalization.CultureInfo.GetCultureInfo(Environment.GetCultureInfo())) <= 0 || Status > 0)
+            double dAmount;
+            if (!double.TryParse(Amount, System.Globalization.NumberStyles.Currency, System.Globalization.CultureInfo.GetCultureInfo(Environment.GetCultureInfo()), out dAmount) || dAmount <= 0 || Status > 0)
             {
                 if (1 <= _ErrorDescription.Length)
                     _ErrorDescription += " " + global::wellatra.Translator.GetString("ErrorText_NoAmount1");
