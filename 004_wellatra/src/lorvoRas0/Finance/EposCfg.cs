@@ -151,7 +151,7 @@ namespace lorvoRa.wellatra.Finance
                     {
                         // Nur wenn eine Attribut vorhanden ist, wird dieser Wert übernommen
 
-                        if (xCashDesk.SelectSingleNode("PaymentTerminal/Device").GetAttribute("TIM", "") != null)
+                        if (xCashDesk.SelectSingleNode("PaymentTerminal/Device") != null && xCashDesk.SelectSingleNode("PaymentTerminal/Device").MoveToAttribute("TIM", ""))
                         {
                             XPathNavigator node = xCashDesk.SelectSingleNode("PaymentTerminal/Device");
                             node.MoveToAttribute("TIM", "");
@@ -162,7 +162,7 @@ namespace lorvoRa.wellatra.Finance
                         Environment.Mailslot.Information($"CashDeskItem IPConnectionString GetIPConnectionString 2: {GetIPConnectionString(tmp, xCashDesk.GetAttribute("Id", ""))}");
                         if (xCashDesk.SelectSingleNode("PaymentTerminal/IPConnectionString") != null)
                         {
-                            xCashDesk.SelectSingleNode("PaymentTerminal/IPConnectionString").SetValue(xCashDesk.SelectSingleNode("PaymentTerminal/IPConnectionString").ToString());
+                            xCashDesk.SelectSingleNode("PaymentTerminal/IPConnectionString").SetValue(GetIPConnectionString(tmp, xCashDesk.GetAttribute("Id", "")) ?? xCashDesk.SelectSingleNode("PaymentTerminal/IPConnectionString").Value);
                         };
 
 
@@ -170,34 +170,34 @@ namespace lorvoRa.wellatra.Finance
                         Environment.Mailslot.Information($"CashDeskItem IPConnectionPort GetIPConnectionPort 2: {GetIPConnectionPort(tmp, xCashDesk.GetAttribute("Id", ""))}");
                         if (xCashDesk.SelectSingleNode("PaymentTerminal/IPConnectionPort") != null)
                         {
-                            xCashDesk.SelectSingleNode("PaymentTerminal/IPConnectionPort").SetValue(xCashDesk.SelectSingleNode("PaymentTerminal/IPConnectionPort").ToString());
+                            xCashDesk.SelectSingleNode("PaymentTerminal/IPConnectionPort").SetValue(GetIPConnectionPort(tmp, xCashDesk.GetAttribute("Id", "")) ?? xCashDesk.SelectSingleNode("PaymentTerminal/IPConnectionPort").Value);
                         };
 
-                        if (xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format").GetAttribute("xScale", "") != null)
+                        if (xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format") != null && xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format").MoveToAttribute("xScale", ""))
                         {
                             XPathNavigator node = xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format");
                             node.MoveToAttribute("xScale", "");
                             node.SetValue(GetPrinterFormatAttributeValue(tmp, xCashDesk.GetAttribute("Id", ""), "xScale"));
                         }
-                        if (xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format").GetAttribute("yScale", "") != null)
+                        if (xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format") != null && xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format").MoveToAttribute("yScale", ""))
                         {
                             XPathNavigator node = xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format");
                             node.MoveToAttribute("yScale", "");
                             node.SetValue(GetPrinterFormatAttributeValue(tmp, xCashDesk.GetAttribute("Id", ""), "yScale"));
                         }
-                        if (xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format").GetAttribute("xOffset", "") != null)
+                        if (xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format") != null && xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format").MoveToAttribute("xOffset", ""))
                         {
                             XPathNavigator node = xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format");
                             node.MoveToAttribute("xOffset", "");
                             node.SetValue(GetPrinterFormatAttributeValue(tmp, xCashDesk.GetAttribute("Id", ""), "xOffset"));
                         }
-                        if (xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format").GetAttribute("yOffset", "") != null)
+                        if (xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format") != null && xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format").MoveToAttribute("yOffset", ""))
                         {
                             XPathNavigator node = xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format");
                             node.MoveToAttribute("yOffset", "");
                             node.SetValue(GetPrinterFormatAttributeValue(tmp, xCashDesk.GetAttribute("Id", ""), "yOffset"));
                         }
-                        if (xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format").GetAttribute("Thickness", "") != null)
+                        if (xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format") != null && xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format").MoveToAttribute("Thickness", ""))
                         {
                             XPathNavigator node = xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format");
                             node.MoveToAttribute("Thickness", "");
@@ -231,7 +231,7 @@ namespace lorvoRa.wellatra.Finance
             {
                 if (xCashDesk.GetAttribute("Id", "").Equals(CashDeskId) &&
                     xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format") != null &&
-                    xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format").GetAttribute(Attribute, "") != null)
+                    xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format").MoveToAttribute(Attribute, ""))
                 {
                     return xCashDesk.SelectSingleNode("PaymentTerminal/Printer/Format").GetAttribute(Attribute, "");
                 }
@@ -253,7 +253,7 @@ namespace lorvoRa.wellatra.Finance
             XPathExpression xExpr = xNavi.Compile("lorvoRa/Settings/Workplaces/CashDesk/.");
             foreach (XPathNavigator xCashDesk in xNavi.Select(xExpr))
             {
-                if (xCashDesk.GetAttribute("Id", "").Equals(CashDeskId) && xCashDesk.SelectSingleNode("PaymentTerminal/Device").GetAttribute("TIM", "") != null)
+                if (xCashDesk.GetAttribute("Id", "").Equals(CashDeskId) && xCashDesk.SelectSingleNode("PaymentTerminal/Device") != null && xCashDesk.SelectSingleNode("PaymentTerminal/Device").MoveToAttribute("TIM", ""))
                 {
                     return xCashDesk.SelectSingleNode("PaymentTerminal/Device").GetAttribute("TIM", "");
                 }
@@ -275,7 +275,7 @@ namespace lorvoRa.wellatra.Finance
                     return xCashDesk.SelectSingleNode("PaymentTerminal/IPConnectionString").Value;
                 }
             }
-            return "0.0.0.0";
+            return null;
         }
 
         private static string GetIPConnectionPort(XmlDocument TmpFile, string CashDeskId)
@@ -292,7 +292,7 @@ namespace lorvoRa.wellatra.Finance
                     return xCashDesk.SelectSingleNode("PaymentTerminal/IPConnectionPort").Value;
                 }
             }
-            return "0";
+            return null;
         }
 
         public static EposCfg ConvertAndLoadFromXml()
@@ -1195,7 +1195,7 @@ namespace lorvoRa.wellatra.Finance
 		{
 			foreach (XPathNavigator xCashDesk in xNavi.Select(xExpr))
 			{
-				if (int.Parse(xCashDesk.GetAttribute("Id", "")) == CurrentCashDeskId && xCashDesk.SelectSingleNode("PaymentTerminal/Device").GetAttribute("TIM", "") != null)
+				if (int.Parse(xCashDesk.GetAttribute("Id", "")) == CurrentCashDeskId && xCashDesk.SelectSingleNode("PaymentTerminal/Device").MoveToAttribute("TIM", ""))
 				{
 					XPathNavigator node = xCashDesk.SelectSingleNode("PaymentTerminal/Device");
 					node.MoveToAttribute("TIM", "");
