@@ -40,6 +40,7 @@ namespace lorvoRa.wellatra.Finance
 				System.Xml.Linq.XDocument xdoc = System.Xml.Linq.XDocument.Load(sLocalFile);
 
 
+				if (xdoc.Element("lorvoRa")?.Element("Finance")?.Element("Accounts")?.Attribute("GUID") == null) { return false; };
 				if (xdoc.Element("lorvoRa").Element("Finance").Element("Accounts").Attribute("GUID").Value == "51eecf61-5b03-4a4e-bde5-df30a3ed1577") { return false; };
 				if (xdoc.Element("lorvoRa").Element("Finance").Element("Accounts").Attribute("GUID").Value == "94af148d-8360-44c0-9f14-78dadcc5a23d") { return false; };
 				if (xdoc.Element("lorvoRa").Element("Finance").Element("Accounts").Attribute("GUID").Value == "bed8c87e-bdea-4a39-a655-e83dda92f36d") { return false; };
