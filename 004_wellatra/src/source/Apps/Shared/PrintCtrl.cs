@@ -130,7 +130,7 @@ namespace lorvoRa.wellatra
           }
           else
           {
-            printDialog.PrintQueue = new System.Printing.PrintQueue(new System.Printing.PrintServer(), printObj.Printer);
+            printDialog.PrintQueue = new LocalPrintServer().GetPrintQueues(new[] { EnumeratedPrintQueueTypes.Local, EnumeratedPrintQueueTypes.Connections }).FirstOrDefault(q => q.Name == printObj.Printer) ?? new System.Printing.PrintQueue(new System.Printing.PrintServer(), printObj.Printer);
           }
 
           foreach (string line in lines)
@@ -174,7 +174,7 @@ namespace lorvoRa.wellatra
       {
         System.IO.Directory.CreateDirectory(Environment.GetArchiveDirectory() + @"GDPdU\");
       }
-      sFile = Environment.GetArchiveDirectory() + @"GDPdU\" + Path.GetFileName(sFile);
+      sFile = Environment.GetArchiveDirectory() + @"GDPdU\" + Guid.NewGuid().ToString("N") + "_" + Path.GetFileName(sFile);
       System.IO.File.WriteAllText(sFile, sText);
       return sFile;
     }
