@@ -458,7 +458,7 @@ namespace lorvoRa.wellatra
       {
          if (!(i_serial_save.Equals("")))
          {
-            CbCertificate.SelectedItem = Certificates.Where(i => i == i_serial_save).Single();
+            CbCertificate.SelectedItem = Certificates.Where(i => i == i_serial_save).FirstOrDefault() ?? CbCertificate.SelectedItem;
          }
       }
 
@@ -575,7 +575,7 @@ namespace lorvoRa.wellatra
                      retVal = false;
                      Update = true;
                      Environment.Mailslot.Information("ReadXML_CheckSierial false");
-                     CbCertificate.SelectedItem = Certificates.Where(i => i == i_serial).Single();
+                     CbCertificate.SelectedItem = Certificates.Where(i => i == i_serial).FirstOrDefault() ?? CbCertificate.SelectedItem;
                      System.Windows.MessageBox.Show("Zertifikat aktualisiert",
                      "TSE Info", MessageBoxButton.OK);
                   }
@@ -791,9 +791,9 @@ namespace lorvoRa.wellatra
       private void EntwicklButton_Click(object sender, RoutedEventArgs e)
       {
          string newPin = tPin.Text;
-         string newPuk = newPin.Substring(2, 6) + "PUK!";
+         string newPuk = newPin.Length >= 8 ? newPin.Substring(2, 6) + "PUK!" : "";
 
-         if (newPin.All(char.IsDigit))                // alles nummerisch
+         if (newPin.Length >= 8 && newPin.All(char.IsDigit))                // alles nummerisch
          {
             int ret = -1;
             int unblockResult = -1;
