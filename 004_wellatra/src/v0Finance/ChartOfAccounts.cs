@@ -223,7 +223,7 @@ namespace lorvoRa.wellatra.Finance
             if (Environment.IsModuleTrue(Environment.Module.Acoustics))
                 Accounts.Add(new string[] { "340000014", "8081", "4081", "4026", "AT", "4000", Translator.GetString("StdAcc_AT4000"), Translator.GetString("StdAcc_ContributionInsCov") });
             if (Environment.IsModuleTrue(Environment.Module.Acoustics))
-                Accounts.Add(new string[] { "340000028", "8090", "4090", "1027", "AT", "4010", Translator.GetString("StdAcc_AT4010"), Translator.GetString("StdAcc_ContributionReducedVAT") });
+                Accounts.Add(new string[] { "340000028", "8090", "4090", "4027", "AT", "4010", Translator.GetString("StdAcc_AT4010"), Translator.GetString("StdAcc_ContributionReducedVAT") });
             if (Environment.IsModuleTrue(Environment.Module.Acoustics))
                 Accounts.Add(new string[] { "340000024", "8091", "4091", "4028", "AT", "4010", Translator.GetString("StdAcc_AT4010"), Translator.GetString("StdAcc_ContributionInsCovReducedVAT") });
             #endregion
