@@ -506,14 +506,16 @@ namespace lorvoRa.wellatra
 
 				System.Xml.XmlDocument IdeaDoc = new System.Xml.XmlDocument();
 				string IdeaFilePath = System.IO.Path.GetDirectoryName(Dlg.FileName) + "\\" + Xml;
-
-				Gdpdu.ConvertFromIDEA(IdeaFilePath);
-
-				IdeaDoc.Load(IdeaFilePath);
-				System.Xml.XmlNode Version = IdeaDoc.SelectSingleNode("DataSet/Version");
 				Boolean ValidID = false;
-				if (Version != null && Version.InnerText != null && Version.InnerText.Contains(Environment.GetSoftwareId()))
-					ValidID = true;
+				if (Xml != "")
+				{
+					Gdpdu.ConvertFromIDEA(IdeaFilePath);
+
+					IdeaDoc.Load(IdeaFilePath);
+					System.Xml.XmlNode Version = IdeaDoc.SelectSingleNode("DataSet/Version");
+					if (Version != null && Version.InnerText != null && Version.InnerText.Contains(Environment.GetSoftwareId()))
+						ValidID = true;
+				}
 
 				if (System.IO.File.Exists(ImportFile) && ValidID == true)
 				{
