@@ -34,7 +34,14 @@ namespace wellatra
             string sFile = SavePrintfile(pCmd, lorvoRa.bradelor.Environment.GetTextSortableTicks() + ".eft") + "@" + sDevice;
             Thread ShowDialogThread = new Thread(new ThreadStart(() =>
             {
-                PrintJob(sFile);
+                try
+                {
+                    PrintJob(sFile);
+                }
+                catch (Exception ex)
+                {
+                    lorvoRa.wellatra.Environment.Mailslot.Debug(string.Format("Printing {0} failed: {1}", sFile, ex.Message));
+                }
             }));
             ShowDialogThread.SetApartmentState(ApartmentState.STA);
             ShowDialogThread.Start();
@@ -95,7 +102,13 @@ namespace wellatra
                     return;
                 }
 
-                pdPrintDialog.PrintQueue = new PrintQueue(new PrintServer(), sDevice);
+                PrintQueue printQueue = null;
+                foreach (PrintQueue queue in new LocalPrintServer().GetPrintQueues(new[] { EnumeratedPrintQueueTypes.Local, EnumeratedPrintQueueTypes.Connections }))
+                {
+                    if (printQueue == null && queue.Name == sDevice)
+                        printQueue = queue;
+                }
+                pdPrintDialog.PrintQueue = printQueue ?? new PrintQueue(new PrintServer(), sDevice);
                 lorvoRa.wellatra.Environment.Mailslot.Debug("Opening Print queue...");
 
                 TextBlock dara = new TextBlock();
