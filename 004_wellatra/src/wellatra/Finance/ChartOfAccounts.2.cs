@@ -301,7 +301,7 @@ namespace lorvoRa.wellatra.Finance
                                         }
                                     }
                                     // CashDesk.
-                                    foreach (XPathNavigator navP in item.Select("Company/Store/CashDesk/."))
+                                    foreach (XPathNavigator navP in nav.Select("CashDesk/."))
                                     {
                                         string sPos = navP.GetAttribute("Id", "");
                                         if (!string.IsNullOrEmpty(sPos))
