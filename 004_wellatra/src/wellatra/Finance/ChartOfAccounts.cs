@@ -168,19 +168,12 @@ namespace lorvoRa.wellatra.Finance
                                      where xSaft.Attribute("Product").Value == OnlineShopProductName
                                      select xSaft;
 
-                        // if Interface node not exist delete backup
-                        if (1 != xQuery.Count())
-                        {
-                            File.Delete(BackupEposQtrl);
-                        }
-                        // if Interface node not exist return
-                        if (1 != xQuery.Count())
-                        {
-                            return;
-                        }
-
                         XmlNode xSaftStore = null;
-                        xSaftStore = XmlFile.SelectSingleNode(string.Format("lorvoRa/Finance/Export/Interface[@Product='{0}']", OnlineShopProductName));
+                        // if Interface node not exist skip the store sync
+                        if (1 == xQuery.Count())
+                        {
+                            xSaftStore = XmlFile.SelectSingleNode(string.Format("lorvoRa/Finance/Export/Interface[@Product='{0}']", OnlineShopProductName));
+                        }
 
                         if (xSaftStore != null)
                         {
@@ -272,10 +265,11 @@ namespace lorvoRa.wellatra.Finance
                     // Sync Ids
                     if (xQuery.First().Attribute("Id").Value == xChartOfAccountId)
                     {
-                        XElement Account = xQuery.First().Element("Audit").Element(Environment.GetCountryCodeAsString());
+                        XElement Account = xQuery.First().Element("Audit")?.Element(Environment.GetCountryCodeAsString());
 
                         XPathNavigator xNaviCode = xNodeChartOfXml.SelectSingleNode("Audit/" + Environment.GetCountryCodeAsString());
                         XPathNavigator xNaviName = xNodeChartOfXml.SelectSingleNode("Audit/" + Environment.GetCountryCodeAsString());
+                        if (Account == null || xNaviCode == null) continue;
 
                         xNaviCode.MoveToAttribute("Code", "");
                         if (Account.Attribute("Code") != null)
@@ -322,9 +316,11 @@ namespace lorvoRa.wellatra.Finance
                     foreach (XPathNavigator xNodeViewXml in xNaviView.Select(xNaviViewAccountExpr))
                     {
                         string xUserViewAccountId = xNodeViewXml.GetAttribute("Id", "");
-                        if (xNodeViewXml.SelectSingleNode("Country") != null && xChartOfAccountId == xUserViewAccountId)
+                        XPathNavigator xNode_ViewCountry = xNodeViewXml.SelectSingleNode("Country");
+                        if (xNode_ViewCountry != null && xChartOfAccountId == xUserViewAccountId)
                         {
                             xNode_Country.DeleteSelf();
+                            XmlFile.SelectSingleNode(string.Format("lorvoRa/Finance/Accounts/Account[@Id='{0}']", xChartOfAccountId)).AppendChild(XmlFile.ImportNode((XmlNode)xNode_ViewCountry.UnderlyingObject, true));
                             break;
                         }
                     }
@@ -453,7 +449,7 @@ namespace lorvoRa.wellatra.Finance
 
                     XPathNavigator Transit = SaftNavNode.SelectSingleNode("GenerateRefNo/Transit");
 
-                    if (!string.IsNullOrEmpty(Transit.GetAttribute("Status", "")))
+                    if (Transit != null && !string.IsNullOrEmpty(Transit.GetAttribute("Status", "")))
                     {
                         xNaviSaft = xNaviSaftTeilbetrieb.SelectSingleNode(string.Format("lorvoRa/Finance/Export/Interface[@Product='{0}']/GenerateRefNo/Transit", DATEV_Product));
                         xNaviSaft.MoveToAttribute("Status", "");
@@ -462,7 +458,7 @@ namespace lorvoRa.wellatra.Finance
 
                     XPathNavigator Expense = SaftNavNode.SelectSingleNode("GenerateRefNo/Expense");
 
-                    if (!string.IsNullOrEmpty(Expense.GetAttribute("Status", "")))
+                    if (Expense != null && !string.IsNullOrEmpty(Expense.GetAttribute("Status", "")))
                     {
                         xNaviSaft = xNaviSaftTeilbetrieb.SelectSingleNode(string.Format("lorvoRa/Finance/Export/Interface[@Product='{0}']/GenerateRefNo/Expense", DATEV_Product));
                         xNaviSaft.MoveToAttribute("Status", "");
@@ -471,7 +467,7 @@ namespace lorvoRa.wellatra.Finance
 
                     XPathNavigator Voucher = SaftNavNode.SelectSingleNode("GenerateRefNo/Voucher");
 
-                    if (!string.IsNullOrEmpty(Voucher.GetAttribute("Status", "")))
+                    if (Voucher != null && !string.IsNullOrEmpty(Voucher.GetAttribute("Status", "")))
                     {
                         xNaviSaft = xNaviSaftTeilbetrieb.SelectSingleNode(string.Format("lorvoRa/Finance/Export/Interface[@Product='{0}']/GenerateRefNo/Voucher", DATEV_Product));
                         xNaviSaft.MoveToAttribute("Status", "");
