@@ -43,11 +43,11 @@ namespace lorvoRa.wellatra.Finance
             while (Status)
             {
                 Transaction.StructuralLoad();
-                if (Environment.GetDefaultStore() > Transaction.GetStoreId())
+                if (RequestStoreId > Transaction.GetStoreId())
                 {
                     break;
                 }
-                else if (Environment.GetDefaultStore() == Transaction.GetStoreId())                
+                else if (RequestStoreId == Transaction.GetStoreId())                
                 {
                     LastId = Transaction.GetId();
                     break;
@@ -263,6 +263,7 @@ namespace lorvoRa.wellatra.Finance
         {
             if (this._Transaction.GetLength() == 0)
             {
+                this.DoubleEntries = null;
                 return false;
             }
              
@@ -286,6 +287,7 @@ namespace lorvoRa.wellatra.Finance
         {
             if (this._Transaction.GetLength() == 0)
             {
+                this.DoubleEntries = null;
                 return false;
             }
             List<DoubleEntry> Journal = new List<DoubleEntry>();
@@ -386,7 +388,7 @@ namespace lorvoRa.wellatra.Finance
         {
             Int32 Debit = 0;
             Int32 Credit = 0;
-            foreach (DoubleEntry Entry in this.DoubleEntries)
+            foreach (DoubleEntry Entry in this.DoubleEntries ?? new DoubleEntry[0])
             {
                 if (Account.IsAccount(Entry.DebitAccount))
                 {
