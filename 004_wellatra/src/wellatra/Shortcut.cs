@@ -602,7 +602,7 @@ namespace lorvoRa.wellatra.Finance
 
         public static bool IsCostOfMerchandise(ulong Acc)
         {
-            if (Acc / 10000000 != 34) return false;
+            if (Acc / 10000000 != 43) return false;
             return true;
         }
 
@@ -1149,9 +1149,9 @@ namespace lorvoRa.wellatra.Finance
                 Id,
                 Code,
                 Name,
-                IsActive.Value,
-                IsDebitCreditLabel.Value,
-                IsOffset.Value,
+                IsActive.GetValueOrDefault(),
+                IsDebitCreditLabel.GetValueOrDefault(),
+                IsOffset.GetValueOrDefault(),
                 VATReference,
                 CostCentre1,
                 CostCentre2,
@@ -1167,7 +1167,7 @@ namespace lorvoRa.wellatra.Finance
                 Option5TaxName8,
                 Option6TaxCode9,
                 Option6TaxName9,
-                Annotation);
+                Annotation) { IsActive = this.IsActive, IsDebitCreditLabel = this.IsDebitCreditLabel, IsOffset = this.IsOffset };
         }
 
 
@@ -1853,12 +1853,12 @@ namespace lorvoRa.wellatra.Finance
 
             if (sum_debit >= sum_credit)
             {
-                this.Id = Account.CreateDebit(this.Id);
+                this.Id = Account.CreateDebit(this._Id);
                 return sum_debit - sum_credit;
             }
             else
             {
-                this.Id = Account.CreateCredit(this.Id);
+                this.Id = Account.CreateCredit(this._Id);
                 return sum_credit - sum_debit;
             }
         }
@@ -1879,12 +1879,12 @@ namespace lorvoRa.wellatra.Finance
 
             if (sum_debit >= sum_credit)
             {
-                this.Id = Account.CreateDebit(this.Id);
+                this.Id = Account.CreateDebit(this._Id);
                 return sum_debit - sum_credit;
             }
             else
             {
-                this.Id = Account.CreateCredit(this.Id);
+                this.Id = Account.CreateCredit(this._Id);
                 return sum_credit - sum_debit;
             }
         }
@@ -1904,12 +1904,12 @@ namespace lorvoRa.wellatra.Finance
 
             if (sum_debit >= sum_credit)
             {
-                this.Id = Account.CreateDebit(this.Id);
+                this.Id = Account.CreateDebit(this._Id);
                 return ((decimal)sum_debit - (decimal)sum_credit) / 100;
             }
             else
             {
-                this.Id = Account.CreateCredit(this.Id);
+                this.Id = Account.CreateCredit(this._Id);
                 return ((decimal)sum_credit - (decimal)sum_debit) / 100;
             }
         }
@@ -1929,12 +1929,12 @@ namespace lorvoRa.wellatra.Finance
 
             if (sum_debit >= sum_credit)
             {
-                this.Id = Account.CreateDebit(this.Id);
+                this.Id = Account.CreateDebit(this._Id);
                 return ((decimal)sum_debit - (decimal)sum_credit) / 100;
             }
             else
             {
-                this.Id = Account.CreateCredit(this.Id);
+                this.Id = Account.CreateCredit(this._Id);
                 return ((decimal)sum_credit - (decimal)sum_debit) / 100;
             }
         }
@@ -1949,12 +1949,12 @@ namespace lorvoRa.wellatra.Finance
 
             if (sum_debit >= sum_credit)
             {
-                this.Id = Account.CreateDebit(this.Id);
+                this.Id = Account.CreateDebit(this._Id);
                 return ((decimal)sum_debit - (decimal)sum_credit) / 100;
             }
             else
             {
-                this.Id = Account.CreateCredit(this.Id);
+                this.Id = Account.CreateCredit(this._Id);
                 return ((decimal)sum_credit - (decimal)sum_debit) / 100;
             }
         }
@@ -1969,12 +1969,12 @@ namespace lorvoRa.wellatra.Finance
 
             if (sum_debit >= sum_credit)
             {
-                this.Id = Account.CreateDebit(this.Id);
+                this.Id = Account.CreateDebit(this._Id);
                 return ((decimal)sum_debit - (decimal)sum_credit) / 100;
             }
             else
             {
-                this.Id = Account.CreateCredit(this.Id);
+                this.Id = Account.CreateCredit(this._Id);
                 return ((decimal)sum_credit - (decimal)sum_debit) / 100;
             }
         }
