@@ -123,6 +123,10 @@ namespace lorvoRa.wellatra {
                         return;
                     }), System.Array.Empty<object>());
                 }
+                if (ScanJob.CancellationPending) {
+                    e.Cancel = true;
+                    return;
+                }
                 if (CleanupPhase5()) {
                     ScanJob.ReportProgress(0, 5);
                     return;
@@ -139,7 +143,7 @@ namespace lorvoRa.wellatra {
 
         private void ScanJob_RunWorkerCompleted(object Sender, System.ComponentModel.RunWorkerCompletedEventArgs e) {
             if (!DoAbort) {
-                if (e.Cancelled) {
+                if (e.Cancelled || e.Error != null) {
                     Progress.IsIndeterminate = false;
                     ProgressText.Text = "";
                     ExitButton.IsEnabled = true;
