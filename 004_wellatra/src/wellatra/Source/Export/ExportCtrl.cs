@@ -386,7 +386,7 @@ namespace lorvoRa.wellatra
             Worker.ReportProgress( -1, Desk );
 
             bool Totals = Acc.WithExportTotals( Interface.DATEV );
-            bool Locked = !Testmode;
+            bool Locked = !Testmode && Profiles.TryGetValue( Tuple.Create( Desk.StoreId, Desk.Id ), out ExportRange.ExportStatus Profile ) && Profile != ExportRange.ExportStatus.Test;
             List<Booking> Bookings = CreateBookings( Acc, Desk, Totals );
             string DecimalSymbol = Acc.Culture( Interface.DATEV ) ? "." : ",";
 
