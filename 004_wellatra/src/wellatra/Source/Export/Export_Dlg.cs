@@ -773,6 +773,20 @@ namespace lorvoRa.wellatra
 
          this.ScanButton.IsEnabled = false;
 
+         if( e.Error != null || e.Cancelled )
+         {
+            if( e.Error != null && !MyExportCtrl.AutoMode )
+            {
+               System.Windows.MessageBox.Show( e.Error.Message, Translator.GetString( "Export" ), MessageBoxButton.OK, MessageBoxImage.Error );
+            }
+            this.ScanButton.IsEnabled = true;
+            this.SaveButton.IsEnabled = false;
+            this.ReadButton.IsEnabled = true;
+            this.PrefButton.IsEnabled = true;
+            this.ExitButton.Focus();
+            return;
+         }
+
          if( !MyExportCtrl.IsEmpty() && !MyExportCtrl.IsBlocked() )
          {
             this.SaveButton.IsEnabled = true;
@@ -858,7 +872,14 @@ namespace lorvoRa.wellatra
 
          this.ReadButton.Focus();
 
-         if( !MyExportCtrl.AutoMode && !MyExportCtrl.IsEmpty() )
+         if( e.Error != null )
+         {
+            if( !MyExportCtrl.AutoMode )
+            {
+               System.Windows.MessageBox.Show( e.Error.Message, Translator.GetString( "Export" ), MessageBoxButton.OK, MessageBoxImage.Error );
+            }
+         }
+         else if( !e.Cancelled && !MyExportCtrl.AutoMode && !MyExportCtrl.IsEmpty() )
          {
             System.Windows.MessageBox.Show( Translator.GetString( "ExportCompleted" ), Translator.GetString( "Export" ), MessageBoxButton.OK, MessageBoxImage.Information );
          }
