@@ -112,6 +112,7 @@ namespace lorvoRa.wellatra {
                 this.Brand = backupCopy.Brand;
                 this.Id = backupCopy.Id;
                 this.Reference = backupCopy.Reference;
+                this.Link = backupCopy.Link;
             }
         }
 
