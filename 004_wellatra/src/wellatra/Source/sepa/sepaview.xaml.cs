@@ -187,7 +187,7 @@ namespace lorvoRa.wellatra
 						XmlNode xmlNode6 = xSepaConnect.SelectSingleNode(xpath5);
 						XmlNode xmlNode7 = xSepaConnect.SelectSingleNode(xpath7);
 						XmlNode xmlNode8 = xSepaConnect.SelectSingleNode(xpath8);
-						if (xmlNode != null && xmlNode2 != null && xmlNode3 != null && xmlNode4 != null && xmlNode5 != null && xmlNode7 != null && xmlNode8 != null)
+						if (xmlNode != null && xmlNode2 != null && xmlNode3 != null && xmlNode4 != null && xmlNode5 != null && xmlNode6 != null && xmlNode7 != null && xmlNode8 != null)
 						{
 							DateTime cutoffDate = new DateTime(
 								int.Parse(xmlNode.InnerText.Substring(6, 4)),
@@ -847,6 +847,12 @@ namespace lorvoRa.wellatra
 			ExitButton.IsEnabled = true;
 			Archive.IsEnabled = false;
 			RefData.IsEnabled = false;
+			if (e.Error != null)
+			{
+				MessageBox.Show(e.Error.Message, "SEPA");
+				HandleException(e.Error);
+				return;
+			}
 			MessageBox.Show(((TextBlock)FindResource("SEPAMessage_02")).Text, "SEPA", MessageBoxButton.OK, MessageBoxImage.Asterisk);
 		}
 
@@ -2036,7 +2042,7 @@ namespace lorvoRa.wellatra
 
 		private SepaPair[] FindStores()
 		{
-			SortedSet<int> sortedSet = null;
+			SortedSet<int> sortedSet = new SortedSet<int> { Environment.GetDefaultStore() };
 			if (GarsavikSepaXml.FileExist())
 			{
 				if (m_GarsavikSepaXml.m_DataId != null && m_GarsavikSepaXml.m_DataId.Value != "1")
