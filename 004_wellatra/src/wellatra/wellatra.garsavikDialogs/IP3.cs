@@ -86,7 +86,7 @@ namespace lorvoRa.wellatra
         public GarsavikSepaXml(bool newXml=false)
         {
             // XML新規作成
-            if (newXml) CreateNewXml();
+            CreateNewXml();
 
             m_Preferences.Load(GetFullFilePath());
             m_FullId = m_Preferences.SelectSingleNode("Environment/@MandateIdentificationKind");
@@ -184,8 +184,9 @@ namespace lorvoRa.wellatra
             doc.AppendChild(decl);
             doc.AppendChild(elem);
 
-            // XMLファイルを保存
-            doc.Save(GetFullFilePath());
+            // XMLファイルを保存(既存ファイルがあれば読み込む)
+            if (FileExist()) doc.Load(GetFullFilePath());
+            else doc.Save(GetFullFilePath());
 
             // 復旧処理
             // 本プログラムの新旧バージョンの同時行使によりXMLが旧スキームで作成されたケースへ対応
