@@ -364,7 +364,7 @@ namespace lorvoRa.wellatra
                                 if (int.Parse(sStoreId) == StoreId)
                                 {
                                     XPathNavigator xmlCashDesk = xmlItm.SelectSingleNode("CashDeskIV");
-                                    if (xmlCashDesk.Value != null)
+                                    if (xmlCashDesk != null && xmlCashDesk.Value != null)
                                     {
                                         xaKasseIV.Add(xmlCashDesk.Value.ToUpper());
                                     }
