@@ -267,6 +267,7 @@ namespace WpfNoah
                 {
                     BusinessApi.LogoffCurrentUserID();
                 }
+                Shutdown();
             }
         }
 
