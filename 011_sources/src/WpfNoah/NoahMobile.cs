@@ -398,6 +398,7 @@ namespace WpfNoah
 
 
                     // Submit agreement
+                    bool bSubmitted = false;
                     await Task.Run(() =>
                         {
                             try
@@ -413,6 +414,7 @@ namespace WpfNoah
                                 DataProtectionAgreement.MobileCnf.GeoLocation = ConvertToHimsaGeoLocation(lorvoRa.welritra.GeoLocation.Area.World);
 
                                 DataProtectionAgreement.Submit();
+                                bSubmitted = true;
                             }
                             catch (Exception ex)
                             {
@@ -423,6 +425,8 @@ namespace WpfNoah
 
                         });
                     this.Cursor = Backup;
+                    if (!bSubmitted)
+                        return;
                 }
 
                 NoahAppCfgData.SetAlias(Alias);
@@ -681,7 +685,7 @@ namespace WpfNoah
                 string[] PossibleAlias = BusinessApi.ClaimRemoteHostNames(Dlg.OwnerShipKey)?.ToArray();
                 if (PossibleAlias != null && PossibleAlias.Length == 1)
                     SelectedAlias = PossibleAlias[0];
-                else if (PossibleAlias != null)
+                else if (PossibleAlias != null && PossibleAlias.Length > 1)
                 {
                     AliasLister Dlg2 = new AliasLister(this, PossibleAlias);
                     if (Dlg2.ShowDialog() != true)
@@ -692,6 +696,7 @@ namespace WpfNoah
                 {
                     MessageBox.Show(Translator.GetString("AliasNotFound"), Translator.GetString("lorvoRaNoah4MobileCfg"), MessageBoxButton.OK, MessageBoxImage.Exclamation);
                     SelectedAlias = string.Empty;
+                    return;
                 }
 
                 Alias = String.Empty;
