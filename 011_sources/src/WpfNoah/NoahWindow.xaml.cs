@@ -517,11 +517,22 @@ namespace WpfNoah
     static void Backup(Object Data)
     {
       var Window = Data as NoahWindow;
-      Window.ExportNhax(false, Window.GetProgrmDataPath(), "$NoahSessions.nhax");
+      if (!System.Threading.Monitor.TryEnter(Window.ExportLock))
+        return;
+      try
+      {
+        Window.ExportNhax(false, Window.GetProgrmDataPath(), "$NoahSessions.nhax");
+      }
+      finally
+      {
+        System.Threading.Monitor.Exit(Window.ExportLock);
+      }
     }
 
     void ImportData()
     {
+      lock (ExportLock)
+      {
       int Result = 0;
       var app = ((App)System.Windows.Application.Current);
       try
@@ -659,6 +670,7 @@ namespace WpfNoah
         }
       }
       MessageBox.Show(Translator.GetString("NhaxImported"), Translator.GetString("lorvoRaNoah4"), MessageBoxButton.OK, MessageBoxImage.Information);
+      }
     }
 
     private void NoahWindow_Loaded(object Sender, System.Windows.RoutedEventArgs e)
@@ -1089,7 +1101,7 @@ namespace WpfNoah
         TreeViewItem Node =
             Parent.ItemContainerGenerator.ContainerFromIndex(i) as TreeViewItem;
 
-        if (typeof(Session) == Node.DataContext.GetType() && (Node.DataContext as Session).ID == SessionID)
+        if (null != Node && typeof(Session) == Node.DataContext.GetType() && (Node.DataContext as Session).ID == SessionID)
           Node.IsExpanded = true;
       }
     }
@@ -1466,7 +1478,7 @@ namespace WpfNoah
     private void NoahWindow_SizeChanged(object sender, SizeChangedEventArgs e)
     {
       if (e.HeightChanged)
-        MyModules.MaxHeight = (e.NewSize.Height > 80f) ? (e.NewSize.Height - 200.0f) * 1f : 20f;
+        MyModules.MaxHeight = (e.NewSize.Height > 200f) ? (e.NewSize.Height - 200.0f) * 1f : 20f;
 
       if (e.WidthChanged)
       {
@@ -1717,7 +1729,8 @@ namespace WpfNoah
       bool Result = false;
       try
       {
-        Result = ExportNhax(true, GetGlobalDataPath(), null);
+        lock (ExportLock)
+          Result = ExportNhax(true, GetGlobalDataPath(), null);
       }
       catch (System.Exception Ex)
       {
@@ -1730,6 +1743,8 @@ namespace WpfNoah
 
     private void Click_Import(object sender, RoutedEventArgs e)
     {
+      lock (ExportLock)
+      {
       ImportError = null;
       ImportWarning = null;
 
@@ -1886,6 +1901,7 @@ namespace WpfNoah
         {
           System.Windows.MessageBox.Show(Translator.GetString("InvalidPassword"), Translator.GetString("lorvoRaNoah4"), MessageBoxButton.OK, MessageBoxImage.Warning);
         }
+      }
       }
     }
 
@@ -2529,6 +2545,7 @@ namespace WpfNoah
     public BusinessAPI BusinessApi;
     private NoahAppCfg NoahAppCfgData;
     private System.Threading.Timer BackupTimer = null;
+    private readonly object ExportLock = new object();
 
 
     public class MyVirtualizingStackPanel : System.Windows.Controls.VirtualizingStackPanel
