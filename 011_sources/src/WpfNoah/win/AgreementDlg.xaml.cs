@@ -201,7 +201,16 @@ namespace WpfNoah
 			if (result == true)
 			{
 				if (ProcessingAgreement.Document != null)
-					System.IO.File.WriteAllBytes(dlg.FileName, ProcessingAgreement.Document);
+				{
+					try
+					{
+						System.IO.File.WriteAllBytes(dlg.FileName, ProcessingAgreement.Document);
+					}
+					catch (System.Exception x)
+					{
+						MessageBox.Show(x.Message, Translator.GetString("lorvoRaNoah4Mobile"), MessageBoxButton.OK, MessageBoxImage.Exclamation);
+					}
+				}
 			}
 		}
 		/// <summary>
