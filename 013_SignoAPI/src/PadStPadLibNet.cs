@@ -20,6 +20,11 @@ namespace SignoAPI
 
 		public override void Capture()
 		{
+			if (StPadLib() == null)
+			{
+				DialogCancel = true;
+				return;
+			}
 			CaptureWindow captureWindow = new CaptureWindow(StPadLib());
 
 			if (!String.IsNullOrEmpty(WindowTitle))
@@ -82,6 +87,8 @@ namespace SignoAPI
 					_stPadLib.DeviceSetComPort("all");
 					if( _stPadLib.DeviceGetCount() == 0 )
 					{
+						_stPadLib.Dispose();
+						_stPadLib = null;
 						return null;
 					}
 				}
