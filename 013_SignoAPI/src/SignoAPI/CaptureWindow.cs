@@ -397,7 +397,7 @@ namespace SignoAPI
             if (boundsWidth > maxWidth || boundsHeight > maxHeight)
             {
                 var diffFactorMaxWidth = boundsWidth - maxWidth;
-                var diffFactorMaxHeight = boundsHeight + (top / 72d) - maxHeight;
+                var diffFactorMaxHeight = boundsHeight - maxHeight;
 
                 if (diffFactorMaxWidth >= diffFactorMaxHeight)
                 {

@@ -393,7 +393,6 @@ namespace SignAPI2
 				double sigHeight = (sigBottom - sigTop) / 72.0;
 				sigLeft = sigLeft / 72.0;
 				sigTop = sigTop / 72.0;
-				double sigTop2 = top / 72.0;
 
 				double xScale = 0.0;
 				double yScaleUpper = 0.0;
@@ -404,7 +403,7 @@ namespace SignAPI2
 				if (sigWidth > displayWidth || sigHeight > displayHeight)
 				{
 					double diffWidth = sigWidth - displayWidth;
-					double diffHeight = (sigHeight + sigTop2) - displayHeight;
+					double diffHeight = sigHeight - displayHeight;
 					if (diffWidth >= diffHeight)          //x-Skalierung
 					{
 						scale = displayWidth / sigWidth;
