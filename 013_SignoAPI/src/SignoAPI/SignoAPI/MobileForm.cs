@@ -17,6 +17,7 @@ namespace SignoAPI
         private Image mImgSignatureImage;
         private bool isConnected = false;
         private string device = string.Empty;
+        private bool captureReleased = false;
 
         private ComboBox comboBoxMobileDevice;
         private Label lbPairingCode;
@@ -275,6 +276,7 @@ namespace SignoAPI
                 this.mMobileDevice.Disconnect();
                 this.mMobileDevice.Dispose();
                 this.mMobileCapture.Dispose();
+                this.captureReleased = true;
             }));
         }
 
@@ -304,6 +306,7 @@ namespace SignoAPI
                     this.mMobileDevice.BonjourError -= new BonjourErrorHandler(this.MobileCapture_BonjourError);
                     this.mMobileDevice.MobileCaptureError -= new MobileCaptureErrorHandler(this.MobileCapture_MobileCaptureError);
 
+                    this.mMobileDevice.DeviceConnected -= new DeviceConnectedHandler(this.MobileDevice_Connected);
                     this.mMobileDevice.Disconnect();
                 }
 
@@ -500,7 +503,7 @@ namespace SignoAPI
 
         private void pictureBox3_Click(object sender, EventArgs e)
         {
-            if (!tbPairingCode.Text.Equals(string.Empty))
+            if (!tbPairingCode.Text.Equals(string.Empty) && this.mMobileDevice != null)
             {
                 this.mMobileDevice.RetrySignature();
             }
@@ -520,6 +523,15 @@ namespace SignoAPI
             if (disposing && (components != null))
             {
                 components.Dispose();
+            }
+            if (disposing && !this.captureReleased)
+            {
+                if (this.mMobileDevice != null)
+                {
+                    this.mMobileDevice.Dispose();
+                }
+                this.mMobileCapture.Dispose();
+                this.captureReleased = true;
             }
             base.Dispose(disposing);
         }
