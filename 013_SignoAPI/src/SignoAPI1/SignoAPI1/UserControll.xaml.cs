@@ -63,7 +63,7 @@ namespace SignoAPI
                 dc.DrawRectangle(new VisualBrush(ic), null, bounds);
             }
 
-            RenderTargetBitmap rtb = new RenderTargetBitmap((int)bounds.Width, (int)bounds.Height, 72, 72, PixelFormats.Default);
+            RenderTargetBitmap rtb = new RenderTargetBitmap((int)bounds.Width, (int)bounds.Height, 96, 96, PixelFormats.Default);
             rtb.Render(dv);
 
             PngBitmapEncoder encoder = new PngBitmapEncoder();
