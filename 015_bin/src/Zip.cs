@@ -1,3 +1,4 @@
+using System;
 using System.IO;
 using System.IO.Compression;
 
@@ -14,7 +15,10 @@ namespace lorvoRa.bradelor
             {
                 foreach (ZipArchiveEntry entry in archive.Entries)
                 {
-                    string path = Path.Combine(TargetDirectory, entry.FullName);
+                    string path = Path.GetFullPath(Path.Combine(TargetDirectory, entry.FullName));
+                    string root = Path.GetFullPath(TargetDirectory).TrimEnd(Path.DirectorySeparatorChar) + Path.DirectorySeparatorChar;
+                    if (!path.StartsWith(root, StringComparison.Ordinal))
+                        throw new IOException("Zip entry lies outside the target directory: " + entry.FullName);
                     Directory.CreateDirectory(Path.GetDirectoryName(path));
                     if (entry.Name.Length != 0)
                         entry.ExtractToFile(path, true);
