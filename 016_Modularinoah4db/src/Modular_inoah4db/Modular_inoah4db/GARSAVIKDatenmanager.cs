@@ -136,7 +136,16 @@ namespace inoah4dbInterface
 			if ( len > 0 )
 			{
 				data		= new byte[len];
-				NamedPipeNative.ReadFile(m_Pipehandle, data, (uint)len, lpOverlapped, IntPtr.Zero);
+				long gelesen = 0;
+				while (gelesen < len)
+				{
+					byte[] teil = new byte[len - gelesen];
+					NamedPipeNative.ReadFile(m_Pipehandle, teil, (uint)(len - gelesen), lpOverlapped, IntPtr.Zero);
+					int nread = BitConverter.ToInt32(lpOverlapped, 0);
+					if (nread <= 0) { throw new NoahDatabaseException(NOAHErrorType.NOAH_ERROR_RW_INTERFACE_INITIALIZATION_FAILED);}
+					Array.Copy(teil, 0, data, gelesen, nread);
+					gelesen += nread;
+				}
 			}
 			else
 				data		= null;
@@ -604,8 +613,15 @@ namespace inoah4dbInterface
 				derTag = (int)(value%100);
 				derMonat = (int)((value%10000)/100);
 				dasJahr =(int)(value/10000);
-				DateTime tdatetime = new DateTime(dasJahr, derMonat, derTag);
-				buf.CreateDate = tdatetime;
+				try
+				{
+					DateTime tdatetime = new DateTime(dasJahr, derMonat, derTag);
+					buf.CreateDate = tdatetime;
+				}
+				catch(ArgumentOutOfRangeException)
+				{
+					//passiert oft (Standardvorgabe?), deshalb keine Statusmeldung
+				}
 			}
 
 			ProtMsg("ende GetUser (" + userID + ")");
@@ -1172,6 +1188,7 @@ namespace inoah4dbInterface
 			long retval = 0;
 			ReadInt32(out retval);
 
+			if (retval < 0) return NOAHErrorType.NOAH_ERROR_SESSION_TABLE_CANT_OPEN_WRITEABLE;
 			session.ID = (int)retval;
 			ProtMsg("ende PutSession");
 			return m_NOAHOK;
@@ -1219,8 +1236,15 @@ namespace inoah4dbInterface
 					int dieSekunde, dieMinute, dieStunde;
 					ReadZeit(out dieSekunde, out dieMinute, out dieStunde);
 
-					DateTime myDateTime = new DateTime(dasJahr, derMonat, derTag, dieStunde, dieMinute, dieSekunde);
-					sessions[x].CreateDate = myDateTime;
+					try
+					{
+						DateTime myDateTime = new DateTime(dasJahr, derMonat, derTag, dieStunde, dieMinute, dieSekunde);
+						sessions[x].CreateDate = myDateTime;
+					}
+					catch(ArgumentOutOfRangeException)
+					{
+						//passiert oft (Standardvorgabe?), deshalb keine Statusmeldung
+					}
 
 					long clientIdFromGARSAVIK = 0;
 					ReadInt32(out clientIdFromGARSAVIK);
