@@ -190,7 +190,7 @@ namespace obsanor.STPadLibNet
 
                 if (nResult < 0)
                 {
-                    GetSTPadLib().CreateException(nResult);
+                    throw GetSTPadLib().CreateException(nResult);
                 }
             }
             GC.KeepAlive(this);
