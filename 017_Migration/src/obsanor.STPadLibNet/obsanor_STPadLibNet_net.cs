@@ -434,6 +434,8 @@ namespace obsanor.STPadLibNet
 			}
 			if (val._string != null)
 			{
+				val._stringPtr = Marshal.StringToCoTaskMemUni(val._string);
+				val.m_pString = (char*)(void*)val._stringPtr;
 				return (byte*)val.m_pString;
 			}
 			return null;
