@@ -51,6 +51,12 @@ namespace Tests.Sepa
             row = Row();
             row.DebtorBIC = "COBA1";
             Assert.False(row.IsValid());
+
+            // a row without any amount
+            row = Row();
+            row.Amount = null;
+            Assert.False(row.IsValid());
+            Assert.Equal(Translator.GetString("ErrorText_NoAmount2"), row.ErrorDescription);
         }
 
         [Fact]
@@ -76,6 +82,12 @@ namespace Tests.Sepa
                 settings.m_Format.Value = "Swiss pain.008.001.02.ch.03";
                 settings.Save();
                 Assert.Equal("Swiss pain.008.001.02.ch.03", GarsavikSepaXml.Load().m_Format.Value);
+
+                // a file of an older version gets the newer attributes and keeps its own
+                File.WriteAllText(registry.DataPath + "iprosepa.xml",
+                    "<Environment TimeSpan=\"0\" TargetDir=\"\" Format=\"Swiss pain.008.001.02.ch.03\" MandateIdentificationKind=\"1\" BankID=\"0\" />");
+                settings = GarsavikSepaXml.Load();
+                Assert.Equal(("Swiss pain.008.001.02.ch.03", "0", "1"), (settings.m_Format.Value, settings.m_DataId.Value, settings.m_LockId.Value));
             }
         }
 

@@ -57,5 +57,24 @@ namespace Tests.Wellatra
             Assert.False(File.Exists(kd) || File.Exists(rg));
             Assert.Equal(4, Directory.GetFiles(reg.DataPath).Count(f => Path.GetFileName(f).StartsWith("Archiv\\Abacus\\")));
         }
+
+        [Fact]
+        public void AnInvoiceHeaderWithoutLinesDoesNotStopTheConversion()
+        {
+            string rg = reg.DataPath + "RG.ASC";
+            File.WriteAllLines(rg, new[] {
+                Line(46, (2, "100"), (3, "R-1000"), (4, "4711"), (6, "CHF"), (8, "140324"), (9, "0.00"), (10, "0.00"), (30, "RG")),
+                Line(46, (2, "100"), (3, "R-1001"), (4, "4711"), (6, "CHF"), (8, "150324"), (9, "107.70"), (10, "100.00"), (30, "RG")),
+                Line(35, (2, "101"), (5, "Hörgerät links"), (20, "1")),
+                Line(43, (2, "102"), (4, "003200"), (6, "7.7"), (8, "107.70"), (9, "100.00"), (12, "Hörgerät")),
+                Line(3, (2, "995")) }, Encoding.GetEncoding(1252));
+
+            Assert.True(Abacus.Convert(null, rg));
+
+            var documents = XDocument.Load(reg.DataPath + "RG.XML").Descendants("Document").ToList();
+            Assert.Equal(new[] { "R-1000", "R-1001" }, documents.Select(d => d.Element("Number").Value));
+            Assert.Empty(documents[0].Elements("LineItem"));
+            Assert.Single(documents[1].Elements("LineItem"));
+        }
     }
 }

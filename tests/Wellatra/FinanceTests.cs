@@ -128,6 +128,14 @@ namespace Tests.Wellatra
             Assert.Equal(-1, Account.GetTaxCode(150101002));
             Assert.Equal(Account.Type.CurrentAsset, (Account.Type)Account.GetAccountType(110000000));
             Assert.Equal(Account.Type.CollectiveReceivable, (Account.Type)Account.GetSubaccountOf(110000000));
+            Assert.True(Account.IsCostOfMerchandise(Account.CreateCostOfMerchandiseItem(1, 1)));
+            Assert.False(Account.IsCostOfMerchandise((ulong)Account.Type.Excess));
+
+            // an account mapped to a tax option keeps its id through a balance, and its unset flags through a copy
+            var revenue = new Account(300000010UL).MapToOption1TaxCode4();
+            Assert.Equal(1m, revenue.StandardBalance(new DoubleEntry { DebitAccount = 300000040, CreditAccount = 150101002, Amount = 100 }));
+            Assert.Equal(300000040UL, revenue.Id);
+            Assert.Null(new Account(300000010UL).Clone().IsActive);
         }
 
         [Fact]
@@ -180,6 +188,62 @@ namespace Tests.Wellatra
             string nextIV = ChartOfAccounts.RkSvCfg.GetCashDeskIV(1);
             Assert.NotEqual(firstIV, nextIV);
             Assert.DoesNotContain("_", nextIV);
+        }
+
+        [Fact]
+        public void CancellingAnEditOfADebitCardTypePutsBackItsLink()
+        {
+            var card = new lorvoRa.wellatra.DebitCardType { Code = "1", Name = "girocard", Link = "300000010" };
+            card.BeginEdit();
+            card.Name = "Maestro";
+            card.Link = "300000020";
+            card.CancelEdit();
+            Assert.Equal(("girocard", "300000010"), (card.Name, card.Link));
+        }
+
+        [Fact]
+        public void AChartOfAccountsFileWithoutItsAccountsIsConvertedAgain()
+        {
+            WriteIni();
+            Assert.True(ChartOfAccounts.ConvertFromIniToXml(Dtrl));
+            var doc = XDocument.Load(Dtrl);
+            doc.Root.Element("Finance").Element("Accounts").Remove(); // Ref still holds the MD5 of the unchanged INI files
+            doc.Save(Dtrl);
+            Assert.True(ChartOfAccounts.ConvertFromIniToXml(Dtrl));
+            Assert.Equal(2, XDocument.Load(Dtrl).Root.Element("Finance").Element("Accounts").Elements("Account").Count());
+        }
+
+        [Fact]
+        public void TheExportsOfOneProductAreNotTakenForAnother()
+        {
+            const string archive = "<Archive><Status Id=\"1\"><Min><Date>01.03.2024</Date><Time>00:00:00</Time></Min><Max><Date>31.03.2024</Date><Time>23:59:59</Time></Max></Status>" +
+                "<Min PostingId=\"1\" BalanceId=\"0\"><Date>01.03.2024</Date><Time>00:00:00</Time></Min><Max PostingId=\"9\" BalanceId=\"0\"><Date>31.03.2024</Date><Time>23:59:59</Time></Max>" +
+                "<Date>02.04.2024</Date><Time>10:00:00</Time><File>097046122105112</File><Employee Id=\"1\" Name=\"Chef\" /></Archive>";
+            var accounts = new ChartOfAccounts(XElement.Parse("<lorvoRa><Finance><Export>" +
+                "<Interface Product=\"SAF\"><Store Id=\"1\"><CashDesk Id=\"1\">" + archive + "</CashDesk></Store></Interface>" +
+                "<Interface Product=\"DATEV\"><Store Id=\"1\"><CashDesk Id=\"1\" /></Store></Interface></Export></Finance></lorvoRa>"));
+            Assert.Equal(new DateTime(2024, 3, 31, 23, 59, 59), accounts.GetLastExport(1, 1, Account.Interface.SAF).StatusMax);
+            Assert.Null(accounts.GetLastExport(1, 1, Account.Interface.DATEV));
+            Assert.Empty(accounts.GetExportProfile(1, 1, Account.Interface.DATEV));
+            Assert.Null(accounts.GetLastExport(1, 1, Account.Interface.Undefined));
+        }
+
+        [Fact]
+        public void FindsTheLastPostingOfAStoreThatIsNotTheDefaultStore()
+        {
+            Assert.True(lorvoRa.bradelor.Finance.Transaction.CreateStandardOpeningBalance(78, 1, 1));
+            Assert.Equal(1UL, Transaction.FindLastPostingIdByStore(78));
+            using (var none = new Transaction())
+                Assert.True(none.IsZero());
+        }
+
+        [Fact]
+        public void ANewCashDeskIdIsFoundWhenAnArchivedStoreHoldsNone()
+        {
+            File.WriteAllText(reg.DataPath + EposCfg.LocalEposDtrl(1), "<lorvoRa><Version>8.1.2</Version><Finance><RkSv><Version>1.0</Version>" +
+                "<Archive><Store Id=\"1\"><Aes /></Store></Archive><Store Id=\"1\"><Aes /><CashDeskIV /></Store></RkSv></Finance></lorvoRa>");
+            Assert.True(ChartOfAccounts.RkSvCfg.InitData(1, new byte[32]));
+            Assert.NotEmpty(ChartOfAccounts.RkSvCfg.GetCashDeskIV(1));
         }
     }
 }

@@ -12,7 +12,7 @@ namespace Tests.Wellatra
             {
                 Translator.rUICulture = "de-AT";
                 Assert.Equal("Seriennummer", Translator.GetString("SerialNo"));
-                Assert.Equal("de", Translator.rUICulture);
+                Assert.Equal("de-AT", Translator.rUICulture);
 
                 Translator.rUICulture = "fr-FR";
                 Assert.Equal("Serial No.", Translator.GetString("SerialNo"));
