@@ -1,5 +1,5 @@
 // Stand-in for the signature pad SDK obsanor.STPadLibNet (STPadLib and STPadLibControl, a C++/CLI assembly over the
-// vendor's native pad driver; 017_Migration/src/Migration/STPadLibNet1.cs and STPadLibControl.cs are its residue).
+// vendor's native pad driver; 017_Migration/src/obsanor/STPadLibNet/STPadLibNet1.cs and STPadLibControl.cs are its residue).
 // It simulates one pad of the Sigma type (320 x 160 LCD), drawn in STPadLibControl and signed there with the mouse:
 // a click on a hot spot raises SensorHotSpotPressed. With the environment variable SIGNO_AUTOSIGN=1 the pad signs
 // by itself (a stroke of 200 points, then the right-most hot spot, the confirm button) for runs without a person.

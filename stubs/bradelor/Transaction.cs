@@ -1,5 +1,5 @@
 // Stand-in for the posting journal of the native cash-register core bradelor.dll: the native side of the wrapper
-// 015_bin/src/Finance/Transaction.cs, that is the structs lorvoRa::Finance::Transaction and lorvoRa::Shortcut, their
+// 015_bin/src/lorvoRa/bradelor/Finance/Transaction.cs, that is the structs lorvoRa::Finance::Transaction and lorvoRa::Shortcut, their
 // construction and the core functions on them. The journal is held in memory and is empty unless a caller adds postings
 // (CreateStandardOpeningBalance, CreateStandardFinalBalance); the native struct holds the cursor key and the key of the
 // loaded posting. There are no orders, patients, cashiers or RKSV signatures behind the postings here.
