@@ -102,13 +102,7 @@ namespace wellatra
                     return;
                 }
 
-                PrintQueue printQueue = null;
-                foreach (PrintQueue queue in new LocalPrintServer().GetPrintQueues(new[] { EnumeratedPrintQueueTypes.Local, EnumeratedPrintQueueTypes.Connections }))
-                {
-                    if (printQueue == null && queue.Name == sDevice)
-                        printQueue = queue;
-                }
-                pdPrintDialog.PrintQueue = printQueue ?? new PrintQueue(new PrintServer(), sDevice);
+                pdPrintDialog.PrintQueue = lorvoRa.wellatra.PlainTextPrint.GetPrintQueue(sDevice);
                 lorvoRa.wellatra.Environment.Mailslot.Debug("Opening Print queue...");
 
                 TextBlock dara = new TextBlock();

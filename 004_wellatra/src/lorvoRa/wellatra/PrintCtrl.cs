@@ -50,6 +50,12 @@ namespace lorvoRa.wellatra
       return LocalPrintServer.GetDefaultPrintQueue();
     }
 
+    // a local or connected queue by the name EnumPrintQueries gives; a connected network queue is not found on the print server by that name
+    public static PrintQueue GetPrintQueue(string Name)
+    {
+      return new LocalPrintServer().GetPrintQueues(new[] { EnumeratedPrintQueueTypes.Local, EnumeratedPrintQueueTypes.Connections }).FirstOrDefault(q => q.Name == Name) ?? new PrintQueue(new PrintServer(), Name);
+    }
+
     public static bool Print(
      string sText,
      string sFont               = "Arial",
@@ -130,7 +136,7 @@ namespace lorvoRa.wellatra
           }
           else
           {
-            printDialog.PrintQueue = new LocalPrintServer().GetPrintQueues(new[] { EnumeratedPrintQueueTypes.Local, EnumeratedPrintQueueTypes.Connections }).FirstOrDefault(q => q.Name == printObj.Printer) ?? new System.Printing.PrintQueue(new System.Printing.PrintServer(), printObj.Printer);
+            printDialog.PrintQueue = GetPrintQueue(printObj.Printer);
           }
 
           foreach (string line in lines)
