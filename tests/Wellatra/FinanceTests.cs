@@ -100,8 +100,13 @@ namespace Tests.Wellatra
             Assert.Equal("", accounts.GetExportConsultantId(1, 0, Account.Interface.DATEV));
             Assert.Equal("", accounts.GetExportConsultantId(2, 1, Account.Interface.DATEV));
             Assert.Equal(@"D:\Export\", accounts.GetExportPath(Account.Interface.DATEV));
-            // the path is kept as 3-digit character codes
+            // the path is kept as the 3-digit codes of its bytes
             Assert.StartsWith("068058092", accounts.ToXElement().Descendants("ExportPath").Single().Value);
+            accounts.SetExportPath(@"D:\Export €\", Account.Interface.DATEV);
+            Assert.Equal(@"D:\Export €\", accounts.GetExportPath(Account.Interface.DATEV));
+            // a fiscal year from July: a date in March lies in the one that began the July before
+            accounts.SetFirstDayOfFiscalYear(1, 1, new DateTime(2024, 7, 1), Account.Interface.DATEV);
+            Assert.Equal(new DateTime(2025, 7, 1), accounts.GetFirstDayOfFiscalYear(1, 1, Account.Interface.DATEV, new DateTime(2026, 3, 15)));
             Assert.Equal(new DateTime(2024, 1, 1), accounts.GetExportStartDate(Account.Interface.DATEV));
         }
 

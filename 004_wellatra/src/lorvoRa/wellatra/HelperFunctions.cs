@@ -10,25 +10,25 @@ namespace lorvoRa.wellatra
   public static class HelperFunctions
   {
     /// <summary>
-    /// Encodes a text as 3-digit decimal character codes ("\" → "092"), the form paths and texts are stored in
+    /// Encodes a text as the 3-digit decimal codes of its ANSI bytes ("\" → "092"), the form paths and texts are stored in
     /// </summary>
     public static string AlphaToTextID(string Text)
     {
       StringBuilder result = new StringBuilder();
-      foreach (char c in Text ?? "") result.Append(((int)c).ToString("D3"));
+      foreach (byte b in Encoding.Default.GetBytes(Text ?? "")) result.Append(b.ToString("D3"));
       return result.ToString();
     }
 
     /// <summary>
-    /// Decodes 3-digit decimal character codes back into the text; throws FormatException on other input
+    /// Decodes 3-digit decimal byte codes back into the text; throws FormatException on other input
     /// </summary>
     public static string TextIDToAlpha(string TextId)
     {
       if (string.IsNullOrEmpty(TextId)) return "";
       if (TextId.Length % 3 != 0) throw new FormatException("Not a text id: " + TextId);
-      StringBuilder result = new StringBuilder();
-      for (int i = 0; i < TextId.Length; i += 3) result.Append((char)int.Parse(TextId.Substring(i, 3)));
-      return result.ToString();
+      byte[] result = new byte[TextId.Length / 3];
+      for (int i = 0; i < TextId.Length; i += 3) result[i / 3] = byte.Parse(TextId.Substring(i, 3));
+      return Encoding.Default.GetString(result);
     }
 
     public static void CopyStream(Stream Source, Stream Target)

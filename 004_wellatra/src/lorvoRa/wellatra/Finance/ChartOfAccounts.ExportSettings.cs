@@ -249,7 +249,7 @@ namespace lorvoRa.wellatra.Finance
                                                 DateTime FD = new DateTime(year,
                                                                             Int32.Parse(FDNav.Value.Substring(3, 2)),
                                                                             Int32.Parse(FDNav.Value.Substring(0, 2)));
-                                                if (FromExportData == null && FD > DateTime.Today)
+                                                if (FD > (FromExportData ?? DateTime.Today))
                                                     FD = new DateTime(year - 1,
                                                                             Int32.Parse(FDNav.Value.Substring(3, 2)),
                                                                             Int32.Parse(FDNav.Value.Substring(0, 2)));
