@@ -211,9 +211,9 @@ namespace lorvoRa.wellatra.Finance
                 Accounts.Add(new string[] { "322000018", "8432", "4432", "4013", "AT", "4000", Translator.GetString("StdAcc_AT4000"), Translator.GetString("StdAcc_EarMoulds") });
             // Acoustics reducedVAT
             if (Environment.IsModuleTrue(Environment.Module.Acoustics))
-                Accounts.Add(new string[] { "320000028", "8436", "4436", "4012", "AT", "4010", Translator.GetString("StdAcc_AT4010"), Translator.GetString("StdAcc_AcousticsReducedVAT") });
+                Accounts.Add(new string[] { "320000028", "8436", "4436", "4015", "AT", "4010", Translator.GetString("StdAcc_AT4010"), Translator.GetString("StdAcc_AcousticsReducedVAT") });
             if (Environment.IsModuleTrue(Environment.Module.Acoustics))
-                Accounts.Add(new string[] { "321000028", "8437", "4437", "4013", "AT", "4000", Translator.GetString("StdAcc_AT4000"), Translator.GetString("StdAcc_HearingAidsReducedVAT") });
+                Accounts.Add(new string[] { "321000028", "8437", "4437", "4016", "AT", "4000", Translator.GetString("StdAcc_AT4000"), Translator.GetString("StdAcc_HearingAidsReducedVAT") });
             if (Environment.IsModuleTrue(Environment.Module.Acoustics))
                 Accounts.Add(new string[] { "322000028", "8438", "4438", "4014", "AT", "4000", Translator.GetString("StdAcc_AT4000"), Translator.GetString("StdAcc_EarMouldsReducedVAT") });
             // small accounts
