@@ -302,9 +302,9 @@ namespace lorvoRa.wellatra {
                                 MyCreditAccount = MyEntry.CreditAccount;
                             }
                         if (!MissingAccounts.Contains(MyEntry.DebitAccount) && !MissingAccounts.Contains(MyEntry.CreditAccount)) {
+                            if (string.IsNullOrEmpty(MyAccounts.FindAccount(MyEntry.DebitAccount).Name) && string.IsNullOrEmpty(MyAccounts.FindAccount(MyEntry.CreditAccount).Name)) {
                                 MyDebitAccount = MyEntry.DebitAccount;
                                 MyCreditAccount = MyEntry.CreditAccount;
-                            if (string.IsNullOrEmpty(MyAccounts.FindAccount(MyEntry.DebitAccount).Name) && string.IsNullOrEmpty(MyAccounts.FindAccount(MyEntry.CreditAccount).Name)) {
                                 if (!Account.IsBalanceAccount(MyEntry.DebitAccount) && !Account.IsBalanceAccount(MyEntry.CreditAccount))
                                     Message = Translator.GetString("GDPdU_MissingAccount");
                                 if (Account.IsBalanceAccount(MyEntry.DebitAccount) && !Account.IsBalanceAccount(MyEntry.CreditAccount))
