@@ -368,11 +368,8 @@ namespace lorvoRa.wellatra {
             bool bResult = false;
             ScanJob.ReportProgress(-1);
             bool Result1 = EposCfg.CreateStandardFinalBalance();
-            bool Result2 = EposCfg.CreateStandardFinalBalance();
             if (Result1) {
-                if (Result2) {
-                    return true;
-                }
+                return true;
             }
             return bResult;
         }
