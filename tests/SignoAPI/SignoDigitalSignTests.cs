@@ -26,6 +26,8 @@ namespace Tests.SignoAPI
         // the certificate the program reads next to the running exe (here the test host)
         readonly string mCertificate = Path.Combine(Application.StartupPath, "IPROCP12.FIX");
         readonly bool mOwnCertificate;
+        // a site's own certificate password, set in SignoAPI.exe.config
+        readonly string mPassword = Guid.NewGuid().ToString("N");
 
         public SignoDigitalSignTests()
         {
@@ -36,7 +38,8 @@ namespace Tests.SignoAPI
                 mOwnCertificate = true;
                 Run("openssl", "req -x509 -newkey rsa:2048 -nodes -days 2 -subj /CN=SignoTest -keyout key.pem -out cert.pem");
                 Run("openssl", "pkcs12 -export -inkey key.pem -in cert.pem -certpbe PBE-SHA1-3DES -keypbe PBE-SHA1-3DES -macalg sha1 -passout pass:"
-                    + global::SignoAPI.Properties.Resources.CertificatePassword + " -out \"" + mCertificate + "\"");
+                    + mPassword + " -out \"" + mCertificate + "\"");
+                SignoHelper.SetAppSetting("CertificatePassword", mPassword);
             }
         }
 

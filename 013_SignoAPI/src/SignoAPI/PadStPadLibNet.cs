@@ -132,7 +132,7 @@ namespace SignoAPI
 			}
 
 
-			X509Certificate2 cert = new X509Certificate2(pfxLoc, SignoAPI.Properties.Resources.CertificatePassword, X509KeyStorageFlags.Exportable);
+			X509Certificate2 cert = new X509Certificate2(pfxLoc, SignoHelper.GetAppSetting("CertificatePassword"), X509KeyStorageFlags.Exportable);
 			return cert.Export(X509ContentType.Cert);
 		}
 		public override byte[] SignDocumentHashInPad(byte[] pdfFileData)

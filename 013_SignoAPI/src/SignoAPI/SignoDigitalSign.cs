@@ -556,7 +556,7 @@ namespace SignoAPI
                 {
                     string test = Path.Combine(Application.StartupPath, "IPROCP12.FIX");
                     key = System.IO.File.ReadAllBytes(test);
-                    X509Certificate2 signerCert = new X509Certificate2(test, Resources.CertificatePassword, X509KeyStorageFlags.Exportable);
+                    X509Certificate2 signerCert = new X509Certificate2(test, SignoHelper.GetAppSetting("CertificatePassword"), X509KeyStorageFlags.Exportable);
 
                 }
                 catch (System.Exception f)
@@ -569,7 +569,7 @@ namespace SignoAPI
                     Rectangle signRect = new Rectangle(iLeft, iTop, iRight, iBottom);
                     string xml2 = CreateXML(mCurrentSignField, iLeft, iRight, iTop, iBottom, iPage, timestamp, tsaUrl);
 
-                    string passWord = Resources.CertificatePassword;
+                    string passWord = SignoHelper.GetAppSetting("CertificatePassword");
                     object pdfFileData = mPdfFileData;
                     int writetoFile = 0;
                     object iDummy = null;
