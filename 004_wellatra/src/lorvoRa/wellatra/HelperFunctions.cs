@@ -20,7 +20,7 @@ namespace lorvoRa.wellatra
     }
 
     /// <summary>
-    /// Decodes 3-digit decimal byte codes back into the text; throws FormatException on other input
+    /// Decodes 3-digit decimal byte codes back into the text; throws FormatException (OverflowException for a code above 255) on other input
     /// </summary>
     public static string TextIDToAlpha(string TextId)
     {
